@@ -1,0 +1,7 @@
+using UnityEngine.SceneManagement;
+using UnityEngine;
+using GameEnums;
+
+public class ChallengeCheats : MonoBehaviour
+{
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class GalleryScrollDataCellItem : MonoBehaviour
+{
+	public Renderer m_ThumbnailAsset;
+	public UIButton m_Button;
+
+	protected GalleryItemData m_GalleryItem;
+
+	public GalleryItemData GalleryItem { get { return m_GalleryItem; } }
+
+	public virtual void SetGalleryItem(GalleryItemData galleryItem)
+	{
+		m_GalleryItem = galleryItem;
+		if (m_GalleryItem != null && m_ThumbnailAsset != null && m_ThumbnailAsset.material != null)
+		{
+			m_GalleryItem.LoadThumbnail(false);
+			m_ThumbnailAsset.material.mainTexture = m_GalleryItem.Thumbnail;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives a variable number of string arguments.
+/// </summary>
+public delegate void OnCommandReceived(params string[] args);

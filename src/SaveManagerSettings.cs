@@ -1,0 +1,9 @@
+using UnityEngine;
+
+using TelraTia.Internal;
+using TelraTia.Initialization.Modules;
+
+[CreateAssetMenu(fileName="SaveManagerSettings", menuName="ScriptableObjects/SaveManager/Module Settings")]
+public class SaveManagerSettings : ModuleSettings
+{
+}

@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using Utilities;
+
+namespace TelraTia.BelnoTra.Styles
+{
+    [Serializable]
+    public class PlatformStyleMaskDictionary : EditableSerializableDictionary<RuntimePlatform, BUIStyleResource.eStyleMask, PlatformStyleMaskPair>
+    {
+        public override void OnAfterDeserialize()
+        {
+            Clear();
+            for (int i = 0; i < m_KeyValuePairList.Count; ++i)
+            {
+                if (!ContainsKey(m_KeyValuePairList[i].Key))
+                {
+                    Add(m_KeyValuePairList[i].Key, m_KeyValuePairList[i].Value);
+                }
+                else
+                {
+                    // Add backup key mechanism to prevent exceptions.
+                    Add((RuntimePlatform)(m_KeyValuePairList[i].Key + i), m_KeyValuePairList[i].Value);
+                }
+            }
+        }
+    }
+}

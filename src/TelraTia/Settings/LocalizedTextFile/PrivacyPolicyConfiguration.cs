@@ -1,0 +1,17 @@
+namespace TelraTia.Settings.LocalizedTextFile
+{
+	public class PrivacyPolicyConfiguration : LocalizedTextFileConfiguration
+	{
+		private const string TITLE_LOCALIZATION_KEY = "SETTINGS_PRIVACY_POLICY_BUTTON";
+		private const string CONFIG_FILENAME = "PrivacyPolicy";
+
+		private class Keys : LocalizedTextFileConfiguration.Keys {}
+
+		private class Defaults : LocalizedTextFileConfiguration.Defaults {}
+		
+		//-------------------- CLASS METHODS -------------------//
+		
+		protected override string TitleLocalizationKey => TITLE_LOCALIZATION_KEY;
+		protected override string Key => CONFIG_FILENAME;
+	}
+}
