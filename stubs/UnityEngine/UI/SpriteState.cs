@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.UI.SpriteState (Unity engine, not available here): the sprite of each Selectable state.
+using System;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct SpriteState
+    {
+        [SerializeField]
+        private Sprite m_HighlightedSprite;
+
+        [SerializeField]
+        private Sprite m_PressedSprite;
+
+        [SerializeField]
+        private Sprite m_SelectedSprite;
+
+        [SerializeField]
+        private Sprite m_DisabledSprite;
+
+        public Sprite highlightedSprite
+        {
+            get { return m_HighlightedSprite; }
+            set { m_HighlightedSprite = value; }
+        }
+
+        public Sprite pressedSprite
+        {
+            get { return m_PressedSprite; }
+            set { m_PressedSprite = value; }
+        }
+
+        public Sprite selectedSprite
+        {
+            get { return m_SelectedSprite; }
+            set { m_SelectedSprite = value; }
+        }
+
+        public Sprite disabledSprite
+        {
+            get { return m_DisabledSprite; }
+            set { m_DisabledSprite = value; }
+        }
+    }
+}
