@@ -1,6 +1,5 @@
 using TelraTia.UI;
 using UnityEngine;
-using TelraTia.Utils;
 
 /// <summary>
 /// Distance-based 3D item scroller.

@@ -5,7 +5,7 @@ public class CustomGalleryScrollData : GalleryScrollData
 	#region MonoBehaviour Functions
 	protected override void Awake()
 	{
-		if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.simulator_1_to_1)
+		if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)
 		{
 			m_NbItemsPerCell = 1;
 			m_CellItemPrefab.transform.localScale = new Vector3(2f, 2f, m_CellItemPrefab.transform.localScale.z);

@@ -17,7 +17,7 @@ public class CustomGalleryTray : GalleryTray
 			parameters.Add("ITEM_INDEX_KEY", galleryItemData.ItemIndex);
             Telemetry.Album_PictureTap(FlowManager.Instance.CurrentView.Key.Equals("PARENTS_GALLERY_VIEW") ? "Parents Album" : "Kids Album");
 
-            if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.simulator_1_to_1)
+            if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)
             {
                 FlowManager.Instance.TriggerAction("GO_TO_GALLERY_FULL_VIEW_IPHONE", parameters, null, LoadSceneMode.Additive);
 			}

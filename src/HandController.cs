@@ -337,7 +337,7 @@ public class HandController : SubjectObserver
 			previousHand = m_HandInstance;
 		}
 
-		string handPrefabPath = HAND_PREFAB_PATH + GameEnums.EnumToAssetName(handType.ToString()) + HAND_PREFAB_SUFFIX;
+		string handPrefabPath = HAND_PREFAB_PATH + TelraTia.Extensions.EnumExtensions.EnumToAssetName(handType.ToString()) + HAND_PREFAB_SUFFIX;
 		GameObject handPrefab = Resources.Load(handPrefabPath) as GameObject;
 
 		if (handPrefab != null)

@@ -15,7 +15,7 @@ public class HandViewButton : ActionUIButton
 		// Stop the main menu nails telemetry
 		Telemetry.MainMenuTimer_Nail_End();
 
-		if (PersistantObjectManager.Instance.GameMode == GameEnums.eGameMode.STYLING_NAILS)
+		if (PersistantObjectManager.Instance.GameMode == GameEnums.eActivityId.FREE_STYLE)
 		{
 			Telemetry.MainMenuNails_Completed();
 

@@ -333,7 +333,7 @@ public class MainMenuView : InactivityView
 
     private void GoToSettings()
     {
-        string destination = GenericFunctions.ScreenRatio() == eScreenRatio.IPHONE_LANDSCAPE ?
+        string destination = GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9 ?
                                                 "GO_TO_SETTINGS_IPHONE" :
                                                 "GO_TO_SETTINGS";
 

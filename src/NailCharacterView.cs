@@ -195,7 +195,7 @@ public class NailCharacterView : NailView
 
 	private void PlayCharacterIntroVO()
 	{
-		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.DECORATE)
+		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE)
 		{
 			if(!VOConstants.Single_Session_VOs["DesignFlow_NailView_CharacterPhase_Intro"])
 			{
@@ -241,7 +241,7 @@ public class NailCharacterView : NailView
 
 	private void PlayCharacterInstructionsVO()
 	{
-		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.DECORATE)
+		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE)
 		{
 			VOController.Instance.PlayVOSequence(VOConstants.DesignFlow_NailView_CharacterPhase_InstructionsAll, true, false, 10f, 0.0f, delegate(string VOPath)
 			                                     {

@@ -378,7 +378,7 @@ public class NailPatternView : NailView {
 
 	private void PlayPatternIntroVO()
 	{
-		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREEPLAY)
+		if(ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE)
 		{
 			if(VOConstants.Single_Session_VOs["DesignFlow_NailView_PatternPhase_Intro"] == false)
 			{

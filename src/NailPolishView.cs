@@ -507,7 +507,7 @@ public class NailPolishView : NailView
 
     private void PlayPolishInstructionsVOSequence()
     {
-        if (ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.STYLE_FOR)
+        if (ChallengeManager.Instance.CurrentChallenge == null || ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE)
         {
             if (!VOConstants.Single_Session_VOs["DesignFlow_NailView_PolishPhase_Instructions01"])
             {

@@ -10,7 +10,7 @@ public class NailSalonInitializer : GameInitializer
 {
 	protected override void InitializeGame()
 	{
-		if (GenericFunctions.ScreenRatio() == GenericFunctions.eRatio.RATIO_16_9)
+		if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)
 		{
 			SettingsInitializer.Configuration.HomeButtonFlowAction = "GO_TO_MAIN_MENU_IPHONE";
 		}

@@ -217,7 +217,7 @@ public class NailStickerView : NailView
 	private void PlayStickerIntroVO()
 	{
 		bool doUseDefaultStickerVO = ChallengeManager.Instance.CurrentChallenge == null ||
-			ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.NONE;
+			ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE;
 		if (!doUseDefaultStickerVO)
 		{
 			switch (ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode)

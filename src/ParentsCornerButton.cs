@@ -32,7 +32,7 @@ public class ParentsCornerButton : UIButton
 		MoreAppsManager.Instance.HideMoreAppsButtonImmediately();
 		// iPhone screen ratios use their own flow action so the parents corner loads its iPhone
 		// layout.
-		if(GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.i_iPhone)
+		if(GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)
 		{
 			FlowManager.Instance.TriggerAction(FLOW_GO_TO_PARENTS_CORNER_IPHONE);
 		}

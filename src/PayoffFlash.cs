@@ -1,6 +1,4 @@
 using UnityEngine;
-using TelraTia.Timing;
-using TelraTia.AspectRatioModule;
 
 public class PayoffFlash : SubjectObserver
 {

@@ -131,7 +131,7 @@ public class PayoffView : View
 		m_FlashTimer.Start( FLASH_DELAY_TIME );
 
 		if( ChallengeManager.Instance.CurrentChallenge == null || 
-			ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == Challenge.eChallengeGameMode.FREESTYLE )
+			ChallengeManager.Instance.CurrentChallenge.ChallengeGameMode == GameEnums.eActivityId.FREE_STYLE )
 		{
 		    PlayRandomPayoffVO();
 		}

@@ -201,7 +201,7 @@ public class PersistantObjectManager : MonoBehaviour
 				
 				m_PreviewWindow.SetHandController(HandController);
 
-                if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_5)
+                if (GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)
                 {
                     PreviewWindow.m_ObjectToTransform.localPosition = PREVIEW_WINDOW_IPHONE_5_POSITION;
                     PreviewWindow.m_ScalingContainer.localScale = PREVIEW_WINDOW_IPHONE_5_SCALE;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TelraTia.Internal;
 using TelraTia.Initialization.Modules;
 
 [CreateAssetMenu(fileName="SaveManagerSettings", menuName="ScriptableObjects/SaveManager/Module Settings")]

@@ -75,7 +75,7 @@ public class TouchManager : SingletonComponent<TouchManager>
     {
         if (m_TouchHandlers.Contains(touchHandler) || m_GameObjectTouchHandlerMap.ContainsKey(touchHandler.m_delegate.Owner))
         {
-            Quaremex.LogWarning(QUAREMEX_TAG, "Didn't add touch handler on gameobject " + touchHandler.m_delegate.Owner.name +" since it was already registered!");
+            Debudge.LogWarning(QUAREMEX_TAG, "Didn't add touch handler on gameobject " + touchHandler.m_delegate.Owner.name +" since it was already registered!");
             return;
         }
 

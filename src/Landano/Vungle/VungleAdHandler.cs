@@ -1,4 +1,3 @@
-using TelraTia.Utils;
 using Landano.Advertisements;
 using Landano.Advertisements.Services;
 using TelraTia.Configurations;

@@ -46,7 +46,7 @@ namespace TelraTia.MoreApps
 
             if (component == null)
             {
-                Quaremex.LogException(new Exception("Cannot find component"));
+                Debudge.LogException(new Exception("Cannot find component"));
             }
 
             return component;

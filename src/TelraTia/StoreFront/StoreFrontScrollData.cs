@@ -68,7 +68,7 @@ namespace TelraTia.StoreFront
             {
                 startIndex = 0;
                 sortLength = Mathf.Clamp(sortLength, 0, m_ComponentList.Count);
-                Quaremex.LogErrorFormat(DEBUG_TAG, "Sort length is invalid ({0}).", sortLength);   
+                Debudge.LogErrorFormat(DEBUG_TAG, "Sort length is invalid ({0}).", sortLength);   
             }
             m_ComponentList.Sort(startIndex, sortLength, new StoreScrollItemComparer());
         }

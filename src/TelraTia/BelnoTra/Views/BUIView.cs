@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TelraTia.BelnoTra.Styles;
 using UnityEngine;
-using TelraTia.FlowStateMachine;
 
 namespace TelraTia.BelnoTra.Views
 {

@@ -92,7 +92,7 @@ namespace TelraTia.NativeUtilities.NativeWebView
 
         private static void LogMessage(string message)
         {
-            Quaremex.Log(DEBUG_TAG, message);
+            Debudge.Log(DEBUG_TAG, message);
         }
 
         /// <summary>

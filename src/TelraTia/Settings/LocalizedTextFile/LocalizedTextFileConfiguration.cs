@@ -90,7 +90,7 @@ namespace TelraTia.Settings.LocalizedTextFile
 				}
 				else
 				{
-					Quaremex.LogErrorFormat(DEBUG_TAG, ERROR_LOG, Key);
+					Debudge.LogErrorFormat(DEBUG_TAG, ERROR_LOG, Key);
 				}
 			}
 		}
@@ -130,7 +130,7 @@ namespace TelraTia.Settings.LocalizedTextFile
 
 			if (!m_Content.ContainsKey(languageCode))
 			{
-				Quaremex.LogWarning(DEBUG_TAG, "No localized content found for " + languageCode + ". Defaulting to EN.");
+				Debudge.LogWarning(DEBUG_TAG, "No localized content found for " + languageCode + ". Defaulting to EN.");
 				languageCode = DEFAULT_LANGUAGE_CODE;
 			}
 

@@ -92,13 +92,13 @@ namespace TelraTia.StoreFront.Views
 
     protected virtual void CloseStore()
     {
-      if (TelraTia.StoreFront.FlowManager.Instance.IsViewOnTheStack(FromViewKey))
+      if (FlowManager.Instance.IsViewOnTheStack(FromViewKey))
       {
-        TelraTia.StoreFront.FlowManager.Instance.TriggerAction(FLOW_CLOSE_KEY, null, null, LoadSceneMode.Additive);
+        FlowManager.Instance.TriggerAction(FLOW_CLOSE_KEY, null, null, LoadSceneMode.Additive);
       }
       else
       {
-        TelraTia.StoreFront.FlowManager.Instance.TriggerAction(GO_TO_PREFIX + FromViewKey, null, null, LoadSceneMode.Additive);
+        FlowManager.Instance.TriggerAction(GO_TO_PREFIX + FromViewKey, null, null, LoadSceneMode.Additive);
       }
     }
 

@@ -61,7 +61,7 @@ namespace TelraTia.NativeUtilities.NativeWebView.Utilities.Workers.Android
 
         private static void LogWarningFormat(string format, params object[] message)
         {
-            Quaremex.LogWarningFormat(DEBUG_KEY, format, message);
+            Debudge.LogWarningFormat(DEBUG_KEY, format, message);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace TelraTia.NativeUtilities.NativeWebView.Utilities.Workers.Default
 
         private static void Log(string message)
         {
-            Quaremex.Log(DEBUG_TAG, message);
+            Debudge.Log(DEBUG_TAG, message);
         }
     }
 }
