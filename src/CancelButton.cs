@@ -1,5 +1,4 @@
 using UnityEngine;
-using Landano.Analytics;
 
 public class CancelButton : HomeButton
 {

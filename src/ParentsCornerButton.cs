@@ -29,7 +29,7 @@ public class ParentsCornerButton : UIButton
 		AudioManager.Instance.StopCustomMusic();
 
 		Telemetry.MainMenuParentsCornerButton_Tapped(GetTelemetryLocation());
-		MoreAppsManager.Instance.HideMoreAppsButtonImmediately();
+		TelraTia.MoreApps.MoreAppsManager.Instance.HideMoreAppsButtonImmediately();
 		// iPhone screen ratios use their own flow action so the parents corner loads its iPhone
 		// layout.
 		if(GenericFunctions.ScreenRatio() == GameEnums.eScreenRatio.iPhone_16_9)

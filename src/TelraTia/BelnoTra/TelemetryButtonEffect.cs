@@ -148,7 +148,7 @@ namespace TelraTia.BelnoTra {
 
         private static void LogEvent(string eventName, Dictionary<string, string> eventParameters, bool ignoreWhitelist) {
             if (!string.IsNullOrEmpty(eventName)) {
-                EllaRix.LogEvent(eventName, eventParameters: eventParameters, ignoreWhitelist: ignoreWhitelist);
+                EllaRix.LogEvent(eventName, parameters: eventParameters, ignoreWhitelist: ignoreWhitelist);
             }
         }
 		

@@ -492,7 +492,7 @@ namespace TelraTia.MoreApps
             }
             if (FlowManager.Instance.LastActiveViewKey == VIEW_MORE_APPS_CONTENT_VERIFICATION)
             {
-                if (result == AgeGate.eResult.SUCCEED)
+                if (result == AgeGate.eResult.SUCCESS)
                 {
                     switch (m_PostContentAgeGateAction)
                     {

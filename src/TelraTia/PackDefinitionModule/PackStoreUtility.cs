@@ -3,9 +3,7 @@ using System;
 using TelraTia.UnityIAP;
 using TelraTia.UnityIAP.Products;
 
-using DataFabInterface;
 
-using TTB.ClientData;
 
 namespace TelraTia.PackDefinitionModule
 {
@@ -98,7 +96,7 @@ namespace TelraTia.PackDefinitionModule
             var product = SingletonComponent<Store>.Instance.GetProduct(packName);
             if (null != product)
             {
-                if (product.Type == ProductType.Subscription)
+                if (product.Type == StoreProduct.eType.Subscription)
                 {
                     isPurchasable = true;
                 }

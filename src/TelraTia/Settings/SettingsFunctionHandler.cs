@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using TelraTia.Purchases;
-using TelraTia.Advertisements;
 using System.Collections.Generic;
 
 namespace TelraTia.Settings {

@@ -131,7 +131,7 @@ namespace TelraTia.StoreFront
         {
             switch (result)
             {
-                case AgeGate.eResult.PASS:
+                case AgeGate.eResult.SUCCESS:
                     TriggerAction();
                     break;
             }

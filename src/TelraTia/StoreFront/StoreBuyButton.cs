@@ -1,6 +1,5 @@
 using System;
 using Landano;
-using TelraTia.Models;
 using TelraTia.StoreFront.Configurations;
 using TelraTia.UnityIAP.UI;
 using TelraTia.UnityIAP;
@@ -28,7 +27,7 @@ public static class StoreCallbacks
 		AgeGateBuilder ageGateBuilder = new AgeGateBuilder();
 		ageGateBuilder.Closed += ( AgeGate.eResult result ) => {
 			switch( result ) {
-				case AgeGate.eResult.PASS:
+				case AgeGate.eResult.SUCCESS:
 					ageGateBuyCallback();
 					break;
 			}

@@ -137,7 +137,7 @@ namespace TelraTia.BelnoTra.Views
                         resource = Resources.Load<BUIStyleResource>(resourcePath);
                         if (resource == null)
                         {
-                            Debudge.LogWarningFormat("Failed to load BUIResource: \"{0}\".", resourcePath);
+                            Debudge.LogWarningFormat(DEBUG_TAG, "Failed to load BUIResource: \"{0}\".", resourcePath);
                         }
                     }
                 }

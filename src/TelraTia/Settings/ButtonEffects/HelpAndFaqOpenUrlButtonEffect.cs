@@ -1,5 +1,4 @@
 using TelraTia.Settings.Configurations;
-using TelraTia.BelnoTra.Localization;
 
 namespace TelraTia.Settings.ButtonEffects
 {

@@ -1,7 +1,5 @@
 using TelraTia.BelnoTra;
 using TelraTia.BelnoTra.Configurations;
-using TelraTia.BelnoTra.Localization;
-using TelraTia.BelnoTra.Localization.Terms;
 using TelraTia.Settings.Configurations;
 using UnityEngine;
 

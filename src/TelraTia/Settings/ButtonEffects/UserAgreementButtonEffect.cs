@@ -1,6 +1,4 @@
 using TelraTia.BelnoTra.Configurations;
-using TelraTia.BelnoTra.Localization;
-using TelraTia.BelnoTra.Localization.Terms;
 using TelraTia.Settings.Configurations;
 using UnityEngine;
 

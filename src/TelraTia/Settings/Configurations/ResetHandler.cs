@@ -1,6 +1,5 @@
 using System;
 using TelraTia.BelnoTra.Views.Dialogs;
-using TelraTia.SocialScene;
 
 namespace TelraTia.Settings.Configurations
 {

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 
 using TelraTia.JsonUtilities;
 using TelraTia.Configurations;
-using TelraTia.Purchases;
 using TelraTia.Configurations.JSON;
 using TelraTia.Settings.Credits;
 using TelraTia.Settings.Help;
-using TelraTia.Settings.Legal;
 using TelraTia.Settings.LocalizedTextFile;
 
 namespace TelraTia.Settings.Configurations {
@@ -419,6 +417,9 @@ namespace TelraTia.Settings.Configurations {
             base.Load();
             LoadCreditsConfiguration();
             LoadHelpConfiguration();
+            LoadPrivacyPolicyConfiguration();
+            LoadUserAgreementConfiguration();
+            LoadHelpAndFaqConfiguration();
             SetUserPreferenceKeys();
         }
 

@@ -1,5 +1,4 @@
 using TelraTia.Configurations;
-using TelraTia.Logging;
 using TelraTia.Settings.Configurations;
 using System;
 using System.IO;

@@ -1,5 +1,4 @@
 using TelraTia.BelnoTra;
-using TelraTia.Persistence;
 using TelraTia.Settings.Configurations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,7 +40,7 @@ namespace TelraTia.Settings.Languages
 
                 // HEY, THIS IS A GIANT HACK TO FIX THE LONG DISPLAY NAMES FOR PORTUGUESE AND 1/2 WIDTH JAPANESE.
                 // IN THE FULL-WIDTH JAPANESE LOCALIZATION, THIS WOULD NEED TO BE UPDATED TO CHECK FOR 'Regular' STYLES.
-                if ( data.SpecialLanguageCode != LocalizationManager.eSpecialLanguageCode.None ) // if PTBR || FALTJA
+                if ( data.SpecialLanguageCode != LocalizationManager.eSpecialLanguageCode.NONE ) // if PTBR || FALTJA
                 {
                     FontStyle = FontStyle.Normal;
                 }

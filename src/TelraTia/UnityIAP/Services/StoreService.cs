@@ -353,7 +353,7 @@ namespace TelraTia.UnityIAP.Services
 		/// <inheritdoc />
 		public void OnInitializeFailed(InitializationFailureReason reason)
 		{
-			eInitializationFailureReason failureReason = reason;
+			eInitializationFailureReason failureReason = (eInitializationFailureReason)reason;
 			OnServiceInitializationFailed(failureReason);
 		}
 
@@ -361,7 +361,7 @@ namespace TelraTia.UnityIAP.Services
 		public virtual void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 		{
 			var storeProduct = GetStoreProduct(product);
-			ePurchaseFailureReason failureReason = reason;
+			ePurchaseFailureReason failureReason = (ePurchaseFailureReason)reason;
 
 			OnPurchaseFailed(storeProduct, failureReason);
 		}
@@ -736,7 +736,7 @@ namespace TelraTia.UnityIAP.Services
 		/// <summary>Called when the receive additional products step failed.</summary>
 		private void OnFetchAdditionalProductsFailed(InitializationFailureReason reason)
 		{
-			eInitializationFailureReason failureReason = reason;
+			eInitializationFailureReason failureReason = (eInitializationFailureReason)reason;
 			m_ProductRetrievalFailed?.Invoke(failureReason);
 		}
 

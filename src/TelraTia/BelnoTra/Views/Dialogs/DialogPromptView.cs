@@ -1,9 +1,9 @@
  using System;
  using System.Collections.Generic;
- using TelraTia.BelnoTra.IO;
  using TelraTia.BelnoTra.Styles;
  using UnityEngine;
  using UnityEngine.SceneManagement;
+ using Object = System.Object;
  
  namespace TelraTia.BelnoTra.Views.Dialogs
  {

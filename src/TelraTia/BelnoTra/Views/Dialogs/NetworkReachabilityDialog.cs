@@ -1,6 +1,5 @@
  using System;
  using System.Collections.Generic;
- using TelraTia.BelnoTra.IO;
  using UnityEngine.SceneManagement;
  
  namespace TelraTia.BelnoTra.Views.Dialogs

@@ -1,5 +1,4 @@
 using TelraTia.JsonUtilities;
-using TelraTia.Serialization;
 using TelraTia.UnityIAP.Security;
 
 

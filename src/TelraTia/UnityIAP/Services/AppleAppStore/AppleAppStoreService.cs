@@ -44,7 +44,7 @@ namespace TelraTia.UnityIAP.Services.AppleAppStore
 
         protected override string StoreID
         {
-            get { return AppleAppStore.Name; }
+            get { return UnityEngine.Purchasing.AppleAppStore.Name; }
         }
 
         public override void OnInitialized(IStoreController controller, IExtensionProvider extensionProvider)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-using TelraTia.ResourceUtilities;
 using TelraTia.UnityIAP.Configurations;
 using TelraTia.UnityIAP.Security;
 

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 
-using TelraTia.Exceptions;
-using TelraTia.Types;
 using TelraTia.UnityIAP.Security;
 
 using JUObject = TelraTia.JsonUtilities.JSONObject;

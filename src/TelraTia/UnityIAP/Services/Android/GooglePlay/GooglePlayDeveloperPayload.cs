@@ -7,9 +7,7 @@ using JUObject = TelraTia.JsonUtilities.LandanoJsonExtensions;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-using TelraTia.Exceptions;
 using TelraTia.Extensions;
-using TelraTia.IO;
 using TelraTia.UnityIAP.Types;
 using TelraTia.UnityIAP.Extensions;
 using TelraTia.UnityIAP.Security;

@@ -1,0 +1,10 @@
+#region Using Statements
+using UnityEngine.UI;
+#endregion
+
+namespace TelraTia.BelnoTra
+{
+    public class BUIImage : Image, IBUIElement
+    {
+    }
+}

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TelraTia.PackDefinitionModule;
+using TelraTia.StoreFront;
+using TelraTia.UnityIAP;
+using TelraTia.UnityIAP.Products;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace NailSalon.Tests
+{
+    // Jobs 18 and 19: the store on the billing stand-in (unpaid unless a test accepts payments) and pack locking.
+    public class StoreTests : EngineTest
+    {
+        private readonly List<KeyValuePair<StoreProduct, ePurchaseFailureReason>> m_Failures = new List<KeyValuePair<StoreProduct, ePurchaseFailureReason>>();
+        private readonly List<StoreProduct> m_Successes = new List<StoreProduct>();
+
+        private Store StartStore()
+        {
+            StandInBilling.Reset();
+            if (!SingletonComponent<Store>.IsInstanceNull)
+            {
+                UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
+            }
+            RenmeRio.Instance.InternetIsReachableCallback("true");
+            Store store = Store.Instance;
+            Assert.True(StandInEngine.RunUntil(() => store.IsInitialized, 10));
+            // Purchase counts are saved state: clear what another test of this process bought.
+            foreach (StoreProduct product in store.Products)
+            {
+                product.PurchaseCount = 0;
+            }
+            return store;
+        }
+
+        private void Watch(Action test)
+        {
+            Action<StoreProduct, ePurchaseFailureReason> onFailed = (p, r) => m_Failures.Add(new KeyValuePair<StoreProduct, ePurchaseFailureReason>(p, r));
+            Action<StoreProduct> onSucceeded = p => m_Successes.Add(p);
+            Store.PurchaseFailed += onFailed;
+            Store.PurchaseSucceeded += onSucceeded;
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Store.PurchaseFailed -= onFailed;
+                Store.PurchaseSucceeded -= onSucceeded;
+                StandInBilling.Reset();
+            }
+        }
+
+        [Fact]
+        public void StoreInitializesWithTheConfiguredCatalogAndPrices()
+        {
+            Store store = StartStore();
+
+            Assert.Equal(new[] { "CutiePack", "SparklePack", "UnlockAll" }, store.Products.Select(p => p.ID).OrderBy(id => id));
+            StoreProduct sparkle = store.GetProduct("SparklePack");
+            Assert.Equal("com.landano.nailsalon.sparklepack", sparkle.StoreSpecificID);
+            Assert.True(sparkle.IsPurchasable);
+            Assert.Equal(1.99m, sparkle.Price);
+            Assert.Equal("$1.99", sparkle.PriceString);
+            Assert.Equal("USD", sparkle.CurrencyCode);
+            Assert.Equal(2.99m, sparkle.OriginalPrice);
+            Assert.True(sparkle.IsOnSale);
+            Assert.Equal(33f, sparkle.DiscountPercentage);
+            StoreProduct bundle = store.GetProduct("UnlockAll");
+            Assert.Equal(new[] { "CutiePack", "SparklePack" }, bundle.ChildProducts.Select(p => p.ID).OrderBy(id => id));
+            Assert.Contains(bundle, sparkle.ParentProducts);
+            Assert.Equal(0, StoreUtility.ProductsPurchased());
+        }
+
+        [Fact]
+        public void FreeAndDefaultPacksAreOpenAndPaidPacksLocked()
+        {
+            StartStore();
+
+            Assert.True(LockableItem.IsPackUnlocked("DEFAULT_PACK"));
+            Assert.True(LockableItem.IsItemUnlocked("polish_red"));
+            Assert.True(LockableItem.IsItemUnlocked("sticker_star"));
+            Assert.False(LockableItem.IsPackUnlocked("SparklePack"));
+            Assert.False(LockableItem.IsItemUnlocked("sticker_kitten"));
+            Assert.False(LockableItem.IsItemUnlocked("not_in_any_pack"));
+            Assert.True(LockableItem.IsItemUnlocked(null));
+        }
+
+        [Fact]
+        public void BuyIsDeclinedByTheStandInAndThePackStaysLocked()
+        {
+            Watch(() =>
+            {
+                StartStore();
+                StoreFrontUnityIAPUtility.Instance.Purchase("SparklePack");
+
+                Assert.True(StandInEngine.RunUntil(() => m_Failures.Count > 0, 10));
+                Assert.Equal("SparklePack", m_Failures[0].Key.ID);
+                Assert.Equal(ePurchaseFailureReason.PaymentDeclined, m_Failures[0].Value);
+                Assert.Empty(m_Successes);
+                Assert.Equal(0, m_Failures[0].Key.PurchaseCount);
+                Assert.False(LockableItem.IsPackUnlocked("SparklePack"));
+                Assert.False(LockableItem.IsItemUnlocked("sticker_diamond"));
+            });
+        }
+
+        [Fact]
+        public void PaidPurchaseIsValidatedCountedAndUnlocksThePackAndThePacksItBundles()
+        {
+            Watch(() =>
+            {
+                Store store = StartStore();
+                StandInBilling.PaymentsAccepted = true;
+                StoreFrontUnityIAPUtility.Instance.Purchase("UnlockAll");
+
+                Assert.True(StandInEngine.RunUntil(() => m_Successes.Count > 0, 10));
+                StoreProduct bundle = store.GetProduct("UnlockAll");
+                Assert.Same(bundle, m_Successes[0]);
+                Assert.Empty(m_Failures);
+                Assert.Equal(1, bundle.PurchaseCount);
+                Assert.True(bundle.ActiveReceipt.IsValid);
+                Assert.True(LockableItem.IsPackUnlocked("UnlockAll"));
+                Assert.True(LockableItem.IsPackUnlocked("SparklePack"));
+                Assert.True(LockableItem.IsItemUnlocked("sticker_kitten"));
+                Assert.False(store.HasPendingPurchases);
+
+            });
+        }
+
+        [Fact]
+        public void SecondBuyWhileOneIsPendingIsRefused()
+        {
+            Watch(() =>
+            {
+                Store store = StartStore();
+                StandInBilling.PaymentsAccepted = true;
+                store.Purchase(store.GetProduct("SparklePack"));
+                store.Purchase(store.GetProduct("CutiePack"));
+
+                Assert.Single(m_Failures);
+                Assert.Equal("CutiePack", m_Failures[0].Key.ID);
+                Assert.Equal(ePurchaseFailureReason.ExistingPurchasePending, m_Failures[0].Value);
+                Assert.True(StandInEngine.RunUntil(() => m_Successes.Count > 0, 10));
+                Assert.Equal("SparklePack", m_Successes[0].ID);
+                Assert.False(LockableItem.IsPackUnlocked("CutiePack"));
+            });
+        }
+
+        [Fact]
+        public void RestoreWithNothingBoughtChangesNothing()
+        {
+            Store store = StartStore();
+            bool restored = false;
+            Action onRestored = () => restored = true;
+            Store.PurchaseRestoreSucceeded += onRestored;
+            try
+            {
+                store.RestorePurchases();
+                StandInEngine.RunFrames(2);
+            }
+            finally
+            {
+                Store.PurchaseRestoreSucceeded -= onRestored;
+            }
+
+            Assert.True(restored);
+            Assert.Equal(0, StoreUtility.ProductsPurchased());
+            Assert.All(store.Products, p => Assert.False(p.IsPurchased));
+            Assert.False(LockableItem.IsPackUnlocked("UnlockAll"));
+        }
+    }
+}
