@@ -31,7 +31,7 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static string identifier { get; internal set; } = "com.landano.nailsalon";
+        public static string identifier { get; internal set; } = "com.example.nailsalon";
 
         public static string version { get; internal set; } = "1.0.0";
 
