@@ -60,7 +60,7 @@ namespace NailSalon.Tests
 
             Assert.Equal(new[] { "CutiePack", "SparklePack", "UnlockAll" }, store.Products.Select(p => p.ID).OrderBy(id => id));
             StoreProduct sparkle = store.GetProduct("SparklePack");
-            Assert.Equal("com.landano.nailsalon.sparklepack", sparkle.StoreSpecificID);
+            Assert.Equal("com.example.nailsalon.sparklepack", sparkle.StoreSpecificID);
             Assert.True(sparkle.IsPurchasable);
             Assert.Equal(1.99m, sparkle.Price);
             Assert.Equal("$1.99", sparkle.PriceString);
