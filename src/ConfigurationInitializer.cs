@@ -1,4 +1,5 @@
 using TelraTia.Initialization.Modules;
+using TelraTia.JsonUtilities;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "ScriptableObjects/Configuration/Module Initializer", fileName = "ConfigurationInitializer")]
@@ -7,6 +8,8 @@ public class ConfigurationInitializer : ModuleInitializer<ConfigurationSettings>
 	protected override void InitializeModule()
 	{
 		ConfigurationManager.Instance.Initialize();
+		JSONFile dataServerSettings = DataServerClient.Instance.CachedJSONFileForKey("DataServerClient");
+		DataServerClient.Instance.Initialize(Application.identifier, Application.systemLanguage.ToString(), (dataServerSettings != null) ? dataServerSettings.GetStringValue("ProductionURL", null) : null);
 		OnSuccess();
 	}
 

@@ -163,7 +163,7 @@ public class HandData
 		saveData.Add(SERIALIZE_SHAPE_ID, m_ShapeId);
 
 		// Encode data as JSON output
-		dataString = SolnoLin.jsonEncode(saveData, false, false);
+		dataString = LandanoJson.jsonEncode(saveData, false, false);
 
 		// Save the shape id json string
 		SaveManager.Instance.Save(SAVE_NAME, dataString);

@@ -38,7 +38,7 @@ namespace TelraTia.ConfigurationManagerModule
 			string result = null;
 			if (m_Configuration != null)
 			{
-				result = m_Configuration.ToJson(pretty: false);
+				result = m_Configuration.ToJson(false);
 			}
 			return result;
 		}

@@ -43,7 +43,7 @@ namespace TelraTia.MoreApps
                 else
                 {
                     m_ManifestJson.Initialize(m_MoreAppsImageManifestPath);
-                    m_ImageManifestTable = SolnoLin.jsonDecode(m_ManifestJson.ToJson()) as Hashtable;
+                    m_ImageManifestTable = LandanoJson.jsonDecode(m_ManifestJson.ToJson()) as Hashtable;
                     if (!m_ManifestJson.ToJson().isValidJson())
                     {
                         File.Delete(m_MoreAppsImageManifestPath);

@@ -399,14 +399,14 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		}
 
 		private string EncodeAsJSONString( Hashtable values ) {
-			var json = SolnoLin.jsonEncode( values, false, false );
+			var json = LandanoJson.jsonEncode( values, false, false );
 			return json == null
 				? string.Empty
 				: json;
 		}
 
 		private Hashtable JSONToHashtable( string data ) {
-			var hashtable = (Hashtable)SolnoLin.jsonDecode( data );
+			var hashtable = (Hashtable)LandanoJson.jsonDecode( data );
 			return hashtable == null
 				? new Hashtable()
 				: hashtable;

@@ -351,12 +351,12 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		
 		private static Hashtable ToHashtable( string json )
 		{
-			return SolnoLin.jsonDecode( json ) as Hashtable;
+			return LandanoJson.jsonDecode( json ) as Hashtable;
 		}
 		
 		private static string ToJsonString( Hashtable hashtable, bool sortKeys = false )
 		{
-			return SolnoLin.jsonEncode( hashtable, false, sortKeys );
+			return LandanoJson.jsonEncode( hashtable, false, sortKeys );
 		}
 		
 		private static void WriteContentToFile( string filePath, Hashtable content )

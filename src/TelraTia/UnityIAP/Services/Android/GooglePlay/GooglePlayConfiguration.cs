@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using TelraTia.UnityIAP.Configurations;
 using TelraTia.UnityIAP.Security;
 
-using JUObject = TelraTia.JsonUtilities.JSONObject;
+using JUObject = TelraTia.JsonUtilities.LandanoJsonExtensions;
 
 namespace TelraTia.UnityIAP.Services.Android.GooglePlay
 {

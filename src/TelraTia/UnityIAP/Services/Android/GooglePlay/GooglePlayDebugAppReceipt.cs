@@ -6,8 +6,7 @@ using UnityEngine.Purchasing.Security;
 
 using TelraTia.UnityIAP.Security;
 
-using JUObject = TelraTia.JsonUtilities.JSONObject;
-using JUException = TelraTia.JsonUtilities.JSONParseException;
+using JUObject = TelraTia.JsonUtilities.LandanoJsonExtensions;
 
 namespace TelraTia.UnityIAP.Services.Android.GooglePlay
 {

@@ -12,7 +12,6 @@ using TelraTia.UnityIAP.Types;
 using TelraTia.UnityIAP.Extensions;
 using TelraTia.UnityIAP.Security;
 
-using JUException = TelraTia.JsonUtilities.JSONParseException;
 
 namespace TelraTia.UnityIAP.Services.Android.GooglePlay
 {
