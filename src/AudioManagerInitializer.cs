@@ -19,6 +19,7 @@ public class AudioManagerInitializer : ModuleInitializer<AudioManagerSettings>
     /// </summary>
     protected override void InitializeModule()
     {
+	    AudioManager.Instance.Initialize();
 	    AudioManager.Instance.UseLocalizedVO = m_Settings.IsVoiceoverLocalized;
 	    OnSuccess();
     }

@@ -5,8 +5,10 @@ using UnityEngine;
 
 public static class NTPTime
 {    
-    #region Private Const
-    private const string NTP_SERVER = "2.pool.ntp.org";
+    #region Public Settings
+    // The NTP server asked: a setting, the pool's host by default.
+    public static string Server = "2.pool.ntp.org";
+    public static int Port = 123;
     #endregion
 
     #region Private
@@ -50,7 +52,7 @@ public static class NTPTime
                 m_NtpData = new byte[48]; // RFC 2030
                 m_NtpData[0] = 0x1B;
 
-                GetHostEntryAsync(NTP_SERVER);
+                GetHostEntryAsync(Server);
             }
         }
         catch (SocketException)
@@ -105,7 +107,7 @@ public static class NTPTime
 
     private static void StartSocket(IPAddress[] addresses)
     {
-        IPEndPoint ipEndPoint = new IPEndPoint(addresses[0], 123);
+        IPEndPoint ipEndPoint = new IPEndPoint(addresses[0], Port);
 
         m_Socket = new Socket(ipEndPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
 
@@ -113,7 +115,7 @@ public static class NTPTime
         socketArgs.Completed += OnSocketConnected;
         socketArgs.RemoteEndPoint = ipEndPoint;
         
-        m_Socket.ConnectAsync(socketArgs);
+        if (!m_Socket.ConnectAsync(socketArgs)) OnSocketConnected(m_Socket, socketArgs);
     }
     
     /********* START CALLBACKS *********/
@@ -123,7 +125,7 @@ public static class NTPTime
         socketArgs.Completed += OnSocketSend;
         socketArgs.SetBuffer(m_NtpData, 0, 48);
 
-        m_Socket.SendAsync(socketArgs);
+        if (!m_Socket.SendAsync(socketArgs)) OnSocketSend(m_Socket, socketArgs);
     }
 
     private static void OnSocketSend(object sender, SocketAsyncEventArgs saeaArgs)
@@ -132,12 +134,13 @@ public static class NTPTime
         socketArgs.Completed += OnSocketReceive;
         socketArgs.SetBuffer(m_NtpData, 0, 48);
 
-        m_Socket.ReceiveAsync(socketArgs);
+        if (!m_Socket.ReceiveAsync(socketArgs)) OnSocketReceive(m_Socket, socketArgs);
     }
 
     private static void OnSocketReceive(object sender, SocketAsyncEventArgs saeaArgs)
     {
         m_Socket.Close();
+        if (saeaArgs.SocketError != SocketError.Success) return;
 
         ulong intPart = (ulong)m_NtpData[40] << 24 | (ulong)m_NtpData[41] << 16 | (ulong)m_NtpData[42] << 8 | (ulong)m_NtpData[43];
         ulong fractPart = (ulong)m_NtpData[44] << 24 | (ulong)m_NtpData[45] << 16 | (ulong)m_NtpData[46] << 8 | (ulong)m_NtpData[47];

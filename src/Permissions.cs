@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions.IO;
 using System.Runtime.InteropServices;
 
 public class Permissions : MonoBehaviour

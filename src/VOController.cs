@@ -99,7 +99,7 @@ public class VOController : MonoBehaviour
         {
             if ((m_IsVOPlaying == true || m_QueuedVOs.Count > 0) && 
                 AudioManager.Instance.IsVOSFXPlaying() == false && 
-                AudioManager.Instance.IsPausedVOSFX == false)
+                AudioManager.Instance.IsVOSFXPaused == false)
             {
                 m_IsVOPlaying = false;
                 // check if there's a queued vo

@@ -9,7 +9,7 @@ using TelraTia.Telemetry;
 
 namespace TelraTia.MoreApps {
     public static class MoreAppsImageDownloader{
-        private const string SERVER_BASE_URL = "https://static.example/MoreApps/";
+        public static string SERVER_BASE_URL = "https://static.example/MoreApps/"; // a setting: where the images are served
         private const string IMAGE_EXTENSION = ".png";
         private const string ROOT_DIRECTORY = "StudioMoreApps";
         private const string FILE_CREATION_TIMESTAMP_KEY = "FileCreationTimeStamp";

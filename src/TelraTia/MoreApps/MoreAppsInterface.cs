@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TelraTia.AgeGates;
-using TelraTia.BelnoTra.Managers;
 using TelraTia.BelnoTra.Views.Dialogs;
 using TelraTia.Telemetry;
-using DIBidder;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

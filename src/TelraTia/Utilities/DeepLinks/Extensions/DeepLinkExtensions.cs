@@ -19,7 +19,7 @@ namespace TelraTia.Utilities.DeepLinks.Extensions
         /// <returns>Type[] all the derived types from the base type t</returns>
         public static Type[] GetDerivedTypes(this Type t)
         {
-            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetLoadableTypes().Where(n => n.IsSubclassOf(t))).ToArray();
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetLoadableTypes().Where(n => n != t && t.IsAssignableFrom(n))).ToArray();
         }
     }
 }

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace NailSalon.Tests
+{
+    public class AudioTests : EngineTest
+    {
+        public AudioTests()
+        {
+            StandInEngine.Boot();
+        }
+
+        // ---------------------------------------------------------------- voice-over (job 5)
+
+        [Fact]
+        public void AVoiceOverSequencePlaysInOrderAndCallsBackAtItsEnd()
+        {
+            List<string> played = new List<string>();
+            int playedAtEnd = -1;
+            string[] sequence = { "Audio/VO/First", "Audio/VO/Second", "Audio/VO/Third" };
+
+            VOController.Instance.PlayVOSequence(sequence, false, true, 0.2f, 0f, played.Add, () => playedAtEnd = played.Count);
+
+            Assert.True(StandInEngine.RunUntil(() => playedAtEnd >= 0, 600));
+            Assert.Equal(sequence, played);
+            Assert.Equal(3, playedAtEnd);
+            Assert.True(VOController.Instance.CanPlayVO);
+        }
+
+        // ---------------------------------------------------------------- music (job 5)
+
+        [Fact]
+        public void MusicCrossFadesToTheNewClipAndMutingSilencesIt()
+        {
+            AudioClip first = StandInEngine.CreateAudioClip("First", 30f);
+            AudioClip second = StandInEngine.CreateAudioClip("Second", 30f);
+            AudioManager audio = AudioManager.Instance;
+
+            audio.PlayMusic(first);
+            audio.PlayMusic(second, true);
+            StandInEngine.RunFrames(300);
+
+            AudioSource[] sources = audio.GetComponentsInChildren<AudioSource>(true);
+            Assert.Contains(sources, s => s.clip == second && s.isPlaying && s.volume > 0f);
+            Assert.DoesNotContain(sources, s => s.clip == first && s.isPlaying && s.volume > 0f);
+
+            audio.MuteMusic(true);
+            Assert.True(audio.IsMusicMuted);
+            Assert.DoesNotContain(sources, s => s.clip == second && s.isPlaying && s.volume > 0f);
+        }
+    }
+}
