@@ -1,5 +1,4 @@
 using TelraTia.Math;
-using TelraTia.CustomEditor;
 
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using TelraTia.UI;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using TelraTia.Extensions;
 using TelraTia.PackDefinitionModule;
-using TelraTia.VoiceOverControllerModule;
 using UnityEngine;
 
 /// <summary>

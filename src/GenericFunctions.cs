@@ -9,7 +9,6 @@ using UnityEngine;
 
 using TelraTia.PackDefinitionModule;
 
-using TelraTia.BelnoTra.Controllers;
 using TelraTia.BelnoTra.Views.Dialogs;
 
 using TelraTia.VideoResources;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TelraTia.PackDefinitionModule;
-using TelraTia.LocalizationTools;
 using TelraTia.DataIntegration;
 
 public class NailPatternView : NailView {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 
-using TelraTia.UI;
 
 public class NextModeButton : UIButton
 {

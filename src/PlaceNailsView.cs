@@ -1,4 +1,3 @@
-using TelraTia.VoiceOverControllerModule;
 using UnityEngine;
 
 /// <summary>
