@@ -32,7 +32,7 @@ public class DroppedItem : MonoBehaviour
 
     }
 
-    private bool LoadDropItem(string itemId)
+    public bool LoadDropItem(string itemId)
     {
         m_ItemId = itemId;
         GameObject dropItem = null;

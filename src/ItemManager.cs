@@ -43,7 +43,7 @@ public class ItemManager : SubjectObserver
 			{
 				ScrollTouchController scrollTouchController = aArgs as ScrollTouchController;
 
-				if (scrollTouchController.TouchState == ScrollTouchController.TouchStates.TouchBegin)
+				if (scrollTouchController.TouchState == ScrollTouchController.TouchStates.TouchStart)
 				{
 					m_LastItemContainerSubState = ItemContainer.TouchSubStates.TouchFail;
 					OnScrollTouchBegin(scrollTouchController);

@@ -246,7 +246,7 @@ public class ScrollBehaviour
         m_IsWithinDragAngle = false;
         if (IsScrollable)
         {
-            if (scrollTouchCtrl.TouchSubState != ScrollTouchController.TouchSubStates.NONE)
+            if (scrollTouchCtrl.TouchSubState != ScrollTouchController.TouchSubStates.TouchFail)
             {
                 float deltaX = currentPosition.x - m_PreviousPosition.x;
                 float deltaY = currentPosition.y - m_PreviousPosition.y;

@@ -69,6 +69,15 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Abs(target - current) <= maxDelta)
+            {
+                return target;
+            }
+            return current + Sign(target - current) * maxDelta;
+        }
+
         public static float LerpAngle(float a, float b, float t)
         {
             float delta = Repeat(b - a, 360f);
