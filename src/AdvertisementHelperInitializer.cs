@@ -9,6 +9,8 @@ using UnityEngine;
         protected override void InitializeModule()
         {
             AdvertisementHelper.Initialize();
+            Landano.Chartboost.CBWrapper.Load();
+            Landano.Advertisements.Swrve.SwrveWrapper.Load();
 
             OnSuccess(); // !IMPORTANT! we have to call when we are done initializing
         }

@@ -49,7 +49,7 @@ public class ChartboostVideoView : View {
 		m_TimeoutTimer.Start(TIMEOUT_TIME);
 
 		// Show the interstitial.
-		CBWrapper.ShowInterstitial("IntroVideo");
+		Landano.Advertisements.AdvertisementHelper.ShowInterstitial("IntroVideo");
     }
 
     //=====================================================================================

@@ -7,7 +7,7 @@ using UnityEngine;
 using ChartboostSDK;
 
 using Landano.Advertisements;
-using Landano.Advertisements.AdConfig;
+using static Landano.Advertisements.AdConfig;
 using Landano.Chartboost.Configurations;
 
 

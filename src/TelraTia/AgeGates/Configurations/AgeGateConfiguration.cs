@@ -21,6 +21,7 @@ namespace TelraTia.AgeGates.Configurations
 		private AgeGate.eChallengeType m_AgeGateChallengeType = Defaults.CHALLENGE_TYPE;
 		private int m_MinimumAge = Defaults.MINIMUM_AGE;
 		private int m_MaximumAge = Defaults.MAXIMUM_AGE;
+		private bool m_FullScreenCloseButtonEnabled = Defaults.FULL_SCREEN_CLOSE_BUTTON_ENABLED;
 		private Dictionary<string, AgeGate.eChallengeType> m_LocationOverrides = new Dictionary<string, AgeGate.eChallengeType>();
 
 		#endregion Private Members
@@ -30,6 +31,7 @@ namespace TelraTia.AgeGates.Configurations
 		public AgeGate.eChallengeType AgeGateChallengeType { get { return m_AgeGateChallengeType; } }
 		public int MinimumAge { get { return m_MinimumAge; } }
 		public int MaximumAge { get { return m_MaximumAge; } }
+		public bool FullScreenCloseButtonEnabled { get { return m_FullScreenCloseButtonEnabled; } }
 
 		#endregion Public Members
 
@@ -61,6 +63,7 @@ namespace TelraTia.AgeGates.Configurations
 					m_AgeGateChallengeType = values.GetValue(Keys.CHALLENGE_TYPE, Defaults.CHALLENGE_TYPE);
 					m_MinimumAge = values.GetValue(Keys.MINIMUM_AGE, Defaults.MINIMUM_AGE);
 					m_MaximumAge = values.GetValue(Keys.MAXIMUM_AGE, Defaults.MAXIMUM_AGE);
+					m_FullScreenCloseButtonEnabled = values.GetValue(Keys.FULL_SCREEN_CLOSE_BUTTON_ENABLED, Defaults.FULL_SCREEN_CLOSE_BUTTON_ENABLED);
 
 					m_LocationOverrides.Clear();
 					Hashtable overrides = values.GetValue<Hashtable>(Keys.LOCATION_OVERRIDES, null);
@@ -84,6 +87,7 @@ namespace TelraTia.AgeGates.Configurations
 			public const AgeGate.eChallengeType CHALLENGE_TYPE = AgeGate.eChallengeType.SEQUENCE;
 			public const int MINIMUM_AGE = Challenges.AgeGateChallenge.DEFAULT_MIN_AGE;
 			public const int MAXIMUM_AGE = Challenges.AgeGateChallenge.DEFAULT_MAX_AGE;
+			public const bool FULL_SCREEN_CLOSE_BUTTON_ENABLED = true;
 		}
 
 		private static class Keys
@@ -92,6 +96,7 @@ namespace TelraTia.AgeGates.Configurations
 			public const string MINIMUM_AGE = "MinimumAge";
 			public const string MAXIMUM_AGE = "MaximumAge";
 			public const string LOCATION_OVERRIDES = "LocationOverrides";
+			public const string FULL_SCREEN_CLOSE_BUTTON_ENABLED = "FullScreenCloseButtonEnabled";
 		}
 	}
 }
