@@ -661,7 +661,7 @@ public class HandController : SubjectObserver
 		Vector3 endPosition = new Vector3(ignoreXOffset == true ? 0.0f : GameConstants.HAND_POSITION_OFFSET[GenericFunctions.ScreenRatio()].x, GameConstants.HAND_POSITION_OFFSET[GenericFunctions.ScreenRatio()].y, HandInstance.transform.position.z);
 		Vector3 endScale = new Vector3(GameConstants.HAND_SCALE[GenericFunctions.ScreenRatio()], GameConstants.HAND_SCALE[GenericFunctions.ScreenRatio()], 1);
 
-		if (PersistantObjectManager.Instance.HandMode == GameEnums.eHandMode.FRIEND_HAND)
+		if (PersistantObjectManager.Instance.HandMode == GameEnums.eHandType.PHOTO)
 		{
 			if (PersistantObjectManager.Instance.HandController.HandData.IsLeft == false)
 			{

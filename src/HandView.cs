@@ -49,7 +49,7 @@ public class HandView : InactivityView
         yield return null;
         
         // Only activate current nail payoff if first time entering view
-		if (PersistantObjectManager.Instance.HandController.ViewState == TransitionController.ViewStateType.NEAR)
+		if (PersistantObjectManager.Instance.HandController.ViewState == HandController.eViewState.NAIL_VIEW)
         {
             // Match this
 			if (PersistantObjectManager.Instance.GameMode == GameEnums.eActivityId.MATCH_THIS)

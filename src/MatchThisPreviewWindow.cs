@@ -84,7 +84,7 @@ public class MatchThisPreviewWindow : PreviewWindow
     {
         base.Maximize();
 
-        if(m_HandController.ViewState == HandController.eViewState.FINGER_VIEW)
+        if(m_HandController.ViewState == HandController.eViewState.NAIL_VIEW)
         {
             m_ProgressFeedbackIcon.gameObject.SetActive(false);
         }
@@ -202,7 +202,7 @@ public class MatchThisPreviewWindow : PreviewWindow
     {
         base.MinimizeCompleted();
         
-        if (m_HandController.ViewState == HandController.eViewState.FINGER_VIEW)
+        if (m_HandController.ViewState == HandController.eViewState.NAIL_VIEW)
         {
             m_ProgressFeedbackIcon.gameObject.SetActive(true);
         }        

@@ -72,14 +72,14 @@ public class Medal : MonoBehaviour
 		    && (!ChallengeManager.Instance.HasFinalMedalPayoffPlayed()))
 		{
 			ChallengeManager.Instance.SaveFinalMedalPayoffState(true);
-			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_Congratulations", addPlayerName: true));
-			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_AllComplete", true));
+			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_Congratulations"));
+			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_AllComplete", true, false));
 			AudioManager.Instance.PlayJingle("Audio/SFX/NorleRia_Nails_Jingle_AllChallengesComplete");
 		}
 		else
 		{
-			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_Congratulations", addPlayerName: true));
-			VOController.Instance.PlayVO(new VOController.sVOInfo(VOConstants.Challenge_DesignerTitle_TitleToVO[ChallengeManager.Instance.GetPlayerTitle()], true));
+			VOController.Instance.PlayVO(new VOController.sVOInfo("Challenge_Congratulations"));
+			VOController.Instance.PlayVO(new VOController.sVOInfo(VOConstants.Challenge_DesignerTitle_TitleToVO[ChallengeManager.Instance.GetPlayerTitle()], true, false));
 		}
 	}
 	

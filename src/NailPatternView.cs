@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using TelraTia.PackDefinitionModule;
-using TelraTia.DataIntegration;
 
 public class NailPatternView : NailView {
 
@@ -119,7 +118,7 @@ public class NailPatternView : NailView {
 		}
 		else if(subject is CircularScrollItemController && (subject as CircularScrollItemController) == m_PaletteScrollController)
 		{
-			if(args is BaseItemController.eNotifyState && ((BaseItemController.eNotifyState)args == BaseItemController.eNotifyState.ITEM_SNAPPED || (BaseItemController.eNotifyState)args == BaseItemController.eNotifyState.ITEM_TAPPED))
+			if(args is BaseItemController.eNotifyState && ((BaseItemController.eNotifyState)args == BaseItemController.eNotifyState.ITEM_SNAPPED || (BaseItemController.eNotifyState)args == BaseItemController.eNotifyState.ITEM_SELECTED))
 			{
 				ColorScrollDataItem colorScrollData = m_PaletteScrollController.GetSelectedComponent() as ColorScrollDataItem;
 				OnColorSelected(colorScrollData, (BaseItemController.eNotifyState)args == BaseItemController.eNotifyState.ITEM_SNAPPED);

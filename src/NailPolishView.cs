@@ -127,7 +127,7 @@ public class NailPolishView : NailView
         if (subject is GlitterCanvas &&
             ((GlitterCanvas) subject) == m_Canvas &&
             args is TouchableComponent.TouchableComponentState &&
-            (TouchableComponent.TouchableComponentState) args == TouchableComponent.TouchableComponentState.INITIAL_CLICK)
+            (TouchableComponent.TouchableComponentState) args == TouchableComponent.TouchableComponentState.TouchBegan)
         {
             m_Canvas.m_Renderer.material.shader = Shader.Find("TelraTia/Premul Mask");
 
@@ -399,7 +399,7 @@ public class NailPolishView : NailView
             m_IsGlitterMode = true;
         }
 
-        if (nailPolishType == ColorScrollDataItem.eNailPolishType.COLOR)
+        if (nailPolishType == ColorScrollDataItem.eNailPolishType.MATTE)
         {
             m_IsGlitterMode = false;
         }
@@ -513,18 +513,18 @@ public class NailPolishView : NailView
             {
                 VOConstants.SetSingleSessionVOAsPlayed("DesignFlow_NailView_PolishPhase_Instructions01");
                 VOController.Instance.DelayBetweenVOs = 5f;
-                VOController.Instance.PlayVO(new VOController.sVOInfo("DesignFlow_NailView_PolishPhase_Instructions01",
-                                                                      onVOQueued: (VOPath) =>
+                VOController.Instance.PlayVO(new VOController.sVOInfo("DesignFlow_NailView_PolishPhase_Instructions01", false, true,
+                                                                      onQueuedVOPlayed: (VOPath) =>
                                                                       {
                                                                           ResetAllInactivityTimers();
                                                                       }));
 
                 VOController.Instance.PlayVOSequence(VOConstants.DesignFlow_NailView_PolishPhase_InstructionsAll, true, false, DELAY_BETWEEN_VOS,
-                    onVOQueued: (VOPath) =>
+                    onQueuedVOPlayed: (VOPath) =>
                     {
                         ResetAllInactivityTimers();
                     },
-                    onFinished: () =>
+                    onVOSequenceEnded: () =>
                     {
                         EnableInactivityTimer(InactivityTimerName.VO_NAIL, true);
                     });
@@ -542,8 +542,8 @@ public class NailPolishView : NailView
                     if (!VOConstants.Single_Session_VOs["MatchThis_NailView_PolishPhase"])
                     {
                         VOConstants.SetSingleSessionVOAsPlayed("MatchThis_NailView_PolishPhase");
-                        VOController.Instance.PlayVO(new VOController.sVOInfo("MatchThis_NailView_PolishPhase",
-                                                                              onVOQueued: (VOPath) =>
+                        VOController.Instance.PlayVO(new VOController.sVOInfo("MatchThis_NailView_PolishPhase", false, true,
+                                                                              onQueuedVOPlayed: (VOPath) =>
                                                                               {
                                                                                   ResetAllInactivityTimers();
                                                                               }));
@@ -567,15 +567,15 @@ public class NailPolishView : NailView
         if (PersistantObjectManager.Instance.GameMode == GameEnums.eActivityId.MATCH_THIS)
         {
             VOController.Instance.PlayVOSequence(VOConstants.MatchThis_PolishInactivitySequence, false, false, 15f,
-                onVOQueued: (VOPath) =>
+                onQueuedVOPlayed: (VOPath) =>
                 {
                     ResetAllInactivityTimers();
                 });
         }
         else
         {
-            VOController.Instance.PlayVO(new VOController.sVOInfo("DesignFlow_TrayReminder",
-                                                                  onVOQueued: (VOPath) =>
+            VOController.Instance.PlayVO(new VOController.sVOInfo("DesignFlow_TrayReminder", false, true,
+                                                                  onQueuedVOPlayed: (VOPath) =>
                                                                   {
                                                                       ResetAllInactivityTimers();
                                                                       VOController.Instance.DelayBetweenVOs = 15f;

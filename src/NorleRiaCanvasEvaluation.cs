@@ -20,7 +20,7 @@ public class NorleRiaCanvasEvaluation : Subject
     public const float MIN_DISTANCE_BETWEEN_CHECKPOINTS = 6f;
     public const float MIN_DISTANCE_BETWEEN_CHECKPOINTS_SQR_MAG = MIN_DISTANCE_BETWEEN_CHECKPOINTS * MIN_DISTANCE_BETWEEN_CHECKPOINTS;
 
-    public Canvas m_Canvas;
+    public TelraTia.Drawing.Canvas m_Canvas;
     /// <summary>
     /// Grid step in world units for every generator and the sampling step along strokes; it must be
     /// positive or the generation loops never end.
@@ -143,7 +143,7 @@ public class NorleRiaCanvasEvaluation : Subject
         {
             for (float y = min.y; y <= max.y; y += m_Interval)
             {
-                Vector3 position = m_Canvas.WorldPositionToTexturePosition(new Vector3(x, y, 0f), Camera.main, out outside);
+                Vector3 position = m_Canvas.WorldPositionToTexturePosition(new Vector3(x, y, 0f), Camera.main, ref outside);
 
                 // if texture is not transparent at this point, add checkpoint for it
                 if ((objectRenderer.material.GetTexture(textureName) as Texture2D).GetPixel((int)position.x, (int)position.y).a > 0f)

@@ -109,7 +109,7 @@ public class PayoffView : View
 
 		// Desactivate screen of game loading when the fade to black is finished
 		// Desaction of screen is here because this function is called when fade to black is finished
-		if ( PersistantObjectManager.Instance.HandMode == GameEnums.eHandMode.NORLERIA_NAILS )
+		if ( PersistantObjectManager.Instance.HandMode == GameEnums.eHandType.MODEL )
 			PersistantObjectManager.Instance.UnloadGameUI();
 		else
 			PersistantObjectManager.Instance.ShowPreviewWindow( false );

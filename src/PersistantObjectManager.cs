@@ -271,7 +271,7 @@ public class PersistantObjectManager : MonoBehaviour
         }
     }
     
-    public void ShowPreviewWindow(bool isShowing)
+    public void ShowPreviewWindow(bool isShowing = true)
     {
         if (m_PreviewWindow != null)
         {

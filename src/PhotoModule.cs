@@ -189,7 +189,7 @@ public class PhotoModule : Observer
                     case ((int)ButtonIDs.PauseCamera):
                         // PauseCamera works as a toggle; in any other camera state the press does
                         // nothing.
-                        if (m_CameraTexture.CurrentState == CameraTexture.eStates.CameraOn)
+                        if (m_CameraTexture.CurrentState == CameraTexture.eStates.CameraIsCapturing)
                         {
                             PauseCameraCapture();
                         }

@@ -263,7 +263,7 @@ public class PreviewWindow : SubjectObserver
                 ChangeToHandMode();
             }
         }
-        else if (m_HandController.ViewState == HandController.eViewState.SINGLE_VIEW)
+        else if (m_HandController.ViewState == HandController.eViewState.NAIL_VIEW)
         {
             if (m_CurrentWindowMode != eWindowMode.FINGER)
             {

@@ -11,5 +11,7 @@ namespace UnityEngine
         {
             this.name = name;
         }
+
+        public Material material { get; set; }
     }
 }
