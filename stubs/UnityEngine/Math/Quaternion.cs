@@ -90,6 +90,29 @@ namespace UnityEngine
             return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
         }
 
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float cos = Dot(a, b);
+            if (cos < 0f)
+            {
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                cos = -cos;
+            }
+            float wa = 1f - t;
+            float wb = t;
+            if (cos < 0.9995f)
+            {
+                float angle = (float)System.Math.Acos(cos);
+                float sin = (float)System.Math.Sin(angle);
+                wa = (float)System.Math.Sin(wa * angle) / sin;
+                wb = (float)System.Math.Sin(wb * angle) / sin;
+            }
+            Quaternion result = new Quaternion(wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w);
+            float length = (float)System.Math.Sqrt(Dot(result, result));
+            return new Quaternion(result.x / length, result.y / length, result.z / length, result.w / length);
+        }
+
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
