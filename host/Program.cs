@@ -59,6 +59,9 @@ public static class Program
         typeof(AppInitializer).GetField("m_ModuleInitializers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(appInitializer, modules);
         gameObject.SetActive(true);
 
+        // This machine reaches no outside network: validated time asks for NTP here, on the host named by
+        // NAILSALON_NTP_SERVER (default localhost); with no NTP server answering it times out, as offline.
+        NTPTime.Server = Environment.GetEnvironmentVariable("NAILSALON_NTP_SERVER") ?? "localhost";
         StandInEngine.RunInitializeOnLoadMethods(RuntimeInitializeLoadType.AfterSceneLoad);
         return appInitializer;
     }
