@@ -18,15 +18,33 @@ using Xunit;
 namespace NailSalon.Tests
 {
     // Job 23: advertisements through AdvertisementHelper, on the stand-in networks (they initialise and never have an ad).
-    public class AdsTests : EngineTest
+    public class AdsTests : EngineTest, IClassFixture<AdsTests.Cleanup>
     {
         private static bool s_Started;
         private static AdWrapper s_AppLovin;
+        private static View s_View;
+
+        // After the class: the screen and the store it made go.
+        public sealed class Cleanup : IDisposable
+        {
+            public void Dispose()
+            {
+                if (s_View != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(s_View.gameObject);
+                }
+                if (!SingletonComponent<Store>.IsInstanceNull)
+                {
+                    UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
+                }
+            }
+        }
 
         public AdsTests()
         {
             RenmeRio.Instance.InternetIsReachableCallback("true");
             SaveManager.Instance.Save("BIRTHYEAR", DateTime.Now.Year - 30);
+            SaveManager.Instance.Save("FREE_LOOP_COMPLETED", true);
             if (!s_Started)
             {
                 s_Started = true;
@@ -41,9 +59,9 @@ namespace NailSalon.Tests
                 Assert.True(StandInEngine.RunUntil(() => AdWrapper.IsInitialized<AppLovinWrapper>() && AdWrapper.IsInitialized<VungleWrapper>() && AdWrapper.IsInitialized<CBWrapper>(), 10));
 
                 // A screen is open: ads are shown over the current view.
-                View view = new GameObject("MainMenu").AddComponent<View>();
+                s_View = new GameObject("MainMenu").AddComponent<View>();
                 FlowManager.Instance.LaunchFromScene(SceneManager.GetActiveScene(), false);
-                Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == view, 60));
+                Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == s_View, 60));
             }
             AdvertisementHelper.UpdateUnderageStatus();
         }

@@ -1,15 +1,33 @@
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace NailSalon.Tests
 {
     // Trays, stickers and pause (jobs 7, 10, 31), built as their scenes would build them: components
     // added to inactive objects, serialized fields set, then activated; touches handed to the item
-    // containers as TouchManager hands them.
-    public class PlayTrayTests : EngineTest
+    // containers as TouchManager hands them. The GUI camera the scene would register with CameraManager
+    // is handed to the containers directly (the camera prefabs are not shipped).
+    public class PlayTrayTests : EngineTest, System.IDisposable
     {
+        private readonly bool m_HadCameraManager = !CameraManager.IsInstanceNull;
+
+        // Empties the test's scene, and drops the CameraManager a sticker's Start made (its Awake
+        // fails without the camera prefabs).
+        public void Dispose()
+        {
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+            {
+                Object.DestroyImmediate(root);
+            }
+            if (!m_HadCameraManager && !CameraManager.IsInstanceNull)
+            {
+                Object.DestroyImmediate(CameraManager.Instance.gameObject);
+            }
+        }
+
         private sealed class Recorder : IObserver
         {
             public readonly List<object> Notes = new List<object>();
@@ -40,8 +58,10 @@ namespace NailSalon.Tests
             throw new System.MissingFieldException(field);
         }
 
-        private static Camera MakeCamera()
+        // Boots (which unloads the previous test's scene) and makes the GUI camera the scene holds.
+        private static Camera Boot()
         {
+            StandInEngine.Boot();
             Camera camera = new GameObject("GUICamera").AddComponent<Camera>();
             camera.orthographic = true;
             camera.orthographicSize = 384f;
@@ -50,9 +70,8 @@ namespace NailSalon.Tests
         }
 
         // A horizontal tray of five 100-wide items between x = -250 and x = 250, snapping its items.
-        private static DraggableScrollItemController MakeTray(int items = 5)
+        private static DraggableScrollItemController MakeTray(Camera camera, int items = 5)
         {
-            StandInEngine.Boot();
             GameObject root = new GameObject("Tray");
             root.SetActive(false);
 
@@ -86,8 +105,17 @@ namespace NailSalon.Tests
             tray.SnapItems = true;
             tray.IsLoopable = true;
             root.SetActive(true);
+            GiveCamera(tray, camera);
             StandInEngine.Step();
             return tray;
+        }
+
+        private static void GiveCamera(DraggableScrollItemController tray, Camera camera)
+        {
+            foreach (GameObject container in tray.ItemContainers)
+            {
+                Set(container.GetComponent<ItemContainer>(), "m_AssignedCamera", camera);
+            }
         }
 
         private static TouchEvent Touch(Camera camera, Vector3 world, TouchPhase phase)
@@ -99,7 +127,7 @@ namespace NailSalon.Tests
         [Fact]
         public void ATrayScrollsToAnItemSnapsItToTheCentreAndSelectsIt()
         {
-            DraggableScrollItemController tray = MakeTray();
+            DraggableScrollItemController tray = MakeTray(Boot());
             Recorder recorder = new Recorder();
             tray.RegisterObserver(recorder);
 
@@ -112,15 +140,18 @@ namespace NailSalon.Tests
             Assert.Contains(BaseItemController.eNotifyState.ITEM_SELECTED, recorder.Notes);
             Assert.Contains(BaseItemController.eNotifyState.SCROLL_FINISHED, recorder.Notes);
 
+            // Snapping lays the tray out again from the item, first after the tray's beginning.
             tray.SnapToItem("Item1");
-            Assert.Equal("Item1", tray.GetSelectedComponent().ItemId);
+            GameObject first = tray.ItemContainers[tray.GetTopIndex()];
+            Assert.Equal("Item1", first.GetComponent<ItemContainer>().m_ItemId);
+            Assert.Equal(-250f + 20f + 50f, first.transform.position.x, 0);
         }
 
         [Fact]
         public void AStickerDraggedFromTheTrayOntoTheStageIsAddedAndOneReleasedOverTheDeletionAreaIsRemoved()
         {
-            Camera camera = MakeCamera();
-            DraggableScrollItemController tray = MakeTray();
+            Camera camera = Boot();
+            DraggableScrollItemController tray = MakeTray(camera);
             new GameObject("Assets").AddComponent<TestStickerAssets>();
             StickerGameManager game = new GameObject("StickerGame").AddComponent<StickerGameManager>();
             GameObject deletion = new GameObject("Deletion");
@@ -132,12 +163,12 @@ namespace NailSalon.Tests
             tray.RegisterObserver(itemManager);
 
             DraggableItemContainer container = tray.ItemContainers[tray.SelectedIndex].GetComponent<DraggableItemContainer>();
-            Set(container, "m_AssignedCamera", camera);
             Vector3 start = container.transform.position;
             Assert.True(container.OnTouchBegan(Touch(camera, start, TouchPhase.Began)));
             container.OnTouchMoved(Touch(camera, start + new Vector3(0f, 60f, 0f), TouchPhase.Moved));
             container.OnTouchMoved(Touch(camera, new Vector3(10f, 200f, 0f), TouchPhase.Moved));
             Assert.Equal(ItemContainer.TouchSubStates.TouchDrag, container.TouchSubState);
+            GiveCamera(tray, camera); // the copy left in the tray
             container.OnTouchEnded(Touch(camera, new Vector3(10f, 200f, 0f), TouchPhase.Ended));
             StandInEngine.Step();
 

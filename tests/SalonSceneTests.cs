@@ -8,29 +8,56 @@ namespace NailSalon.Tests
 {
     // The salon's play pieces as the hand scene joins them: challenges against nails, nail placement
     // saved per finger, localized strings following the language.
-    public class SalonSceneTests : EngineTest
+    public class SalonSceneTests : EngineTest, IDisposable
     {
-        // A nail as the nail prefab holds it: its layers, the glitter canvas scored by its evaluation.
-        private static Nail MakeNail(eFingerType finger, string polishId)
+        private readonly bool m_CustomLocale = LocalizationManager.Instance.UseCustomLocale;
+        private readonly List<GameObject> m_Created = new List<GameObject>();
+
+        // What the start's Configuration and Localization initializers set up before these screens open.
+        public SalonSceneTests()
         {
-            GameObject anchor = new GameObject("Anchor" + finger);
-            GameObject nailObject = new GameObject("Nail" + finger);
+            ConfigurationManager.Instance.Initialize();
+            LocalizationManager.Instance.UseCustomLocale = true;
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
+        }
+
+        public void Dispose()
+        {
+            m_Created.ForEach(UnityEngine.Object.DestroyImmediate);
+            ChallengeManager.Instance.ResetCurrentChallenge();
+            ChallengeManager.Instance.MatchThisChallenges.ForEach(c => c.CompletionState = Challenge.eCompletionState.NONE);
+            SaveManager.Instance.Remove(Nail.SAVE_NAME + eFingerType.THUMB);
+            LocalizationManager.Instance.UseCustomLocale = m_CustomLocale;
+        }
+
+        private GameObject Create(string name)
+        {
+            GameObject gameObject = new GameObject(name);
+            m_Created.Add(gameObject);
+            return gameObject;
+        }
+
+        // A nail as the nail prefab holds it: its layers, the glitter canvas scored by its evaluation.
+        private Nail MakeNail(eFingerType finger, string polishId)
+        {
+            GameObject anchor = Create("Anchor" + finger);
+            GameObject nailObject = Create("Nail" + finger);
             nailObject.transform.parent = anchor.transform;
             Nail nail = nailObject.AddComponent<Nail>();
             nail.m_NailType = finger;
 
-            nail.m_NailGlitterLayer = new GameObject("Glitter").AddComponent<NailsGlitterLayer>();
-            GlitterCanvas canvas = new GameObject("Canvas").AddComponent<GlitterCanvas>();
+            nail.m_NailGlitterLayer = Create("Glitter").AddComponent<NailsGlitterLayer>();
+            GlitterCanvas canvas = Create("Canvas").AddComponent<GlitterCanvas>();
             canvas.m_Evaluation = canvas.gameObject.AddComponent<NorleRiaCanvasEvaluation>();
             canvas.m_Evaluation.ForcedEvaluationCheckpointPointID = polishId;
             nail.m_NailGlitterLayer.m_Canvas = canvas;
-            nail.m_NailPatternLayer = new GameObject("Pattern").AddComponent<NailPatternsLayer>();
-            nail.m_NailCharacterLayer = new GameObject("Characters").AddComponent<NailStickersLayer>();
-            nail.m_NailStickersLayer = new GameObject("Stickers").AddComponent<NailStickersLayer>();
+            nail.m_NailPatternLayer = Create("Pattern").AddComponent<NailPatternsLayer>();
+            nail.m_NailCharacterLayer = Create("Characters").AddComponent<NailStickersLayer>();
+            nail.m_NailStickersLayer = Create("Stickers").AddComponent<NailStickersLayer>();
             return nail;
         }
 
-        private static Dictionary<eFingerType, Nail> MakeHand(Func<eFingerType, string> polish)
+        private Dictionary<eFingerType, Nail> MakeHand(Func<eFingerType, string> polish)
         {
             Dictionary<eFingerType, Nail> hand = new Dictionary<eFingerType, Nail>();
             foreach (eFingerType finger in Enum.GetValues(typeof(eFingerType)))
@@ -124,6 +151,7 @@ namespace NailSalon.Tests
             finally
             {
                 localization.LocaleChanged -= onChange;
+                localization.ChangeLanguageTo(SystemLanguage.English);
             }
         }
     }

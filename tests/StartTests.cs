@@ -64,6 +64,10 @@ namespace NailSalon.Tests
         [Fact]
         public void ATouchOnAButtonsColliderFiresTheButton()
         {
+            if (!TouchManager.IsInstanceNull)
+            {
+                Object.DestroyImmediate(TouchManager.Instance.gameObject);
+            }
             Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
             camera.tag = "MainCamera";
             camera.orthographic = true;

@@ -12,7 +12,7 @@ using Xunit;
 namespace NailSalon.Tests
 {
     // Jobs 18 and 19: the store on the billing stand-in (unpaid unless a test accepts payments) and pack locking.
-    public class StoreTests : EngineTest
+    public class StoreTests : EngineTest, IDisposable
     {
         private readonly List<KeyValuePair<StoreProduct, ePurchaseFailureReason>> m_Failures = new List<KeyValuePair<StoreProduct, ePurchaseFailureReason>>();
         private readonly List<StoreProduct> m_Successes = new List<StoreProduct>();
@@ -35,6 +35,20 @@ namespace NailSalon.Tests
             return store;
         }
 
+        // Leave no store, purchase or paid billing behind for the next test.
+        public void Dispose()
+        {
+            StandInBilling.Reset();
+            if (!SingletonComponent<Store>.IsInstanceNull)
+            {
+                foreach (StoreProduct product in Store.Instance.Products)
+                {
+                    product.PurchaseCount = 0;
+                }
+                UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
+            }
+        }
+
         private void Watch(Action test)
         {
             Action<StoreProduct, ePurchaseFailureReason> onFailed = (p, r) => m_Failures.Add(new KeyValuePair<StoreProduct, ePurchaseFailureReason>(p, r));
@@ -49,7 +63,6 @@ namespace NailSalon.Tests
             {
                 Store.PurchaseFailed -= onFailed;
                 Store.PurchaseSucceeded -= onSucceeded;
-                StandInBilling.Reset();
             }
         }
 
@@ -125,7 +138,6 @@ namespace NailSalon.Tests
                 Assert.True(LockableItem.IsPackUnlocked("SparklePack"));
                 Assert.True(LockableItem.IsItemUnlocked("sticker_kitten"));
                 Assert.False(store.HasPendingPurchases);
-
             });
         }
 
