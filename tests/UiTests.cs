@@ -20,11 +20,18 @@ namespace NailSalon.Tests
 {
     // Parents' corner, age gate, dialogs and credits (jobs 20, 21, 22, 32), built as their scenes
     // would build them: components added to inactive objects, serialized fields set, then activated.
-    public class UiTests : EngineTest
+    public class UiTests : EngineTest, IDisposable
     {
+        private readonly List<GameObject> m_Roots = new List<GameObject>();
+
         public UiTests()
         {
             StandInEngine.Boot();
+        }
+
+        public void Dispose()
+        {
+            m_Roots.ForEach(Object.DestroyImmediate);
         }
 
         // ---------------------------------------------------------------- age gate (job 21)
@@ -93,12 +100,12 @@ namespace NailSalon.Tests
             Assert.True(StandInEngine.RunUntil(() => gate.Result.HasValue, 120));
             Assert.Equal(inRange ? AgeGate.eResult.SUCCESS : AgeGate.eResult.FAILED, gate.Result);
             Assert.Equal(inRange ? birthYear : 0, SaveManager.Instance.Load(AgeGate.BIRTHYEAR_SAVE_KEY, 0));
+            SaveManager.Instance.Remove(AgeGate.BIRTHYEAR_SAVE_KEY);
         }
 
-        private static Gate MakeGate(AgeGate.eChallengeType type, bool saveBirthYear = false)
+        private Gate MakeGate(AgeGate.eChallengeType type, bool saveBirthYear = false)
         {
-            GameObject root = new GameObject("AgeGate", typeof(RectTransform));
-            root.SetActive(false);
+            GameObject root = Root("AgeGate");
             AgeGateViewUI ui = root.AddComponent<AgeGateViewUI>();
             BUIButton[] digits = Enumerable.Range(0, 10).Select(i => Add<BUIButton>(root, "Key" + i)).ToArray();
             BUIButton[] shapes = Enumerable.Range(0, 4).Select(i => Add<BUIButton>(root, "Shape" + i)).ToArray();
@@ -186,8 +193,7 @@ namespace NailSalon.Tests
             UserPreferences.SoundEffectsEnabled = true;
             UserPreferences.VoiceoversEnabled = true;
 
-            GameObject root = new GameObject("Section", typeof(RectTransform));
-            root.SetActive(false);
+            GameObject root = Root("Section");
             var section = (ToggleSwitchSection)root.AddComponent(sectionType);
             BUIToggleSwitch toggle = Add<BUIToggleSwitch>(root, "Toggle");
             Set(section, "m_ToggleSwitch", toggle);
@@ -211,17 +217,19 @@ namespace NailSalon.Tests
                 Assert.False(UserPreferences.VoiceoversEnabled);
                 Assert.False(AudioManager.Instance.IsVOEnabled);
             }
+            toggle.isOn = true;
         }
 
         [Fact]
         public void LanguageSectionMakesAButtonPerLanguageAndSwitchesLanguage()
         {
+            // As LocalizationInitializer sets it from the default LocalizationSettings.
+            LocalizationManager.Instance.UseCustomLocale = true;
             LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
-            GameObject template = new GameObject("Template", typeof(RectTransform));
+            GameObject template = Root("Template");
+            template.SetActive(true);
             LanguageToggleButton prefab = template.AddComponent<LanguageToggleButton>();
-
-            GameObject root = new GameObject("Languages", typeof(RectTransform));
-            root.SetActive(false);
+            GameObject root = Root("Languages");
             LanguageSection section = root.AddComponent<LanguageSection>();
             BUIToggleGroup group = Add<BUIToggleGroup>(root, "Group");
             Set(section, "m_ToggleGroup", group);
@@ -236,13 +244,15 @@ namespace NailSalon.Tests
 
             Assert.False(buttons[0].isOn);
             Assert.Equal(SystemLanguage.French, LocalizationManager.Instance.CurrentSystemLanguage);
+            buttons[0].isOn = true;
         }
 
         [Fact]
         public void RestorePurchasesButtonAsksTheStoreToRestore()
         {
-            StandInEngine.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
-            GameObject root = new GameObject("Restore", typeof(RectTransform));
+            RenmeRio.Instance.InternetIsReachableCallback("true");
+            GameObject root = Root("Restore");
+            root.SetActive(true);
             BUIButton button = root.AddComponent<BUIButton>();
             root.AddComponent<RestorePurchasesButtonEffect>();
             int restores = 0;
@@ -255,6 +265,7 @@ namespace NailSalon.Tests
             Assert.True(StandInEngine.RunUntil(() => restores > 0, 300));
             TelraTia.UnityIAP.Store.PurchaseRestoreSucceeded -= counted;
             TelraTia.UnityIAP.Store.PurchaseRestoreFailed -= counted;
+            RenmeRio.Instance.InternetIsReachableCallback("false");
         }
 
         // ---------------------------------------------------------------- dialogs (job 22)
@@ -279,8 +290,9 @@ namespace NailSalon.Tests
                 Set(view, "m_Title", Add<BUIText>(root, "Title"));
                 root.SetActive(true);
             };
-            FlowManager.Instance.LaunchFromScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene(), false);
 
+            bool hadFlowManager = !FlowManager.IsInstanceNull;
+            FlowManager.PrewarmInstance(); // As the start creates it.
             int confirmed = 0;
             int cancelled = 0;
             var dialog = new DialogBuilder { MessageText = "Delete?", ConfirmButtonText = "Yes", CancelButtonText = "No" };
@@ -294,6 +306,14 @@ namespace NailSalon.Tests
             Click(cancel);
             Assert.Equal(1, confirmed);
             Assert.Equal(1, cancelled);
+
+            FlowManager.Instance.TriggerAction("CLOSE");
+            Assert.True(StandInEngine.RunUntil(() => view == null, 120));
+            StandInEngine.SceneBuilders.Remove("DialogPrompt");
+            if (!hadFlowManager)
+            {
+                Object.DestroyImmediate(FlowManager.Instance.gameObject);
+            }
         }
 
         // ---------------------------------------------------------------- credits (job 32)
@@ -305,8 +325,7 @@ namespace NailSalon.Tests
             credits.Load();
             Assert.False(string.IsNullOrEmpty(credits.Content));
 
-            GameObject root = new GameObject("Credits", typeof(RectTransform));
-            root.SetActive(false);
+            GameObject root = Root("Credits");
             CreditsSection section = root.AddComponent<CreditsSection>();
             BUIExpandableLayoutElement expandable = Add<BUIExpandableLayoutElement>(root, "Expandable");
             BUITextContent content = Add<BUITextContent>(expandable.gameObject, "Content");
@@ -330,6 +349,15 @@ namespace NailSalon.Tests
         }
 
         // ---------------------------------------------------------------- helpers
+
+        // A scene's root object, inactive until its serialized fields are set; destroyed after the test.
+        private GameObject Root(string name)
+        {
+            GameObject root = new GameObject(name, typeof(RectTransform));
+            root.SetActive(false);
+            m_Roots.Add(root);
+            return root;
+        }
 
         private static T Add<T>(GameObject parent, string name) where T : Component
         {
