@@ -32,6 +32,8 @@ namespace NailSalon.Tests
         [Fact]
         public void TheStartLogsItsLaunchEventsAndTimers()
         {
+            UnityEngine.SceneManagement.Scene persistent = SwrveComponent.Instance.gameObject.scene;
+            List<GameObject> before = persistent.GetRootGameObjects().ToList();
             Program.Start();
             StandInEngine.RunFrames(5);
 
@@ -39,6 +41,12 @@ namespace NailSalon.Tests
             Assert.Contains("Settings.Settings_Music", Swrve.NamedEvents.Select(e => e.Key));
             Assert.Contains("ParentsCorner.settings_Music", Swrve.NamedEvents.Select(e => e.Key));
             Assert.Contains(FlurryTracking.Instance.Records, r => r.Kind == "StartTimedEvent" && r.Name == "Timer.AppLaunchToHome");
+
+            // The start's persistent objects (FlowManager, managers, store) go, so that no other test meets them.
+            foreach (GameObject started in persistent.GetRootGameObjects().Except(before))
+            {
+                Object.DestroyImmediate(started);
+            }
         }
 
         [Fact]
