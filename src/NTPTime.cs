@@ -139,8 +139,13 @@ public static class NTPTime
 
     private static void OnSocketReceive(object sender, SocketAsyncEventArgs saeaArgs)
     {
-        m_Socket.Close();
-        if (saeaArgs.SocketError != SocketError.Success) return;
+        ((Socket)sender).Close();
+        if (saeaArgs.SocketError != SocketError.Success)
+        {
+            // No answer: the request is over, and the next one may go.
+            m_IsUpdatingTime = false;
+            return;
+        }
 
         ulong intPart = (ulong)m_NtpData[40] << 24 | (ulong)m_NtpData[41] << 16 | (ulong)m_NtpData[42] << 8 | (ulong)m_NtpData[43];
         ulong fractPart = (ulong)m_NtpData[44] << 24 | (ulong)m_NtpData[45] << 16 | (ulong)m_NtpData[46] << 8 | (ulong)m_NtpData[47];

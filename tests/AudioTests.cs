@@ -49,6 +49,9 @@ namespace NailSalon.Tests
             audio.MuteMusic(true);
             Assert.True(audio.IsMusicMuted);
             Assert.DoesNotContain(sources, s => s.clip == second && s.isPlaying && s.volume > 0f);
+
+            audio.MuteMusic(false);
+            audio.StopMusic(false);
         }
     }
 }

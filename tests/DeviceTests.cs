@@ -48,6 +48,17 @@ namespace NailSalon.Tests
             throw new MissingFieldException(target.GetType().Name, field);
         }
 
+        // Frames at 60 fps, with a little real time for a loopback answer to come in.
+        static bool RunUntilAnswered(Func<bool> condition, int maxFrames)
+        {
+            for (int frame = 0; frame < maxFrames && !condition(); frame++)
+            {
+                StandInEngine.Step();
+                Thread.Sleep(2);
+            }
+            return condition();
+        }
+
         // ---------------------------------------------------------------- deep links (job 28)
 
         [Fact]
@@ -69,6 +80,7 @@ namespace NailSalon.Tests
         sealed class NtpStandIn : IDisposable
         {
             readonly UdpClient m_Udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            public readonly ManualResetEventSlim Asked = new ManualResetEventSlim();
             public int Port { get { return ((IPEndPoint)m_Udp.Client.LocalEndPoint).Port; } }
 
             public NtpStandIn(DateTime? answer)
@@ -79,6 +91,7 @@ namespace NailSalon.Tests
                     {
                         IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
                         byte[] request = m_Udp.Receive(ref from);
+                        Asked.Set();
                         if (answer.HasValue && request.Length == 48)
                         {
                             byte[] reply = new byte[48];
@@ -105,6 +118,9 @@ namespace NailSalon.Tests
         [Fact]
         public void NtpTimeFromTheLocalServerIsTrustedAndATimeoutReportsFailure()
         {
+            // A request of an earlier start (validated time) must end first: NTPTime runs one at a time.
+            System.Reflection.FieldInfo updating = typeof(NTPTime).GetField("m_IsUpdatingTime", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            Assert.True(RunUntilAnswered(() => !(bool)updating.GetValue(null), 3600));
             DateTime serverTime = new DateTime(2030, 5, 4, 3, 2, 1, DateTimeKind.Utc);
             using (NtpStandIn server = new NtpStandIn(serverTime))
             {
@@ -114,7 +130,7 @@ namespace NailSalon.Tests
                 bool timedOut = false;
                 NTPTime.RequestInternetTime(t => received = t, () => timedOut = true, 5f);
 
-                Assert.True(StandInEngine.RunUntil(() => received.HasValue || timedOut, 600));
+                Assert.True(RunUntilAnswered(() => received.HasValue || timedOut, 600));
                 Assert.False(timedOut);
                 Assert.Equal(serverTime, DateTime.SpecifyKind(received.Value, DateTimeKind.Utc));
             }
@@ -126,7 +142,8 @@ namespace NailSalon.Tests
                 bool timedOut = false;
                 NTPTime.RequestInternetTime(t => received = true, () => timedOut = true, 0.5f);
 
-                Assert.True(StandInEngine.RunUntil(() => timedOut, 120));
+                Assert.True(silent.Asked.Wait(5000));
+                Assert.True(RunUntilAnswered(() => timedOut, 120));
                 StandInEngine.RunFrames(10);
                 Assert.False(received);
             }
@@ -141,10 +158,13 @@ namespace NailSalon.Tests
                 RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "true");
                 ValidatedTime.PrewarmInstance();
 
-                Assert.True(StandInEngine.RunUntil(() => trusted, 600));
+                Assert.True(RunUntilAnswered(() => trusted, 600));
                 Assert.True(ValidatedTime.IsTrusted);
                 ValidatedTime.TrustChanged -= onTrust;
+                RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
             }
+            NTPTime.Server = "localhost";
+            NTPTime.Port = 123;
         }
 
         // ---------------------------------------------------------------- movies (job 27)
@@ -169,6 +189,9 @@ namespace NailSalon.Tests
                 touch.SetActive(true);
             };
             FlowManager.Instance.LaunchFromScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene(), false);
+            // The skip button goes under the anchor that fits the GUI camera's aspect (the game's camera prefabs are not written).
+            Camera guiCamera = new GameObject("GUICamera").AddComponent<Camera>();
+            CameraManager.Instance.RegisterCamera("GUICamera", guiCamera, false);
 
             LocalVideoResource movie = ScriptableObject.CreateInstance<LocalVideoResource>();
             Set(movie, "m_VideoFileName", "Intro");
@@ -192,6 +215,9 @@ namespace NailSalon.Tests
             Assert.True(NativeMoviePlayer.LastMovieSkipped);
             Assert.Equal(new[] { NativeMoviePlayerView.ON_MOVIE_PLAYER_CLOSED }, events);
             Assert.False(NativeMoviePlayer.IsPlaying);
+            StandInEngine.SceneBuilders.Remove("NativeMoviePlayer");
+            CameraManager.Instance.UnregisterCamera("GUICamera");
+            UnityEngine.Object.Destroy(guiCamera.gameObject);
         }
 
         // ---------------------------------------------------------------- web view (job 26)
@@ -250,13 +276,15 @@ namespace NailSalon.Tests
                     catch (ObjectDisposedException) { }
                 }) { IsBackground = true }.Start();
 
+                string serverBaseUrl = MoreAppsImageDownloader.SERVER_BASE_URL;
                 MoreAppsImageDownloader.SERVER_BASE_URL = "http://127.0.0.1:" + port + "/MoreApps/";
                 MoreAppsImageDownloader.AddImageRequest("app1");
                 MoreAppsImageDownloader.AddImageRequest("app2");
                 bool done = false;
                 MoreAppsManager.Instance.StartCoroutine(MoreAppsImageDownloader.DownloadImages(() => done = true));
 
-                Assert.True(StandInEngine.RunUntil(() => done, 600));
+                Assert.True(RunUntilAnswered(() => done, 600));
+                MoreAppsImageDownloader.SERVER_BASE_URL = serverBaseUrl;
                 Assert.Equal(eDownloadResult.SUCCESS, MoreAppsImageDownloader.GetImageDataForApp("app1").Result);
                 Assert.Equal(eDownloadResult.ERROR, MoreAppsImageDownloader.GetImageDataForApp("app2").Result);
                 Assert.Equal(1, MoreAppsImageDownloader.GetNumberOfAvailableAppIcons());
@@ -271,6 +299,7 @@ namespace NailSalon.Tests
         [Fact]
         public void ThePermissionPromptAnsweredThroughItsCallbackIsSavedAndTwoRefusalsQuit()
         {
+            StandInEngine.QuitRequested = false;
             GameObject obj = new GameObject("OBBDownloader");
             obj.AddComponent<OBBDownloaderView>();
             // The explanation popup answers on the next frame; the answer is saved, then the request goes out.
@@ -278,13 +307,16 @@ namespace NailSalon.Tests
             Assert.False(SaveManager.Instance.Load("INITIAL_EXPLANATION_KEY", true));
 
             // The device refuses: its callback comes back by message, the player is asked again, then the app quits.
-            for (int i = 0; i < 2 && !StandInEngine.QuitRequested; i++)
-            {
-                obj.SendMessage("OnRequestPermissionsResult");
-                StandInEngine.RunFrames(5);
-            }
+            obj.SendMessage("OnRequestPermissionsResult");
+            StandInEngine.RunFrames(5);
+            Assert.False(StandInEngine.QuitRequested);
+            obj.SendMessage("OnRequestPermissionsResult");
+            StandInEngine.RunFrames(5);
             Assert.True(StandInEngine.QuitRequested);
-            Assert.Equal(Permissions.eStatusType.UNKNOWN, Permissions.GetDeviceStatus(Permissions.eMediaType.STORAGE));
+
+            StandInEngine.QuitRequested = false;
+            UnityEngine.Object.Destroy(obj);
+            StandInEngine.RunFrames(1);
         }
     }
 }

@@ -60,6 +60,7 @@ namespace UnityEngine
         public static bool QuitRequested
         {
             get { return Application.QuitRequested; }
+            set { Application.QuitRequested = value; }
         }
 
         public static string LastOpenedUrl
