@@ -118,7 +118,9 @@ namespace NailSalon.Tests
         [Fact]
         public void NtpTimeFromTheLocalServerIsTrustedAndATimeoutReportsFailure()
         {
-            // A request of an earlier start (validated time) must end first: NTPTime runs one at a time.
+            // Offline first, as the plugin reports before a connection: validated time sends no new request meanwhile,
+            // and the flip to reachable below makes it refresh. A request of an earlier start must end first: NTPTime runs one at a time.
+            RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
             System.Reflection.FieldInfo updating = typeof(NTPTime).GetField("m_IsUpdatingTime", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             Assert.True(RunUntilAnswered(() => !(bool)updating.GetValue(null), 3600));
             DateTime serverTime = new DateTime(2030, 5, 4, 3, 2, 1, DateTimeKind.Utc);
