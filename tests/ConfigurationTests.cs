@@ -44,6 +44,9 @@ namespace NailSalon.Tests
             m_Server.Dispose();
             StandInEngine.AssetRoot = m_AssetRoot;
             StandInEngine.RefreshResources();
+            // Starting the data server client reloaded the game's configurations (ConfigurationManager's among them)
+            // from this test's folder: start it again on the real Resources, as the game's start leaves them.
+            ScriptableObject.CreateInstance<ConfigurationInitializer>().Initialize();
         }
 
         [Fact]
