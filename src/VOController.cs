@@ -195,7 +195,7 @@ public class VOController : MonoBehaviour
         }
         if (vo.m_DelayPlayTime > 0)
         {
-            m_CurrentDelayedVOs.Add(vo, vo.m_DelayPlayTime);
+            m_CurrentDelayedVOs[vo] = vo.m_DelayPlayTime;
             return false;
         }
         if (vo.m_IsForced == true || m_CanPlayVO == true)
