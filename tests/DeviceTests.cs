@@ -34,19 +34,6 @@ namespace NailSalon.Tests
             StandInEngine.Boot();
         }
 
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
 
         // Frames at 60 fps, with a little real time for a loopback answer to come in.
         static bool RunUntilAnswered(Func<bool> condition, int maxFrames)

@@ -12,20 +12,6 @@ namespace NailSalon.Tests
     // retake and accept the picture, and the accepted one is saved as HandPhoto.png.
     public class PhotoTests : EngineTest
     {
-        // Sets a serialized field, as loading the scene would.
-        private static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
-        }
 
         private static T Add<T>(GameObject parent, string name) where T : Component
         {

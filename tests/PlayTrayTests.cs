@@ -44,19 +44,6 @@ namespace NailSalon.Tests
             }
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.MissingFieldException(field);
-        }
 
         // Boots (which unloads the previous test's scene) and makes the GUI camera the scene holds.
         private static Camera Boot()
