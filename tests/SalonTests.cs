@@ -7,7 +7,7 @@ using Xunit;
 namespace NailSalon.Tests
 {
     // The salon's pieces that stand on their own: coverage of a painted texture, the gallery on disk,
-    // the letterbox of a narrow screen.
+    // the cameras and the letterbox of a narrow screen.
     public class SalonTests : EngineTest
     {
         [Fact]
@@ -92,22 +92,42 @@ namespace NailSalon.Tests
         }
 
         [Fact]
-        public void CameraSizeCalculatorLetterboxesAScreenNarrowerThan4By3()
+        public void CameraManagerMakesTheMainAndGuiCamerasFromTheirPrefabsAndLetterboxesANarrowScreen()
         {
             StandInEngine.SetScreenSize(1024, 1024);
-            Camera camera = new GameObject("Camera").AddComponent<Camera>();
+            if (!CameraManager.IsInstanceNull)
+            {
+                Object.DestroyImmediate(CameraManager.Instance.gameObject);
+            }
+            // The project's camera prefabs, kept out of the scene as assets are.
+            GameObject assets = new GameObject("Assets");
+            assets.SetActive(false);
+            foreach (string name in new[] { "MainCamera", "GUICamera" })
+            {
+                GameObject prefab = new GameObject(name);
+                prefab.transform.SetParent(assets.transform);
+                prefab.transform.localPosition = new Vector3(0f, 0f, -10f);
+                prefab.AddComponent<Camera>().orthographic = true;
+                StandInEngine.AddAsset("Prefabs/Cameras/" + name, prefab);
+            }
 
-            CameraSizeCalculator calculator = new CameraSizeCalculator();
-            calculator.CalculateAspect();
-            calculator.ApplyAspect(camera);
+            CameraManager.Init();
 
+            Camera main = CameraManager.Instance.MainCamera;
+            Camera gui = CameraManager.Instance.GUICamera;
+            Assert.True(main != null && gui != null && main != gui);
+            Assert.Equal(-10f, main.transform.localPosition.z);
             // 768 units wide at 4:3, bands above and below.
-            Assert.Equal(288f, camera.orthographicSize, 3);
-            Assert.Equal(0f, camera.rect.x, 3);
-            Assert.Equal(1f, camera.rect.width, 3);
-            Assert.Equal(0.125f, camera.rect.y, 3);
-            Assert.Equal(0.75f, camera.rect.height, 3);
-            Object.DestroyImmediate(camera.gameObject);
+            Assert.Equal(288f, main.orthographicSize, 3);
+            Assert.Equal(0.125f, main.rect.y, 3);
+            Assert.Equal(0.75f, main.rect.height, 3);
+            Assert.Equal(0.75f, gui.rect.height, 3);
+
+            Object.DestroyImmediate(CameraManager.Instance.gameObject);
+            Object.DestroyImmediate(main.gameObject);
+            Object.DestroyImmediate(gui.gameObject);
+            Object.DestroyImmediate(assets);
+            StandInEngine.RefreshResources();
         }
     }
 }

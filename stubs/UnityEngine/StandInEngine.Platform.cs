@@ -52,6 +52,12 @@ namespace UnityEngine
             Application.systemLanguage = language;
         }
 
+        // An asset that is no file, such as a prefab that a test builds as the project's assets would hold it.
+        public static void AddAsset(string path, Object asset)
+        {
+            Resources.Add(path, asset);
+        }
+
         public static void RefreshResources()
         {
             Resources.Refresh();

@@ -131,6 +131,21 @@ namespace UnityEngine
             return new ResourceRequest(null);
         }
 
+        internal static void Add(string path, Object asset)
+        {
+            Index();
+            lock (s_Cache)
+            {
+                List<Object> cached;
+                if (!s_Cache.TryGetValue(Normalize(path), out cached))
+                {
+                    cached = new List<Object>();
+                    s_Cache[Normalize(path)] = cached;
+                }
+                cached.Add(asset);
+            }
+        }
+
         internal static void Refresh()
         {
             lock (s_Cache)
