@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using TelraTia.Initialization;
 using TelraTia.Initialization.Modules;
+using TelraTia.MoreApps;
 using UnityEngine;
 
 public static class Program
@@ -44,6 +45,11 @@ public static class Program
     // Boot (BeforeSceneLoad), the initialization scene's objects, then the AfterSceneLoad methods.
     public static AppInitializer Start()
     {
+        // This machine reaches no outside network: the servers the game asks are the stand-ins on this machine
+        // (stubs/Servers), reached through these settings; with none answering, the game runs as offline.
+        NTPTime.Server = Setting("NAILSALON_NTP_SERVER", "localhost");
+        NTPTime.Port = int.Parse(Setting("NAILSALON_NTP_PORT", "5123"));
+        MoreAppsImageDownloader.SERVER_BASE_URL = Setting("NAILSALON_MORE_APPS_URL", "http://localhost:5081/");
         StandInEngine.Boot();
 
         Type flowManager = FindType("FlowManager");
@@ -59,11 +65,14 @@ public static class Program
         typeof(AppInitializer).GetField("m_ModuleInitializers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(appInitializer, modules);
         gameObject.SetActive(true);
 
-        // This machine reaches no outside network: validated time asks for NTP here, on the host named by
-        // NAILSALON_NTP_SERVER (default localhost); with no NTP server answering it times out, as offline.
-        NTPTime.Server = Environment.GetEnvironmentVariable("NAILSALON_NTP_SERVER") ?? "localhost";
         StandInEngine.RunInitializeOnLoadMethods(RuntimeInitializeLoadType.AfterSceneLoad);
         return appInitializer;
+    }
+
+    private static string Setting(string name, string standard)
+    {
+        string value = Environment.GetEnvironmentVariable(name);
+        return string.IsNullOrEmpty(value) ? standard : value;
     }
 
     private static ModuleInitializer CreateModuleInitializer(string name)

@@ -16,6 +16,7 @@ public static class NTPTime
     private static Action<DateTime> m_OnTimeUpdated;
 
     private static bool m_DidUpdateTime;
+    private static bool m_DidFail;
     private static bool m_IsGettingHostEntry;
     private static bool m_IsUpdatingTime;
 
@@ -36,6 +37,7 @@ public static class NTPTime
             if (!m_IsUpdatingTime && !m_IsGettingHostEntry)
             {
                 m_IsUpdatingTime = true;
+                m_DidFail = false;
                 m_OnTimeout = onTimeout;
                 m_OnTimeUpdated = onComplete;
 
@@ -75,6 +77,12 @@ public static class NTPTime
             {
                 m_OnTimeUpdated(m_NetworkTime);
             }
+        }
+        else if (m_DidFail)
+        {
+            m_DidFail = false;
+            OnTimeoutElapsed();
+            StopTimeout();
         }
         else if (m_IsUpdatingTime)
         {
@@ -142,8 +150,8 @@ public static class NTPTime
         ((Socket)sender).Close();
         if (saeaArgs.SocketError != SocketError.Success)
         {
-            // No answer: the request is over, and the next one may go.
-            m_IsUpdatingTime = false;
+            // No answer (a closed port, as offline): the next Update gives the caller its timeout.
+            m_DidFail = m_IsUpdatingTime;
             return;
         }
 
@@ -167,6 +175,7 @@ public static class NTPTime
 
         m_IsGettingHostEntry = false;
         m_IsUpdatingTime = false;
+        Debug.LogWarning("NTPTime: no answer from " + Server + ":" + Port);
 
         if (m_OnTimeout != null)
         {

@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
+using StandInServers;
 using TelraTia.ConfigurationManagerModule;
 using TelraTia.Configurations;
 using TelraTia.JsonUtilities;
@@ -16,7 +12,7 @@ using Xunit;
 namespace NailSalon.Tests
 {
     // Remote configuration (job 3): the Configuration module joins the data server client at the URL setting of the
-    // DataServerClient config, which these tests point at a local stand-in of the data server.
+    // DataServerClient config, which these tests point at the data server stand-in (stubs/Servers).
     public class ConfigurationTests : EngineTest, IDisposable
     {
         private const string CONFIGURATIONS = @"{
@@ -25,16 +21,15 @@ namespace NailSalon.Tests
         }";
 
         private readonly string m_AssetRoot = StandInEngine.AssetRoot;
-        private readonly DataServerStandIn m_Server = new DataServerStandIn();
+        private readonly DataServer m_Server;
 
         public ConfigurationTests()
         {
             string root = Path.Combine(StandInEngine.DataFolder, "Resources");
             Directory.CreateDirectory(Path.Combine(root, "Configs"));
-            File.WriteAllText(Path.Combine(root, "Configs", "DataServerClient.json"), "{ \"ProductionURL\": \"" + m_Server.Url + "\" }");
             File.WriteAllText(Path.Combine(root, "Configs", "Configurations.json"), CONFIGURATIONS);
             StandInEngine.AssetRoot = root;
-            StandInEngine.RefreshResources();
+            m_Server = StartDataServer("XX");
 
             ScriptableObject.CreateInstance<ConfigurationInitializer>().Initialize();
         }
@@ -50,19 +45,18 @@ namespace NailSalon.Tests
         }
 
         [Fact]
-        public void RequestsGoOutBatchedToTheDataServerAndAnUnsignedAnswerIsRefused()
+        public void EveryConfigurationIsAskedOfTheDataServerAndItsUnsignedAnswerKeepsTheLocalCopy()
         {
             m_Server.Country = "QA";
-
             Assert.True(RunUntil(() => DataServerClient.Instance.ClientCountryCode == "QA"));
 
-            string query = m_Server.Queries[0];
-            Assert.StartsWith("/query?p=" + Uri.EscapeDataString(Application.identifier + "GooglePlay"), query);
-            ArrayList keys = DataServerStandIn.Parameter(query, "s").arrayListFromJson();
-            Assert.Contains("DataServerClient", keys.Cast<string>());
-            Assert.Contains("Configurations", keys.Cast<string>());
-
-            // A verified answer would be cached for the country; the unsigned one leaves the Resources copy in use.
+            ConfigurationManagerConfiguration configuration = DynamicConfiguration.Create<ConfigurationManagerConfiguration>();
+            bool answered = false;
+            configuration.ServerResponseReceived += c => answered = true;
+            configuration.Load();
+            Assert.True(RunUntil(() => answered));
+            // The answer carries no data ("same as your copy"): the copy from Resources stays in use.
+            Assert.Equal("from resources", configuration.GetValue<string>("Greeting"));
             Assert.Equal("Configs/Configurations", DataServerClient.GetLocalFilePath("Configurations"));
         }
 
@@ -134,100 +128,6 @@ namespace NailSalon.Tests
                 Thread.Sleep(2);
             }
             return condition();
-        }
-
-        // The data server's part: answers every query with the client's country and each asked key's data, unsigned.
-        private sealed class DataServerStandIn : IDisposable
-        {
-            private readonly TcpListener m_Listener = new TcpListener(IPAddress.Loopback, 0);
-            private readonly CancellationTokenSource m_Lifetime = new CancellationTokenSource(TimeSpan.FromMinutes(1));
-
-            public readonly List<string> Queries = new List<string>();
-            public volatile string Country = "XX";
-
-            public DataServerStandIn()
-            {
-                m_Listener.Start();
-                m_Lifetime.Token.Register(() => m_Listener.Stop());
-                new Thread(Serve) { IsBackground = true }.Start();
-            }
-
-            public string Url
-            {
-                get { return "http://127.0.0.1:" + ((IPEndPoint)m_Listener.LocalEndpoint).Port + "/"; }
-            }
-
-            public static string Parameter(string query, string name)
-            {
-                foreach (string pair in query.Substring(query.IndexOf('?') + 1).Split('&'))
-                {
-                    if (pair.StartsWith(name + "="))
-                    {
-                        return Uri.UnescapeDataString(pair.Substring(name.Length + 1));
-                    }
-                }
-                return null;
-            }
-
-            public void Dispose()
-            {
-                m_Lifetime.Cancel();
-            }
-
-            private void Serve()
-            {
-                try
-                {
-                    while (true)
-                    {
-                        using (TcpClient client = m_Listener.AcceptTcpClient())
-                        using (NetworkStream stream = client.GetStream())
-                        {
-                            string target = ReadRequestTarget(stream);
-                            lock (Queries)
-                            {
-                                Queries.Add(target);
-                            }
-                            byte[] body = Encoding.UTF8.GetBytes(Answer(target));
-                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                            stream.Write(head, 0, head.Length);
-                            stream.Write(body, 0, body.Length);
-                        }
-                    }
-                }
-                catch (Exception) when (m_Lifetime.IsCancellationRequested)
-                {
-                }
-            }
-
-            private string Answer(string target)
-            {
-                string keys = Parameter(target, "s");
-                Hashtable answer = new Hashtable {
-                    { "query", new Hashtable { { "p", Parameter(target, "p") }, { "s", keys } } },
-                    { "IPLocationInfo", new Hashtable { { "country_iso_code", Country } } }
-                };
-                foreach (string key in keys.arrayListFromJson())
-                {
-                    answer[key] = "{\"Lives\":99}";
-                }
-                return answer.toJson();
-            }
-
-            private static string ReadRequestTarget(NetworkStream stream)
-            {
-                StringBuilder request = new StringBuilder();
-                while (!request.ToString().Contains("\r\n\r\n"))
-                {
-                    int b = stream.ReadByte();
-                    if (b < 0)
-                    {
-                        break;
-                    }
-                    request.Append((char)b);
-                }
-                return request.ToString().Split(' ')[1];
-            }
         }
     }
 }

@@ -45,6 +45,7 @@ namespace UnityEngine
         public static void SetInternetReachability(NetworkReachability reachability)
         {
             Application.internetReachability = reachability;
+            AndroidPlugin.Reachability.ReachabilityChanged();
         }
 
         public static void SetSystemLanguage(SystemLanguage language)

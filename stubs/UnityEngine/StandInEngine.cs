@@ -81,7 +81,7 @@ namespace UnityEngine
             }
         }
 
-        // One frame: scene loads, Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, Destroy.
+        // One frame: scene loads, native plugins' messages, Start, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines, Destroy.
         public static void Step()
         {
             float unscaled = FrameTime;
@@ -94,6 +94,7 @@ namespace UnityEngine
             Time.timeSinceLevelLoad += Time.deltaTime;
 
             SceneManager.LoadPending();
+            AndroidPlugin.DeliverMessages();
             Lifecycle.RunStarts();
             Lifecycle.RunMessage("Update");
             foreach (MonoBehaviour behaviour in Lifecycle.s_Behaviours.ToArray())

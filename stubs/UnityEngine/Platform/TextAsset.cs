@@ -7,6 +7,10 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
+        public TextAsset(string text) : this(string.Empty, Encoding.UTF8.GetBytes(text ?? string.Empty))
+        {
+        }
+
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
