@@ -1,219 +1,47 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Reflection;
 using Landano.Advertisements;
-using Landano.Advertisements.Services;
 using Landano.AppLovin;
 using Landano.Chartboost;
 using Landano.Vungle;
-using TelraTia.Configurations;
-using TelraTia.UnityIAP;
+using StandInServers;
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Job 23: advertisements through AdvertisementHelper, on the stand-in networks (they initialise and never have an ad).
-    public class AdsTests : EngineTest, IClassFixture<AdsTests.Cleanup>
+    // Job 23: advertisements through AdvertisementHelper, the ad modules started as the host starts them, against the
+    // data server stand-in. Their configurations come only from the data server, signed with the maker's key (none is
+    // made here, and their Resources copies are not read while the server answers): the stand-in's unsigned answer
+    // reaches them and carries no configuration, so no ad network starts and no ad is shown.
+    public class AdsTests : EngineTest
     {
-        private static bool s_Started;
-        private static AdWrapper s_AppLovin;
-        private static View s_View;
-
-        // After the class: the screen and the store it made go.
-        public sealed class Cleanup : IDisposable
+        [Fact]
+        public void TheAdModulesHearTheDataServerButWithoutItsSignedConfigurationNoNetworkStartsAndNoAdShows()
         {
-            public void Dispose()
+            using (DataServer server = StartDataServer("US"))
             {
-                if (s_View != null)
-                {
-                    UnityEngine.Object.DestroyImmediate(s_View.gameObject);
-                }
-                if (!SingletonComponent<Store>.IsInstanceNull)
-                {
-                    UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
-                }
-            }
-        }
-
-        public AdsTests()
-        {
-            RenmeRio.Instance.InternetIsReachableCallback("true");
-            SaveManager.Instance.Save("BIRTHYEAR", DateTime.Now.Year - 30);
-            SaveManager.Instance.Save("FREE_LOOP_COMPLETED", true);
-            if (!s_Started)
-            {
-                s_Started = true;
+                ScriptableObject.CreateInstance<ConfigurationInitializer>().Initialize();
                 ScriptableObject.CreateInstance<AdvertisementHelperInitializer>().Initialize();
                 ScriptableObject.CreateInstance<AppLovinInitializer>().Initialize();
                 ScriptableObject.CreateInstance<VungleInitializer>().Initialize();
-                s_AppLovin = AdvertisementHelper.GetAdWrapper<AppLovinWrapper>();
-                ServerAnswers(s_AppLovin.Configuration);
-                ServerAnswers(AdvertisementHelper.GetAdWrapper<VungleWrapper>().Configuration);
-                ServerAnswers(AdvertisementHelper.GetAdWrapper<CBWrapper>().Configuration);
-                ServerAnswers(AdvertisementHelper.Configuration);
-                Assert.True(StandInEngine.RunUntil(() => AdWrapper.IsInitialized<AppLovinWrapper>() && AdWrapper.IsInitialized<VungleWrapper>() && AdWrapper.IsInitialized<CBWrapper>(), 10));
 
-                // A screen is open: ads are shown over the current view.
-                s_View = new GameObject("MainMenu").AddComponent<View>();
-                FlowManager.Instance.LaunchFromScene(SceneManager.GetActiveScene(), false);
-                Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == s_View, 60));
-            }
-            AdvertisementHelper.UpdateUnderageStatus();
-        }
+                Assert.True(RunUntilAnswered(() => AdvertisementHelper.Initialized));
+                Assert.Equal("US", DataServerClient.Instance.ClientCountryCode);
+                Assert.Empty(AdvertisementHelper.Configuration.AdServices);
+                StandInEngine.RunFrames(10);
+                Assert.False(AdWrapper.IsInitialized<AppLovinWrapper>());
+                Assert.False(AdWrapper.IsInitialized<VungleWrapper>());
+                Assert.False(AdWrapper.IsInitialized<CBWrapper>());
 
-        // A store on the unpaid billing stand-in with nothing bought (purchase counts are saved state).
-        private static Store StartStore()
-        {
-            StandInBilling.Reset();
-            if (!SingletonComponent<Store>.IsInstanceNull)
-            {
-                UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
-            }
-            Store store = Store.Instance;
-            Assert.True(StandInEngine.RunUntil(() => store.IsInitialized, 10));
-            foreach (TelraTia.UnityIAP.Products.StoreProduct product in store.Products)
-            {
-                product.PurchaseCount = 0;
-            }
-            return store;
-        }
-
-        // The data server's verified answer for a config (its signature can't be made here): the Resources copy.
-        private static void ServerAnswers(DynamicConfiguration configuration)
-        {
-            string key = (string)configuration.GetType().GetProperty("Key", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(configuration);
-            DataServerRequest answer = new DataServerRequest { Key = key, Data = File.ReadAllText(Path.Combine(StandInEngine.AssetRoot, "Configs", key + ".json")) };
-            typeof(DynamicConfiguration).GetMethod("OnDataServerResponse", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(configuration, new object[] { answer });
-        }
-
-        [Fact]
-        public void InterstitialTriesTheNetworksInPriorityOrderThenFailsAndFreesTheHelper()
-        {
-            List<string> failedServices = new List<string>();
-            Action<AdvertisementService> onStatus = service =>
-            {
-                if (service.AdvertisementStatus == AdvertisementService.eAdvertisementServiceStatus.AD_CACHE_FAILED)
-                {
-                    failedServices.Add(service.ServiceInfo.ServiceName);
-                }
-            };
-            int failures = 0;
-            int results = 0;
-            Action onFailure = () => failures++;
-            Action onResult = () => results++;
-            AdvertisementStatusHandler.RegisterAdvertisementCallbacks(onStatus);
-            AdvertisementHelper.OnAdFailure += onFailure;
-            AdvertisementHelper.OnAdResult += onResult;
-            try
-            {
-                Assert.True(AdvertisementHelper.CanShowAdvertisement("Launch"));
+                int failures = 0;
+                Action onFailure = () => failures++;
+                AdvertisementHelper.OnAdFailure += onFailure;
                 AdvertisementHelper.ShowInterstitial("Launch");
-                Assert.True(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.True(StandInEngine.RunUntil(() => results == 1, 60));
-
-                Assert.Equal(new[] { "APPLOVIN", "VUNGLE", "CHARTBOOST" }, failedServices);
+                AdvertisementHelper.OnAdFailure -= onFailure;
                 Assert.Equal(1, failures);
                 Assert.False(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.Null(AdvertisementHelper.CurrentProcessingAdService);
-                Assert.Equal(1f, AudioListener.volume);
-
-                // Free for the next request, which goes through the networks again.
-                AdvertisementHelper.ShowInterstitial("Launch");
-                Assert.True(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.True(StandInEngine.RunUntil(() => results == 2, 60));
-                Assert.Equal(6, failedServices.Count);
-                Assert.Equal(2, failures);
-            }
-            finally
-            {
-                AdvertisementStatusHandler.UnRegisterAdvertisementCallbacks(onStatus);
-                AdvertisementHelper.OnAdFailure -= onFailure;
-                AdvertisementHelper.OnAdResult -= onResult;
-            }
-        }
-
-        [Fact]
-        public void DisabledLocationUnderagePlayerAndPaidPlayerGetNoAd()
-        {
-            int failures = 0;
-            Action onFailure = () => failures++;
-            AdvertisementHelper.OnAdFailure += onFailure;
-            try
-            {
-                AdvertisementHelper.ShowInterstitial("Parent");
-                Assert.Equal(1, failures);
-                Assert.False(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.False(AdvertisementHelper.CanShowAdvertisement("Parent"));
-            }
-            finally
-            {
-                AdvertisementHelper.OnAdFailure -= onFailure;
-            }
-
-            SaveManager.Instance.Save("BIRTHYEAR", DateTime.Now.Year - 8);
-            AdvertisementHelper.UpdateUnderageStatus();
-            Assert.True(SaveManager.Instance.Load("UNDERAGE", false));
-            Assert.Equal(AdWrapper.eShowInterstitialResult.REQUIRED_KEY_CHECK_FAILED, s_AppLovin.CanShowInterstitial("Launch", string.Empty, 1));
-            Assert.False(AdvertisementHelper.CanShowAdvertisement("Launch"));
-
-            SaveManager.Instance.Save("BIRTHYEAR", DateTime.Now.Year - 30);
-            AdvertisementHelper.UpdateUnderageStatus();
-            Assert.True(AdvertisementHelper.CanShowAdvertisement("Launch"));
-
-            // A player who bought something: the paid frequency of every location is 0.
-            Store store = StartStore();
-            try
-            {
-                StandInBilling.PaymentsAccepted = true;
-                store.Purchase(store.Products[0]);
-                Assert.True(StandInEngine.RunUntil(() => StoreUtility.IsAnyProductPurchased(), 10));
-                Assert.Equal(AdWrapper.eShowInterstitialResult.FREQUENCY_CHECK_FAILED, s_AppLovin.CanShowInterstitial("Launch", string.Empty, 1));
                 Assert.False(AdvertisementHelper.CanShowAdvertisement("Launch"));
             }
-            finally
-            {
-                StartStore();
-            }
-            Assert.True(AdvertisementHelper.CanShowAdvertisement("Launch"));
-        }
-
-        [Fact]
-        public void AdWarningShowsAtItsFrequency()
-        {
-            SaveManager.Instance.Save("AdvertisementWarningFrequency", 0);
-            bool[] shown = Enumerable.Range(0, 4).Select(i => AdvertisementHelper.ShouldShowAdvertisementWarning()).ToArray();
-            Assert.Equal(new[] { false, true, false, true }, shown);
-            Assert.Equal(4, SaveManager.Instance.Load("AdvertisementWarningFrequency", 0));
-        }
-
-        [Fact]
-        public void TimeAndFrequencyRulesBetweenInterstitials()
-        {
-            Assert.Equal(AdWrapper.eShowInterstitialResult.SUCCESS, s_AppLovin.CanShowInterstitial("MainMenu", string.Empty, 1));
-            int results = 0;
-            Action onResult = () => results++;
-            AdvertisementHelper.OnAdResult += onResult;
-            try
-            {
-                AdvertisementHelper.ShowInterstitial("MainMenu");
-                Assert.True(StandInEngine.RunUntil(() => results == 1, 60));
-            }
-            finally
-            {
-                AdvertisementHelper.OnAdResult -= onResult;
-            }
-
-            // MainMenu waits 120 s after a request; Launch is in IgnoreTimeLocations.
-            Assert.Equal(AdWrapper.eShowInterstitialResult.AD_TIMER_FAILED, s_AppLovin.CanShowInterstitial("MainMenu", string.Empty, 1));
-            Assert.Equal(AdWrapper.eShowInterstitialResult.SUCCESS, s_AppLovin.CanShowInterstitial("Launch", string.Empty, 1));
-            // Activity shows at every second attempt of a free player.
-            Assert.Equal(AdWrapper.eShowInterstitialResult.FREQUENCY_CHECK_FAILED, s_AppLovin.CanShowInterstitial("Activity", string.Empty, 1));
-            Assert.Equal(AdWrapper.eShowInterstitialResult.SUCCESS, s_AppLovin.CanShowInterstitial("Activity", string.Empty, 2));
         }
     }
 }

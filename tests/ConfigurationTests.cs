@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Threading;
 using StandInServers;
 using TelraTia.ConfigurationManagerModule;
 using TelraTia.Configurations;
@@ -48,13 +47,13 @@ namespace NailSalon.Tests
         public void EveryConfigurationIsAskedOfTheDataServerAndItsUnsignedAnswerKeepsTheLocalCopy()
         {
             m_Server.Country = "QA";
-            Assert.True(RunUntil(() => DataServerClient.Instance.ClientCountryCode == "QA"));
+            Assert.True(RunUntilAnswered(() => DataServerClient.Instance.ClientCountryCode == "QA"));
 
             ConfigurationManagerConfiguration configuration = DynamicConfiguration.Create<ConfigurationManagerConfiguration>();
             bool answered = false;
             configuration.ServerResponseReceived += c => answered = true;
             configuration.Load();
-            Assert.True(RunUntil(() => answered));
+            Assert.True(RunUntilAnswered(() => answered));
             // The answer carries no data ("same as your copy"): the copy from Resources stays in use.
             Assert.Equal("from resources", configuration.GetValue<string>("Greeting"));
             Assert.Equal("Configs/Configurations", DataServerClient.GetLocalFilePath("Configurations"));
@@ -64,11 +63,11 @@ namespace NailSalon.Tests
         public void RegionFilterOverridesTheConfigForItsCountryOnly()
         {
             m_Server.Country = "FR";
-            Assert.True(RunUntil(() => DataServerClient.Instance.ClientCountryCode == "FR"));
+            Assert.True(RunUntilAnswered(() => DataServerClient.Instance.ClientCountryCode == "FR"));
             Assert.Equal("from resources", LoadConfigurations().GetValue<string>("Greeting"));
 
             m_Server.Country = "US";
-            Assert.True(RunUntil(() => DataServerClient.Instance.ClientCountryCode == "US"));
+            Assert.True(RunUntilAnswered(() => DataServerClient.Instance.ClientCountryCode == "US"));
             Assert.Equal("hello US", LoadConfigurations().GetValue<string>("Greeting"));
         }
 
@@ -117,17 +116,6 @@ namespace NailSalon.Tests
             ConfigurationManagerConfiguration configuration = DynamicConfiguration.Create<ConfigurationManagerConfiguration>();
             configuration.Load();
             return configuration;
-        }
-
-        // Frames at 60 fps, with a little real time for the loopback answer to come in.
-        private static bool RunUntil(Func<bool> condition)
-        {
-            for (int frame = 0; frame < 540 && !condition(); frame++)
-            {
-                StandInEngine.Step();
-                Thread.Sleep(2);
-            }
-            return condition();
         }
     }
 }

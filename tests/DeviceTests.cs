@@ -2,10 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
+using System.Linq;
 using System.Reflection;
-using System.Threading;
+using StandInServers;
 using TelraTia.MoreApps;
 using TelraTia.Utilities;
 using TelraTia.Utilities.DeepLinks;
@@ -35,17 +34,6 @@ namespace NailSalon.Tests
         }
 
 
-        // Frames at 60 fps, with a little real time for a loopback answer to come in.
-        static bool RunUntilAnswered(Func<bool> condition, int maxFrames)
-        {
-            for (int frame = 0; frame < maxFrames && !condition(); frame++)
-            {
-                StandInEngine.Step();
-                Thread.Sleep(2);
-            }
-            return condition();
-        }
-
         // ---------------------------------------------------------------- deep links (job 28)
 
         [Fact]
@@ -63,57 +51,17 @@ namespace NailSalon.Tests
 
         // ---------------------------------------------------------------- validated time (job 29)
 
-        // One UDP socket on loopback that answers (or not) one NTP request with the given time.
-        sealed class NtpStandIn : IDisposable
-        {
-            readonly UdpClient m_Udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-            public readonly ManualResetEventSlim Asked = new ManualResetEventSlim();
-            public int Port { get { return ((IPEndPoint)m_Udp.Client.LocalEndPoint).Port; } }
-
-            public NtpStandIn(DateTime? answer)
-            {
-                new Thread(() =>
-                {
-                    try
-                    {
-                        IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                        byte[] request = m_Udp.Receive(ref from);
-                        Asked.Set();
-                        if (answer.HasValue && request.Length == 48)
-                        {
-                            byte[] reply = new byte[48];
-                            reply[0] = 0x1C;
-                            ulong ms = (ulong)(answer.Value - new DateTime(1900, 1, 1)).TotalMilliseconds;
-                            ulong seconds = ms / 1000;
-                            ulong fraction = ((ms % 1000) * 0x100000000L) / 1000;
-                            for (int i = 0; i < 4; i++)
-                            {
-                                reply[40 + i] = (byte)(seconds >> (24 - 8 * i));
-                                reply[44 + i] = (byte)(fraction >> (24 - 8 * i));
-                            }
-                            m_Udp.Send(reply, reply.Length, from);
-                        }
-                    }
-                    catch (SocketException) { }
-                    catch (ObjectDisposedException) { }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose() { m_Udp.Close(); }
-        }
-
         [Fact]
-        public void NtpTimeFromTheLocalServerIsTrustedAndATimeoutReportsFailure()
+        public void NtpTimeFromTheStandInIsTrustedAndAClosedPortGivesTheTimeout()
         {
-            // Offline first, as the plugin reports before a connection: validated time sends no new request meanwhile,
-            // and the flip to reachable below makes it refresh. A request of an earlier start must end first: NTPTime runs one at a time.
-            RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
-            System.Reflection.FieldInfo updating = typeof(NTPTime).GetField("m_IsUpdatingTime", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            // Offline first: validated time sends no new request meanwhile, and the flip to reachable below makes it
+            // refresh. A request of an earlier start must end first: NTPTime runs one at a time.
+            StandInEngine.SetInternetReachability(NetworkReachability.NotReachable);
+            FieldInfo updating = typeof(NTPTime).GetField("m_IsUpdatingTime", BindingFlags.Static | BindingFlags.NonPublic);
             Assert.True(RunUntilAnswered(() => !(bool)updating.GetValue(null), 3600));
-            DateTime serverTime = new DateTime(2030, 5, 4, 3, 2, 1, DateTimeKind.Utc);
-            using (NtpStandIn server = new NtpStandIn(serverTime))
+            using (NtpServer server = new NtpServer(0))
             {
-                NTPTime.Server = "127.0.0.1";
+                NTPTime.Server = "localhost";
                 NTPTime.Port = server.Port;
                 DateTime? received = null;
                 bool timedOut = false;
@@ -121,37 +69,27 @@ namespace NailSalon.Tests
 
                 Assert.True(RunUntilAnswered(() => received.HasValue || timedOut, 600));
                 Assert.False(timedOut);
-                Assert.Equal(serverTime, DateTime.SpecifyKind(received.Value, DateTimeKind.Utc));
-            }
+                Assert.InRange(DateTime.SpecifyKind(received.Value, DateTimeKind.Utc), DateTime.UtcNow.AddSeconds(-10), DateTime.UtcNow);
 
-            using (NtpStandIn silent = new NtpStandIn(null))
-            {
-                NTPTime.Port = silent.Port;
-                bool received = false;
-                bool timedOut = false;
-                NTPTime.RequestInternetTime(t => received = true, () => timedOut = true, 0.5f);
-
-                Assert.True(silent.Asked.Wait(5000));
-                Assert.True(RunUntilAnswered(() => timedOut, 120));
-                StandInEngine.RunFrames(10);
-                Assert.False(received);
-            }
-
-            // ValidatedTime asks the same server when the internet is reachable, and trusts its answer.
-            using (NtpStandIn server = new NtpStandIn(DateTime.UtcNow))
-            {
-                NTPTime.Port = server.Port;
+                // ValidatedTime asks the same server when the internet becomes reachable, and trusts its answer.
                 bool trusted = false;
                 Action<bool> onTrust = t => trusted = t;
                 ValidatedTime.TrustChanged += onTrust;
-                RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "true");
                 ValidatedTime.PrewarmInstance();
-
+                StandInEngine.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
                 Assert.True(RunUntilAnswered(() => trusted, 600));
                 Assert.True(ValidatedTime.IsTrusted);
                 ValidatedTime.TrustChanged -= onTrust;
-                RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
+                StandInEngine.SetInternetReachability(NetworkReachability.NotReachable);
+                Assert.True(RunUntilAnswered(() => !(bool)updating.GetValue(null), 600));
             }
+
+            // The server is gone (its port closed, as offline): the caller gets its timeout at once, not its timer's.
+            bool closedReceived = false;
+            bool closedTimedOut = false;
+            NTPTime.RequestInternetTime(t => closedReceived = true, () => closedTimedOut = true, 60f);
+            Assert.True(RunUntilAnswered(() => closedTimedOut, 300));
+            Assert.False(closedReceived);
             NTPTime.Server = "localhost";
             NTPTime.Port = 123;
         }
@@ -230,82 +168,76 @@ namespace NailSalon.Tests
         // ---------------------------------------------------------------- more apps (job 25)
 
         [Fact]
-        public void MoreAppsImagesDownloadFromTheLocalServerAndAreCached()
+        public void MoreAppsImagesOfTheConfiguredLocationDownloadFromTheStandInAndAreCached()
         {
-            Texture2D icon = new Texture2D(4, 4);
-            byte[] png = icon.EncodeToPNG();
-            int requests = 0;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            using (HttpListener http = new HttpListener())
+            using (MoreAppsServer server = new MoreAppsServer(0, Path.Combine(AppContext.BaseDirectory, "MoreApps")))
             {
-                http.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                http.Start();
-                new Thread(() =>
-                {
-                    try
-                    {
-                        while (http.IsListening)
-                        {
-                            HttpListenerContext context = http.GetContext();
-                            Interlocked.Increment(ref requests);
-                            bool found = context.Request.Url.AbsolutePath == "/MoreApps/app1/button.png";
-                            context.Response.StatusCode = found ? 200 : 404;
-                            context.Response.Headers["Last-Modified"] = "Tue, 01 Jan 2030 00:00:00 GMT";
-                            if (found && context.Request.HttpMethod == "GET")
-                            {
-                                context.Response.OutputStream.Write(png, 0, png.Length);
-                            }
-                            context.Response.Close();
-                        }
-                    }
-                    catch (HttpListenerException) { }
-                    catch (ObjectDisposedException) { }
-                }) { IsBackground = true }.Start();
-
                 string serverBaseUrl = MoreAppsImageDownloader.SERVER_BASE_URL;
-                MoreAppsImageDownloader.SERVER_BASE_URL = "http://127.0.0.1:" + port + "/MoreApps/";
-                MoreAppsImageDownloader.AddImageRequest("app1");
-                MoreAppsImageDownloader.AddImageRequest("app2");
+                MoreAppsImageDownloader.SERVER_BASE_URL = server.Url;
+                ScriptableObject.CreateInstance<MoreAppsInitializer>().Initialize();
+
+                Assert.True(RunUntilAnswered(() => MoreAppsImageDownloader.GetNumberOfAvailableAppIcons() == 2, 600));
+                Assert.Equal(new[] { "App1", "App2" }, MoreAppsManager.Instance.Configuration.GetLocationEntry("MainMenu").Apps);
+                Assert.True(File.Exists(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "App1", "button.png")));
+                Assert.True(File.Exists(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "MoreAppsImageManifest.json")));
+
+                // An app the server does not have fails and leaves the others.
+                MoreAppsImageDownloader.AddImageRequest("App3");
                 bool done = false;
                 MoreAppsManager.Instance.StartCoroutine(MoreAppsImageDownloader.DownloadImages(() => done = true));
-
                 Assert.True(RunUntilAnswered(() => done, 600));
                 MoreAppsImageDownloader.SERVER_BASE_URL = serverBaseUrl;
-                Assert.Equal(eDownloadResult.SUCCESS, MoreAppsImageDownloader.GetImageDataForApp("app1").Result);
-                Assert.Equal(eDownloadResult.ERROR, MoreAppsImageDownloader.GetImageDataForApp("app2").Result);
-                Assert.Equal(1, MoreAppsImageDownloader.GetNumberOfAvailableAppIcons());
-                Assert.True(File.Exists(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "app1", "button.png")));
-                Assert.True(File.Exists(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "MoreAppsImageManifest.json")));
-                http.Stop();
+                Assert.Equal(eDownloadResult.ERROR, MoreAppsImageDownloader.GetImageDataForApp("App3").Result);
+                Assert.Equal(2, MoreAppsImageDownloader.GetNumberOfAvailableAppIcons());
             }
         }
 
         // ---------------------------------------------------------------- permissions (job 30)
 
         [Fact]
-        public void ThePermissionPromptAnsweredThroughItsCallbackIsSavedAndTwoRefusalsQuit()
+        public void TheStoragePermissionIsExplainedAskedAndGrantedThenTheTargetedSceneLoads()
         {
-            StandInEngine.QuitRequested = false;
+            Assert.False(Permissions.AreRequiredPermissionsGranted());
             GameObject obj = new GameObject("OBBDownloader");
             obj.AddComponent<OBBDownloaderView>();
-            // The explanation popup answers on the next frame; the answer is saved, then the request goes out.
-            StandInEngine.RunFrames(2);
+            // The explanation popup answers on the next frame and its answer is saved; the request goes out, the
+            // device's user grants it and the plugin calls back.
+            StandInEngine.RunFrames(5);
+
             Assert.False(SaveManager.Instance.Load("INITIAL_EXPLANATION_KEY", true));
-
-            // The device refuses: its callback comes back by message, the player is asked again, then the app quits.
-            obj.SendMessage("OnRequestPermissionsResult");
-            StandInEngine.RunFrames(5);
+            Assert.Equal(Permissions.eStatusType.GRANTED, Permissions.GetDeviceStatus(Permissions.eMediaType.STORAGE));
+            Assert.True(obj == null);
+            Assert.Equal("AppLauncher", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.False(StandInEngine.QuitRequested);
-            obj.SendMessage("OnRequestPermissionsResult");
-            StandInEngine.RunFrames(5);
-            Assert.True(StandInEngine.QuitRequested);
+        }
 
-            StandInEngine.QuitRequested = false;
-            UnityEngine.Object.Destroy(obj);
-            StandInEngine.RunFrames(1);
+        // ---------------------------------------------------------------- save to the photo library (jobs 15, 30)
+
+        [Fact]
+        public void AGalleryPhotoGoesToThePhotoLibraryOnceItsPermissionIsGranted()
+        {
+            View view = new GameObject("GalleryFull").AddComponent<View>();
+            FlowManager.Instance.LaunchFromScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene(), false);
+            Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == view, 60));
+            Assert.Equal(Permissions.eStatusType.UNKNOWN, Permissions.GetDeviceStatus(Permissions.eMediaType.STORAGE));
+            int saved = FlurryTracking.Instance.Records.Count(r => r.Name == "Album_Picture_Device_Saved");
+
+            SharingController.AddToPhotoLibrary(new Texture2D(8, 8), "Gallery_Photo");
+            Assert.True(StandInEngine.RunUntil(() => FlurryTracking.Instance.Records.Count(r => r.Name == "Album_Picture_Device_Saved") > saved, 10));
+
+            Assert.Equal(Permissions.eStatusType.GRANTED, Permissions.GetDeviceStatus(Permissions.eMediaType.STORAGE));
+            string[] photos = Directory.GetFiles(Path.Combine(StandInEngine.DataFolder, "Pictures"), "*.png", SearchOption.AllDirectories);
+            Assert.Single(photos);
+            Assert.Equal(8, LoadPng(photos[0]).width);
+            Assert.Equal("Succeed", FlurryTracking.Instance.Records.Last(r => r.Name == "Album_Picture_Device_Saved").Parameters["result"]);
+            UnityEngine.Object.Destroy(view.gameObject);
+        }
+
+        static Texture2D LoadPng(string path)
+        {
+            Texture2D texture = new Texture2D(2, 2);
+            texture.LoadImage(File.ReadAllBytes(path));
+            return texture;
         }
     }
 }

@@ -16,16 +16,20 @@ namespace NailSalon.Tests
             int sessions = SaveManager.IsInstanceNull ? 0 : SaveManager.Instance.TotalSessionCount;
             int launchEvents = FlurryTracking.Instance.Records.Count(r => r.Name == "Session_User_Type");
 
-            AppInitializer appInitializer = Program.Start();
-            StandInEngine.RunFrames(10);
+            AppInitializer appInitializer;
+            using (StartDataServer("US"))
+            {
+                appInitializer = Program.Start();
+                Assert.True(RunUntilAnswered(() => Landano.Advertisements.AdvertisementHelper.Initialized));
+            }
 
             ModuleInitializer[] modules = (ModuleInitializer[])typeof(AppInitializer)
                 .GetField("m_ModuleInitializers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(appInitializer);
             Assert.Equal(Program.ModuleInitializers.Length, modules.Count(module => module != null));
-            // The ad modules finish on the data server's signed answer of their configuration, which only the
-            // maker's server can give; every other module is ready at once.
-            string[] waitForTheDataServer = { "AdvertisementHelperInitializer", "AppLovinInitializer", "VungleInitializer" };
-            Assert.All(modules.Where(module => !waitForTheDataServer.Contains(module.GetType().Name)),
+            // The ad networks' modules finish on their configuration, which only the maker's data server can give
+            // signed; the stand-in's answer starts AdvertisementHelper with none. Every other module is ready.
+            string[] waitForASignedConfiguration = { "AppLovinInitializer", "VungleInitializer" };
+            Assert.All(modules.Where(module => !waitForASignedConfiguration.Contains(module.GetType().Name)),
                 module => Assert.True(module.IsInitialized, module.GetType().Name));
             Assert.Equal(sessions + 1, SaveManager.Instance.TotalSessionCount);
             Assert.Equal(launchEvents + 1, FlurryTracking.Instance.Records.Count(r => r.Name == "Session_User_Type"));

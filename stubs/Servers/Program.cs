@@ -1,16 +1,18 @@
-// Runs the stand-in servers on this machine until stopped (Ctrl+C), each on the port of its setting (environment
-// variables, defaults below): the data server (DataServerClient's ProductionURL in the game's
+// Runs the stand-in servers on this machine, each on the port of its setting (environment variables, defaults below),
+// until stopped (Ctrl+C), or, given a command, while that command (the game) runs: the data server (DataServerClient's ProductionURL in the game's
 // Configs/DataServerClient.json points at it), NTP (the host's NAILSALON_NTP_SERVER and NAILSALON_NTP_PORT) and the
 // more-apps files of the folder MoreApps (the host's NAILSALON_MORE_APPS_URL, ContentUrl in Configs/MoreApps.json).
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 
 namespace StandInServers
 {
     public static class Program
     {
-        public static void Main()
+        public static int Main(string[] command)
         {
             string country = Environment.GetEnvironmentVariable("NAILSALON_COUNTRY") ?? "US";
             using (DataServer data = new DataServer(Port("NAILSALON_DATA_SERVER_PORT", 5080), country))
@@ -20,7 +22,15 @@ namespace StandInServers
                 Console.WriteLine("Data server stand-in: " + data.Url + " (country " + country + ")");
                 Console.WriteLine("NTP stand-in: localhost:" + ntp.Port + " (UDP)");
                 Console.WriteLine("More-apps stand-in: " + moreApps.Url);
-                Thread.Sleep(Timeout.Infinite);
+                if (command.Length == 0)
+                {
+                    Thread.Sleep(Timeout.Infinite);
+                }
+                using (Process game = Process.Start(command[0], command.Skip(1)))
+                {
+                    game.WaitForExit();
+                    return game.ExitCode;
+                }
             }
         }
 
