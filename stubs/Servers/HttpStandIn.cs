@@ -2,6 +2,7 @@
 // loopback address that answers GET and HEAD (as GET, without the body), one connection at a time, each closed after its answer. A subclass
 // gives the answer to each request target.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -48,11 +49,18 @@ namespace StandInServers
                     using (TcpClient client = m_Listener.AcceptTcpClient())
                     using (NetworkStream stream = client.GetStream())
                     {
-                        string[] request = ReadRequestLine(stream);
-                        if (request.Length >= 2)
+                        try
                         {
-                            Console.WriteLine("[" + GetType().Name + "] " + request[0] + " " + request[1]);
-                            Reply(stream, request[0], request[1]);
+                            string[] request = ReadRequestLine(stream);
+                            if (request.Length >= 2)
+                            {
+                                int status = Reply(stream, request[0], request[1]);
+                                Console.WriteLine("[" + GetType().Name + "] " + request[0] + " " + request[1] + " -> " + status);
+                            }
+                        }
+                        catch (IOException)
+                        {
+                            // The client went away: the next one.
                         }
                     }
                 }
@@ -65,13 +73,15 @@ namespace StandInServers
             }
         }
 
-        private void Reply(NetworkStream stream, string method, string target)
+        // Answers the request; gives the status answered.
+        private int Reply(NetworkStream stream, string method, string target)
         {
             string contentType;
             DateTime lastModified;
             byte[] body = Answer(target, out contentType, out lastModified);
             StringBuilder head = new StringBuilder();
-            if (body == null)
+            bool found = body != null;
+            if (!found)
             {
                 body = new byte[0];
                 head.Append("HTTP/1.1 404 Not Found\r\n");
@@ -88,6 +98,7 @@ namespace StandInServers
             {
                 stream.Write(body, 0, body.Length);
             }
+            return found ? 200 : 404;
         }
 
         // The request line's words (method, target, version); the headers are read and left.
