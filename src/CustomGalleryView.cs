@@ -11,7 +11,6 @@ public class CustomGalleryView : GalleryView
 {
 	private const string KIDS_GALLERY_TITLE_KEY       = "TITLE_ALBUM";
 	private const string PARENT_GALLERY_TITLE_KEY     = "PARENTSGALLERY_HEADER";
-	public const string PARENTS_GALLERY_KEY           = "PARENTS_GALLERY";
 
 	private const float VO_DO_NOT_PLAY_TIME           = 180.0f;
 	private const float VO_DELAY_INITIAL              = 5.0f;
@@ -30,8 +29,8 @@ public class CustomGalleryView : GalleryView
 	{
 		base.OnViewLoaded( parameters );
 
-		// Any key other than PARENTS_GALLERY gives kids mode.
-		m_KidsMode = !Key.Equals( PARENTS_GALLERY_KEY );
+		// Any key other than the parents' album's gives kids mode.
+		m_KidsMode = !Key.Equals( GameConstants.PARENTS_GALLERY_KEY );
 
 		if( m_ParentsCornerContainer != null )
 		{

@@ -3,13 +3,13 @@ using TelraTia.UnityIAP.Products;
 namespace TelraTia.UnityIAP.UI
 {
 	/// <summary>
-	/// The notifications the store shows in answer to a user's action (CanShowNotifications is set when the user buys or restores).
+	/// The notifications the store shows in answer to a user's action (CanShowNotifications starts set, and is set again when the user buys or restores).
 	/// </summary>
 	public static class StoreEventNotifications
 	{
 		private static readonly IStoreEventNotification m_InternetUnreachable = new InternetUnreachableNotification();
 
-		public static bool CanShowNotifications { get; set; }
+		public static bool CanShowNotifications { get; set; } = true;
 
 		public static IStoreEventNotification InternetUnreachable
 		{

@@ -46,6 +46,10 @@ namespace TelraTia.Settings.Views.Sections
 
 		private void Update()
 		{
+			if (m_ExpandableSection != null && m_ExpandableSection.IsOpen())
+			{
+				AutoScroll();
+			}
 		}
 
 		//-------------------- EVENT HANDLERS -------------------//
