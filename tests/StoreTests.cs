@@ -182,5 +182,59 @@ namespace NailSalon.Tests
             Assert.All(store.Products, p => Assert.False(p.IsPurchased));
             Assert.False(LockableItem.IsPackUnlocked("UnlockAll"));
         }
+
+        [Fact]
+        public void BuyButtonShowsThePriceOnlineAndBuyOfflineWhereATapPromptsTheNoInternetDialog()
+        {
+            StandInEngine.Boot();
+            // As the start's localization initializer sets it up.
+            LocalizationManager.Instance.UseCustomLocale = true;
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
+            int prompts = 0;
+            StandInEngine.SceneBuilders["DialogPrompt"] = scene => prompts++;
+            FlowManager.PrewarmInstance(); // As the start creates it.
+            StartStore();
+            Camera camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.orthographic = true;
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            TouchManager.Instance.AddCamera(camera);
+            // The store's pack row as its scene holds it: the pack, its buy button and price tag.
+            GameObject row = new GameObject("Row");
+            row.SetActive(false);
+            StorePackController pack = row.AddComponent<StorePackController>();
+            Set(pack, "m_PackName", GameConstants.ALL_PACKS);
+            row.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+            UIButton button = row.AddComponent<UIButton>();
+            BoundedText price = new GameObject("Price", typeof(MeshRenderer)).AddComponent<BoundedText>();
+            StoreBuyButton buy = row.AddComponent<StoreBuyButton>();
+            Set(buy, "m_PackController", pack);
+            Set(buy, "m_Button", button);
+            Set(buy, "m_PriceTagText", price);
+            row.SetActive(true);
+            try
+            {
+                StandInEngine.Step();
+                Assert.Equal("$1.99", price.GetComponent<TextMesh>().text);
+
+                RenmeRio.Instance.InternetIsReachableCallback("false");
+                Assert.Equal("Buy", price.GetComponent<TextMesh>().text);
+                Vector3 onButton = camera.WorldToScreenPoint(Vector3.zero);
+                StandInEngine.FeedTouch(0, TouchPhase.Began, onButton);
+                StandInEngine.Step();
+                StandInEngine.FeedTouch(0, TouchPhase.Ended, onButton);
+                Assert.True(StandInEngine.RunUntil(() => prompts > 0, 10));
+                Assert.Equal(1, prompts);
+            }
+            finally
+            {
+                TouchManager.Instance.RemoveCamera(camera);
+                UnityEngine.Object.DestroyImmediate(row);
+                UnityEngine.Object.DestroyImmediate(price.gameObject);
+                UnityEngine.Object.DestroyImmediate(camera.gameObject);
+                UnityEngine.Object.DestroyImmediate(FlowManager.Instance.gameObject);
+                StandInEngine.SceneBuilders.Remove("DialogPrompt");
+            }
+        }
     }
 }

@@ -23,15 +23,25 @@ namespace NailSalon.Tests
     public class UiTests : EngineTest, IDisposable
     {
         private readonly List<GameObject> m_Roots = new List<GameObject>();
+        private bool m_MadeFlowManager;
 
         public UiTests()
         {
             StandInEngine.Boot();
+            // As LocalizationInitializer sets it from the default LocalizationSettings.
+            LocalizationManager.Instance.UseCustomLocale = true;
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
         }
 
         public void Dispose()
         {
             m_Roots.ForEach(Object.DestroyImmediate);
+            StandInEngine.SceneBuilders.Remove("DialogPrompt");
+            StandInEngine.SceneBuilders.Remove("AgeGate");
+            if (m_MadeFlowManager)
+            {
+                Object.DestroyImmediate(FlowManager.Instance.gameObject);
+            }
         }
 
         // ---------------------------------------------------------------- age gate (job 21)
@@ -39,21 +49,32 @@ namespace NailSalon.Tests
         private sealed class Gate
         {
             public AgeGate AgeGate;
-            public BUIButton[] Keys;
+            public BUIButton[] Digits;
+            public BUIButton[] Shapes;
             public BUIButton Ok;
+            public BUIText Title;
+            public BUIText Input;
             public AgeGate.eResult? Result;
+
+            // The keypad the challenge asks for.
+            public BUIButton[] Keys
+            {
+                get { return AgeGate.ChallengeType == AgeGate.eChallengeType.SHAPE ? Shapes : Digits; }
+            }
         }
 
         [Theory]
-        [InlineData(AgeGate.eChallengeType.SEQUENCE)]
-        [InlineData(AgeGate.eChallengeType.MULTIPLICATION)]
-        [InlineData(AgeGate.eChallengeType.BIRTH_YEAR)]
-        [InlineData(AgeGate.eChallengeType.SHAPE)]
-        public void AgeGateChallengeRetriesOnAWrongAnswerThenPassesOnTheRightOne(AgeGate.eChallengeType type)
+        [InlineData(AgeGate.eChallengeType.SEQUENCE, "Type these numbers:")]
+        [InlineData(AgeGate.eChallengeType.MULTIPLICATION, "Solve this multiplication:")]
+        [InlineData(AgeGate.eChallengeType.BIRTH_YEAR, "Enter your year of birth:")]
+        [InlineData(AgeGate.eChallengeType.SHAPE, "Tap these shapes in order:")]
+        public void AgeGateChallengeShowsItsPromptRetriesOnAWrongAnswerThenPassesOnTheRightOne(AgeGate.eChallengeType type, string title)
         {
             Gate gate = MakeGate(type);
+            Assert.Equal(title, gate.Title.Value);
 
             Press(gate, WrongAnswer(gate));
+            Assert.Equal("Try again", gate.Input.Value);
             StandInEngine.RunFrames(90);
             Assert.Null(gate.Result);
             Assert.Equal(1, gate.AgeGate.Challenge.AttemptsCount);
@@ -106,6 +127,18 @@ namespace NailSalon.Tests
         private Gate MakeGate(AgeGate.eChallengeType type, bool saveBirthYear = false)
         {
             GameObject root = Root("AgeGate");
+            Gate gate = BuildGate(root);
+            root.SetActive(true);
+
+            gate.AgeGate.SaveBirthYear = saveBirthYear;
+            gate.AgeGate.ChallengeType = type;
+            gate.AgeGate.ResultReceived += result => gate.Result = result;
+            return gate;
+        }
+
+        // The age gate's screen as its scene holds it: keypads, texts, the gate (the root stays inactive).
+        private static Gate BuildGate(GameObject root)
+        {
             AgeGateViewUI ui = root.AddComponent<AgeGateViewUI>();
             BUIButton[] digits = Enumerable.Range(0, 10).Select(i => Add<BUIButton>(root, "Key" + i)).ToArray();
             BUIButton[] shapes = Enumerable.Range(0, 4).Select(i => Add<BUIButton>(root, "Shape" + i)).ToArray();
@@ -113,17 +146,12 @@ namespace NailSalon.Tests
             Set(ui, "m_NumberButtons", digits);
             Set(ui, "m_ShapeButtons", shapes);
             Set(ui, "m_OkButton", ok);
-            Set(ui, "m_UserInputText", Add<BUIText>(root, "Input"));
+            var gate = new Gate { Digits = digits, Shapes = shapes, Ok = ok, Input = Add<BUIText>(root, "Input"), Title = Add<BUIText>(root, "Title") };
+            Set(ui, "m_UserInputText", gate.Input);
             Set(ui, "m_ChallengePromptText", Add<BUIText>(root, "Prompt"));
-            Set(ui, "m_TitleText", Add<BUIText>(root, "Title"));
-            AgeGate ageGate = root.AddComponent<AgeGate>();
-            Set(ageGate, "m_AgeGateViewUI", ui);
-            root.SetActive(true);
-
-            var gate = new Gate { AgeGate = ageGate, Keys = type == AgeGate.eChallengeType.SHAPE ? shapes : digits, Ok = ok };
-            ageGate.SaveBirthYear = saveBirthYear;
-            ageGate.ChallengeType = type;
-            ageGate.ResultReceived += result => gate.Result = result;
+            Set(ui, "m_TitleText", gate.Title);
+            gate.AgeGate = root.AddComponent<AgeGate>();
+            Set(gate.AgeGate, "m_AgeGateViewUI", ui);
             return gate;
         }
 
@@ -223,9 +251,6 @@ namespace NailSalon.Tests
         [Fact]
         public void LanguageSectionMakesAButtonPerLanguageAndSwitchesLanguage()
         {
-            // As LocalizationInitializer sets it from the default LocalizationSettings.
-            LocalizationManager.Instance.UseCustomLocale = true;
-            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
             GameObject template = Root("Template");
             template.SetActive(true);
             LanguageToggleButton prefab = template.AddComponent<LanguageToggleButton>();
@@ -273,26 +298,7 @@ namespace NailSalon.Tests
         [Fact]
         public void DialogBuilderShowsADialogWhoseButtonsCallBack()
         {
-            BUIButton confirm = null;
-            BUIButton cancel = null;
-            DialogPromptView view = null;
-            StandInEngine.SceneBuilders["DialogPrompt"] = scene =>
-            {
-                GameObject root = new GameObject("DialogPrompt", typeof(RectTransform));
-                root.SetActive(false);
-                view = root.AddComponent<DialogPromptView>();
-                confirm = Add<BUIButton>(root, "Confirm");
-                cancel = Add<BUIButton>(root, "Cancel");
-                Set(confirm, "m_Text", Add<BUIText>(confirm.gameObject, "Text"));
-                Set(view, "m_ConfirmButton", confirm);
-                Set(view, "m_CancelButton", cancel);
-                Set(view, "m_Message", Add<BUIText>(root, "Message"));
-                Set(view, "m_Title", Add<BUIText>(root, "Title"));
-                root.SetActive(true);
-            };
-
-            bool hadFlowManager = !FlowManager.IsInstanceNull;
-            FlowManager.PrewarmInstance(); // As the start creates it.
+            Dialog shown = DialogScene();
             int confirmed = 0;
             int cancelled = 0;
             var dialog = new DialogBuilder { MessageText = "Delete?", ConfirmButtonText = "Yes", CancelButtonText = "No" };
@@ -300,26 +306,102 @@ namespace NailSalon.Tests
             dialog.Cancelled += () => cancelled++;
             dialog.ShowDialog();
 
-            Assert.True(StandInEngine.RunUntil(() => view != null && FlowManager.Instance.CurrentView == view, 120));
-            Assert.Equal("Yes", confirm.Text.Value);
-            Click(confirm);
-            Click(cancel);
+            Assert.True(StandInEngine.RunUntil(() => shown.IsOpen, 120));
+            Assert.Equal("Yes", shown.Confirm.Text.Value);
+            Click(shown.Confirm);
+            Click(shown.Cancel);
             Assert.Equal(1, confirmed);
             Assert.Equal(1, cancelled);
 
             FlowManager.Instance.TriggerAction("CLOSE");
-            Assert.True(StandInEngine.RunUntil(() => view == null, 120));
-            StandInEngine.SceneBuilders.Remove("DialogPrompt");
-            if (!hadFlowManager)
+            Assert.True(StandInEngine.RunUntil(() => shown.View == null, 120));
+        }
+
+        [Fact]
+        public void PrivacyPolicyButtonShowsTheNoInternetDialogOfflineAndOpensThePolicyAfterTheAgeGateOnline()
+        {
+            Dialog dialog = DialogScene();
+            Gate gate = null;
+            StandInEngine.SceneBuilders["AgeGate"] = scene =>
             {
-                Object.DestroyImmediate(FlowManager.Instance.gameObject);
+                GameObject gateRoot = new GameObject("AgeGate", typeof(RectTransform));
+                gateRoot.SetActive(false);
+                gate = BuildGate(gateRoot);
+                Set(gateRoot.AddComponent<AgeGateView>(), "m_AgeGate", gate.AgeGate);
+                gateRoot.SetActive(true);
+            };
+            GameObject root = Root("PrivacyPolicy");
+            root.SetActive(true);
+            BUIButton button = root.AddComponent<BUIButton>();
+            PrivacyPolicyButtonEffect effect = root.AddComponent<PrivacyPolicyButtonEffect>();
+            Set(effect, "m_Configuration", LoadedSettingsConfiguration());
+            Set(effect, "m_UrlType", SettingsConfiguration.eUrlType.PRIVACY_POLICY);
+
+            RenmeRio.Instance.InternetIsReachableCallback("false");
+            Click(button);
+            Assert.True(StandInEngine.RunUntil(() => dialog.IsOpen, 120));
+            Assert.Equal("No internet", dialog.Title.Value);
+            Assert.Equal("Please connect to the internet and try again.", dialog.Message.Value);
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.French);
+            Assert.Equal("Pas d'Internet", dialog.Title.Value);
+            Assert.Equal("OK", dialog.Confirm.Text.Value);
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
+            Click(dialog.Confirm);
+            Assert.True(StandInEngine.RunUntil(() => dialog.View == null, 120));
+
+            RenmeRio.Instance.InternetIsReachableCallback("true");
+            Click(button);
+            Assert.True(StandInEngine.RunUntil(() => gate != null && FlowManager.Instance.CurrentView is AgeGateView, 120));
+            Assert.False(string.IsNullOrEmpty(gate.Title.Value));
+            Assert.DoesNotContain("AGEGATE", gate.Title.Value);
+            Press(gate, RightAnswer(gate));
+            Assert.True(StandInEngine.RunUntil(() => StandInEngine.LastOpenedUrl == "https://www.example.com/privacy", 180));
+            RenmeRio.Instance.InternetIsReachableCallback("false");
+        }
+
+        private sealed class Dialog
+        {
+            public DialogPromptView View;
+            public BUIButton Confirm;
+            public BUIButton Cancel;
+            public BUIText Message;
+            public BUIText Title;
+
+            public bool IsOpen
+            {
+                get { return View != null && FlowManager.Instance.CurrentView == View; }
             }
+        }
+
+        // The dialog prompt's scene, built when the flow loads it, with the flow manager as the start creates it.
+        private Dialog DialogScene()
+        {
+            var dialog = new Dialog();
+            StandInEngine.SceneBuilders["DialogPrompt"] = scene =>
+            {
+                GameObject root = new GameObject("DialogPrompt", typeof(RectTransform));
+                root.SetActive(false);
+                dialog.View = root.AddComponent<DialogPromptView>();
+                dialog.Confirm = Add<BUIButton>(root, "Confirm");
+                dialog.Cancel = Add<BUIButton>(root, "Cancel");
+                dialog.Message = Add<BUIText>(root, "Message");
+                dialog.Title = Add<BUIText>(root, "Title");
+                Set(dialog.Confirm, "m_Text", Add<BUIText>(dialog.Confirm.gameObject, "Text"));
+                Set(dialog.View, "m_ConfirmButton", dialog.Confirm);
+                Set(dialog.View, "m_CancelButton", dialog.Cancel);
+                Set(dialog.View, "m_Message", dialog.Message);
+                Set(dialog.View, "m_Title", dialog.Title);
+                root.SetActive(true);
+            };
+            m_MadeFlowManager = FlowManager.IsInstanceNull;
+            FlowManager.PrewarmInstance();
+            return dialog;
         }
 
         // ---------------------------------------------------------------- credits (job 32)
 
         [Fact]
-        public void CreditsSectionShowsTheSectionsOfTheCreditsData()
+        public void CreditsSectionShowsTheSectionsOfTheCreditsDataAndScrollsThemWhileOpen()
         {
             CreditsConfiguration credits = ScriptableObject.CreateInstance<CreditsConfiguration>();
             credits.Load();
@@ -328,20 +410,51 @@ namespace NailSalon.Tests
             GameObject root = Root("Credits");
             CreditsSection section = root.AddComponent<CreditsSection>();
             BUIExpandableLayoutElement expandable = Add<BUIExpandableLayoutElement>(root, "Expandable");
-            BUITextContent content = Add<BUITextContent>(expandable.gameObject, "Content");
+            BUIScrollRect scroller = Add<BUIScrollRect>(expandable.gameObject, "Scroller");
+            BUITextContent content = Add<BUITextContent>(scroller.gameObject, "Content");
+            ((RectTransform)scroller.transform).sizeDelta = new Vector2(300f, 300f);
+            ((RectTransform)content.transform).sizeDelta = new Vector2(300f, 3000f);
+            scroller.content = (RectTransform)content.transform;
             Set(section, "m_ExpandableSection", expandable);
             Set(section, "m_ContentDisplay", content);
+            Set(section, "m_Scroller", scroller);
             root.SetActive(true);
 
-            section.Configuration = SettingsConfigurationWithCredits();
+            section.Configuration = LoadedSettingsConfiguration();
+            StandInEngine.RunFrames(30);
+            float closed = content.transform.localPosition.y;
             expandable.Open();
 
             string shown = string.Join("\n", content.GetComponentsInChildren<BUIText>().Select(text => text.Value));
             Assert.Equal(credits.Content, shown);
             Assert.Contains("Nail Salon", shown);
+            StandInEngine.RunFrames(60);
+            Assert.NotEqual(closed, content.transform.localPosition.y);
         }
 
-        private static SettingsConfiguration SettingsConfigurationWithCredits()
+        [Fact]
+        public void HowToPlaySectionListsTheQuestionsAndAnswersInTheChosenLanguage()
+        {
+            GameObject root = Root("HowToPlay");
+            HowToPlaySection section = root.AddComponent<HowToPlaySection>();
+            BUIExpandableLayoutElement expandable = Add<BUIExpandableLayoutElement>(root, "Expandable");
+            BUITextContent content = Add<BUITextContent>(expandable.gameObject, "Content");
+            Set(section, "m_ExpandableSection", expandable);
+            Set(section, "m_ContentDisplay", content);
+            root.SetActive(true);
+
+            section.Configuration = LoadedSettingsConfiguration();
+            expandable.Open();
+            string shown = string.Join("\n", content.GetComponentsInChildren<BUIText>().Select(text => text.Value));
+            Assert.StartsWith("<b>How do I paint nails?</b>\nChoose a hand, tap a nail", shown);
+            Assert.Contains("<b>Where are my pictures?</b>", shown);
+
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.French);
+            shown = string.Join("\n", content.GetComponentsInChildren<BUIText>().Select(text => text.Value));
+            Assert.StartsWith("<b>Comment peindre des ongles ?</b>", shown);
+        }
+
+        private static SettingsConfiguration LoadedSettingsConfiguration()
         {
             SettingsConfiguration config = ScriptableObject.CreateInstance<SettingsConfiguration>();
             config.Load();
