@@ -18,7 +18,7 @@ using Object = UnityEngine.Object;
 
 namespace NailSalon.Tests
 {
-    // Parents' corner, age gate, dialogs and credits (jobs 20, 21, 22, 32), built as their scenes
+    // Parents' corner, albums, age gate, dialogs and credits (jobs 15, 20, 21, 22, 32), built as their scenes
     // would build them: components added to inactive objects, serialized fields set, then activated.
     public class UiTests : EngineTest, IDisposable
     {
@@ -36,8 +36,10 @@ namespace NailSalon.Tests
         public void Dispose()
         {
             m_Roots.ForEach(Object.DestroyImmediate);
-            StandInEngine.SceneBuilders.Remove("DialogPrompt");
-            StandInEngine.SceneBuilders.Remove("AgeGate");
+            foreach (string scene in new[] { "DialogPrompt", "AgeGate", "Gallery" })
+            {
+                StandInEngine.SceneBuilders.Remove(scene);
+            }
             if (m_MadeFlowManager)
             {
                 Object.DestroyImmediate(FlowManager.Instance.gameObject);
@@ -396,6 +398,34 @@ namespace NailSalon.Tests
             m_MadeFlowManager = FlowManager.IsInstanceNull;
             FlowManager.PrewarmInstance();
             return dialog;
+        }
+
+        // ---------------------------------------------------------------- albums (job 15)
+
+        [Fact]
+        public void ParentsAlbumOpensUnderItsGameKeyWithItsTitleAndTheKidsAlbumWithTheirs()
+        {
+            CustomGalleryView album = null;
+            StandInEngine.SceneBuilders["Gallery"] = scene =>
+            {
+                GameObject root = new GameObject("Gallery");
+                root.SetActive(false);
+                album = root.AddComponent<CustomGalleryView>();
+                album.m_TitleText = Add<TextMesh>(root, "Title");
+                root.SetActive(true);
+            };
+            m_MadeFlowManager = FlowManager.IsInstanceNull;
+            FlowManager.PrewarmInstance();
+
+            FlowManager.Instance.TriggerAction("GO_TO_PARENTS_GALLERY");
+            Assert.True(StandInEngine.RunUntil(() => album != null && FlowManager.Instance.CurrentView == album, 120));
+            Assert.Equal(GameConstants.PARENTS_GALLERY_KEY, album.Key);
+            Assert.False(album.KidsMode);
+            Assert.Equal("Parents' Album", album.m_TitleText.text);
+
+            FlowManager.Instance.TriggerAction("GO_TO_GALLERY");
+            Assert.True(StandInEngine.RunUntil(() => album != null && album.Key == "GALLERY" && FlowManager.Instance.CurrentView == album, 120));
+            Assert.Equal("My Album", album.m_TitleText.text);
         }
 
         // ---------------------------------------------------------------- credits (job 32)
