@@ -192,6 +192,7 @@ namespace NailSalon.Tests
             LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
             int prompts = 0;
             StandInEngine.SceneBuilders["DialogPrompt"] = scene => prompts++;
+            bool madeFlowManager = FlowManager.IsInstanceNull;
             FlowManager.PrewarmInstance(); // As the start creates it.
             StartStore();
             Camera camera = new GameObject("Camera").AddComponent<Camera>();
@@ -232,7 +233,10 @@ namespace NailSalon.Tests
                 UnityEngine.Object.DestroyImmediate(row);
                 UnityEngine.Object.DestroyImmediate(price.gameObject);
                 UnityEngine.Object.DestroyImmediate(camera.gameObject);
-                UnityEngine.Object.DestroyImmediate(FlowManager.Instance.gameObject);
+                if (madeFlowManager)
+                {
+                    UnityEngine.Object.DestroyImmediate(FlowManager.Instance.gameObject);
+                }
                 StandInEngine.SceneBuilders.Remove("DialogPrompt");
             }
         }
