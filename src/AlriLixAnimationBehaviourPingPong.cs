@@ -26,7 +26,7 @@ public class AlriLixAnimationBehaviourPingPong : AlriLixAnimationBehaviour
 		int numFrames = m_CurrentClip.ClipFrames.Count;
 
 		// Are we at the end or start of our playthrough?
-		if (m_ClipTime > numFrames)
+		if (m_ClipTime >= numFrames)
 		{
 			// Let's go the other way now
 			m_IsGoingForward = !m_IsGoingForward;

@@ -24,7 +24,7 @@ public class DesignerCertificateView : View
     /// </summary>
     public void RefreshDesignerTitle()
     {
-        this.m_DesignerTitle.m_LocalizedKey = ChallengeManager.Instance.GetPlayerTitleLocalizedKey();
+        this.m_DesignerTitle.SetKey(ChallengeManager.Instance.GetPlayerTitleLocalizedKey());
         this.m_Medal.SetSpritesByPlayerTitle(ChallengeManager.Instance.GetPlayerTitle());
     }
 }

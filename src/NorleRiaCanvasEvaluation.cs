@@ -282,12 +282,17 @@ public class NorleRiaCanvasEvaluation : Subject
             {
                 // Already-hit checkpoints are skipped unless a stroke ID is given, in which case a
                 // new colour can take them over.
-                if (!m_Checkpoints[j].IsHit || pointID != null)
+                // A point is counted once, when it is first hit.
+                bool wasHit = m_Checkpoints[j].IsHit;
+                if (!wasHit || pointID != null)
                 {
                     if (m_Checkpoints[j].TestHit(pos, squareMagnitudeRadius, pointID))
                     {
                         hit = true;
-                        m_HitCount++;
+                        if (!wasHit)
+                        {
+                            m_HitCount++;
+                        }
                     }
                 }
             }
@@ -433,7 +438,7 @@ public class NorleRiaCanvasEvaluationCheckpoint
 
     /// <summary>
     /// A sample inside the radius marks the point and overwrites its ID, even with null. The result
-    /// is the stored flag, so a point hit earlier returns true even when this sample misses.
+    /// tells whether this sample hit the point.
     /// </summary>
     public bool TestHit(Vector2 hitPosition, float squareMagnitudeRadius, object pointID)
     {
@@ -441,9 +446,10 @@ public class NorleRiaCanvasEvaluationCheckpoint
         {
             m_IsHit = true;
             m_PointID = pointID;
+            return true;
         }
 
-        return m_IsHit;
+        return false;
     }
 
     public void Reset()

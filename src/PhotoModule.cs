@@ -344,8 +344,7 @@ public class PhotoModule : Observer
     }
 
     /// <summary>
-    /// With no flash, the picture is grabbed immediately and FlashCompletedCallback never runs, so
-    /// no confirmation popup opens.
+    /// With no flash, the picture is grabbed immediately and the confirmation popup opens at once.
     /// </summary>
     public virtual void TakePicture()
     {
@@ -356,6 +355,7 @@ public class PhotoModule : Observer
 		else
 		{
 			FlashMidwayCallback();
+			FlashCompletedCallback();
 		}
 	}	
 
@@ -529,7 +529,8 @@ public class PhotoModule : Observer
 	}
 
 	/// <summary>
-	/// Runs only on the flash path, after FlashMidwayCallback has already set the picture.
+	/// Runs after FlashMidwayCallback has set the picture: when the flash completes, or at once
+	/// with no flash.
 	/// </summary>
 	protected virtual void FlashCompletedCallback()
 	{

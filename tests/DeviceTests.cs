@@ -156,6 +156,33 @@ namespace NailSalon.Tests
             NTPTime.Port = 123;
         }
 
+        [Fact]
+        public void ValidatedTimeStaysTrustedOfflinePastItsRefreshIntervalWithoutAskingNtp()
+        {
+            ValidatedTime.PrewarmInstance();
+            using (NtpStandIn server = new NtpStandIn(DateTime.UtcNow))
+            {
+                NTPTime.Server = "127.0.0.1";
+                NTPTime.Port = server.Port;
+                RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "true");
+                Assert.True(RunUntilAnswered(() => ValidatedTime.IsTrusted, 600));
+            }
+            // No answer from now on. Over five minutes at 100 frames a second, the refresh interval (300 s) passes.
+            using (NtpStandIn silent = new NtpStandIn(null))
+            {
+                NTPTime.Port = silent.Port;
+                StandInEngine.FrameTime = 0.01f;
+                StandInEngine.RunFrames(31000);
+                StandInEngine.FrameTime = 1f / 60f;
+
+                Assert.True(ValidatedTime.IsTrusted);
+                Assert.False(silent.Asked.IsSet);
+            }
+            RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
+            NTPTime.Server = "localhost";
+            NTPTime.Port = 123;
+        }
+
         // ---------------------------------------------------------------- movies (job 27)
 
         [Fact]

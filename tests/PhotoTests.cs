@@ -67,6 +67,8 @@ namespace NailSalon.Tests
                 module.m_CameraTexture.gameObject.AddComponent<MeshRenderer>();
                 module.m_PictureContainer = Add<PictureContainer>(root, "PictureContainer");
                 module.m_PictureContainer.gameObject.AddComponent<MeshRenderer>();
+                module.m_ConfirmationPopUp = Add<ConfirmationPopUp>(root, "ConfirmationPopUp");
+                module.m_ConfirmationPopUp.gameObject.SetActive(false);
                 view.m_LeftAnchor = new GameObject("LeftAnchor");
                 view.m_RightAnchor = new GameObject("RightAnchor");
                 view.m_LeftAnchor.transform.parent = root.transform;
@@ -93,6 +95,8 @@ namespace NailSalon.Tests
                 Assert.True(module.m_CameraTexture.WebCamTexture.isPlaying);
 
                 take.OnButtonFire();
+                // No camera flash in this scene: the confirmation opens at once.
+                Assert.True(module.m_ConfirmationPopUp.gameObject.activeSelf);
                 Assert.True(accept.gameObject.activeSelf);
                 Assert.False(take.gameObject.activeSelf);
                 Assert.True(module.m_PictureContainer.GetComponent<Renderer>().enabled);

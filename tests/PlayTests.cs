@@ -104,10 +104,12 @@ namespace NailSalon.Tests
         public void APingPongClipGoesBackAndForth(AlriLixAnimationClip.eWrapMode wrapMode, int[] shown, int completions)
         {
             Sprite sprite = MakeSprite(wrapMode, 3);
+            // At 15 fps the clip time steps a quarter frame and lands on the clip's end, where it turns.
+            sprite.Clip.FPS = 15f;
 
             sprite.Animated.Play(0);
             sprite.Note();
-            sprite.Run(50);
+            sprite.Run(33);
 
             Assert.Equal(shown, sprite.Shown);
             Assert.Equal(completions, sprite.Completions);

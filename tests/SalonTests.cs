@@ -28,14 +28,9 @@ namespace NailSalon.Tests
                 }
             }
             texture.Apply();
-            GameObject surface = new GameObject("Nail");
-            Mesh quad = new Mesh();
-            quad.bounds = new Bounds(Vector3.zero, Vector3.one);
-            surface.AddComponent<MeshFilter>().sharedMesh = quad;
-            MeshRenderer renderer = surface.AddComponent<MeshRenderer>();
-            renderer.material = new Material(Shader.Find("TelraTia/Colouring"));
+            MeshRenderer renderer = MakeSurface(100f);
+            GameObject surface = renderer.gameObject;
             renderer.material.mainTexture = texture;
-            surface.transform.localScale = new Vector3(100f, 100f, 1f);
 
             CanvasEvaluation evaluation = surface.AddComponent<CanvasEvaluation>();
             evaluation.GenerateReadableTextureCheckpoints(renderer);
@@ -58,6 +53,122 @@ namespace NailSalon.Tests
 
             Object.DestroyImmediate(surface);
             Object.DestroyImmediate(cameraObject);
+        }
+
+        // A square quad of the given world size centred on the origin, as a nail or a drawing surface is.
+        private static MeshRenderer MakeSurface(float size)
+        {
+            GameObject surface = new GameObject("Surface");
+            Mesh quad = new Mesh();
+            quad.bounds = new Bounds(Vector3.zero, Vector3.one);
+            surface.AddComponent<MeshFilter>().sharedMesh = quad;
+            MeshRenderer renderer = surface.AddComponent<MeshRenderer>();
+            renderer.material = new Material(Shader.Find("TelraTia/Colouring"));
+            surface.transform.localScale = new Vector3(size, size, 1f);
+            return renderer;
+        }
+
+        // Polish coverage (job 8): touches scored as GlitterCanvas scores them, with the colour's id.
+        [Fact]
+        public void PolishCoverageCountsAPointOnceAndANewColourTakesItOverWithoutCountingAgain()
+        {
+            GameObject nail = MakeSurface(20f).gameObject;
+            NorleRiaCanvasEvaluation evaluation = nail.AddComponent<NorleRiaCanvasEvaluation>();
+            evaluation.GenerateDynamicCheckpoints(nail); // 3 x 3 points, 10 apart
+
+            for (float x = -10f; x <= 10f; x += 10f)
+            {
+                for (float y = -10f; y <= 0f; y += 10f)
+                {
+                    Assert.True(evaluation.TestHits(new Vector3(x, y, 0f), new Vector3(x, y, 0f), "Pink"));
+                }
+            }
+            // Two thirds painted, where 0.8 counts as full.
+            Assert.Equal(6f / 9f / 0.8f, evaluation.Percentage, 4);
+            Assert.False(evaluation.TestHits(new Vector3(5f, 5f, 0f), new Vector3(5f, 5f, 0f), "Pink"));
+            Assert.True(evaluation.TestHits(new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f), "Red"));
+            Assert.Equal(6f / 9f / 0.8f, evaluation.Percentage, 4);
+            Assert.Equal(1f / 9f, evaluation.GetPointValues()["Red"], 4);
+
+            Object.DestroyImmediate(nail);
+        }
+
+        // Drawing canvas (job 35): a canvas that makes its own texture, as by default, and its evaluation's brush.
+        [Fact]
+        public void ACanvasEvaluatesOnTheTextureItMade()
+        {
+            MeshRenderer renderer = MakeSurface(100f);
+            GameObject surface = renderer.gameObject;
+            surface.SetActive(false);
+            TelraTia.Drawing.Canvas canvas = surface.AddComponent<TelraTia.Drawing.Canvas>();
+            canvas.m_Renderer = renderer;
+            canvas.m_CanvasSize = 64;
+            canvas.BrushTexture = new Texture2D(16, 16);
+            CanvasEvaluation evaluation = surface.AddComponent<CanvasEvaluation>();
+            Set(evaluation, "m_Canvas", canvas);
+            Set(evaluation, "m_IsGeneratePointsAtStart", false);
+            surface.SetActive(true);
+
+            Assert.Equal(64, canvas.CanvasTexture.width);
+            Assert.Same(canvas.CanvasTexture, renderer.material.mainTexture);
+            evaluation.GenerateDynamicCheckpoints(surface); // 11 x 11 points, 10 apart
+            // A 16-pixel brush on 64 pixels over 100 units is 25 units wide: the centre and its four neighbours.
+            Assert.True(evaluation.TestHits(Vector3.zero, Vector3.zero));
+            Assert.Equal(5, evaluation.HitCount);
+
+            Object.DestroyImmediate(surface);
+        }
+
+        // The designer certificate (job 16), opened by the flow as the main menu's medal opens it.
+        [Fact]
+        public void TheDesignerCertificateShowsThePlayersTitleAndANewOneWhenRefreshed()
+        {
+            // What the start's Configuration and Localization initializers set up.
+            ConfigurationManager.Instance.Initialize();
+            bool customLocale = LocalizationManager.Instance.UseCustomLocale;
+            LocalizationManager.Instance.UseCustomLocale = true;
+            LocalizationManager.Instance.ChangeLanguageTo(SystemLanguage.English);
+            DesignerCertificateView view = null;
+            StandInEngine.SceneBuilders["DesignerCertificate"] = scene =>
+            {
+                GameObject root = new GameObject("DesignerCertificate");
+                root.SetActive(false);
+                view = root.AddComponent<DesignerCertificateView>();
+                view.m_DesignerTitle = new GameObject("Title", typeof(MeshRenderer)).AddComponent<LocalizedText>();
+                view.m_DesignerTitle.transform.parent = root.transform;
+                view.m_DesignerTitle.m_LocalizedKey = "DESIGNER_TITLE_10";
+                view.m_Medal = new GameObject("Medal").AddComponent<Medal>();
+                view.m_Medal.transform.parent = root.transform;
+                view.m_Medal.m_StarSprite = new GameObject("Star").AddComponent<AlriLix>();
+                view.m_Medal.m_StarSprite.transform.parent = view.m_Medal.transform;
+                root.SetActive(true);
+            };
+            FlowManager.PrewarmInstance();
+            Challenge challenge = ChallengeManager.Instance.GetChallenge("Challenge01");
+            try
+            {
+                Assert.True(FlowManager.Instance.TriggerAction("GO_TO_DESIGNER_CERTIFICATE"));
+                Assert.True(StandInEngine.RunUntil(() => view != null && FlowManager.Instance.CurrentView == view, 120));
+                StandInEngine.RunFrames(1);
+                TextMesh title = view.m_DesignerTitle.GetComponent<TextMesh>();
+                Assert.Equal("Beginner", title.text);
+
+                challenge.CompletionState = Challenge.eCompletionState.ADVANCED;
+                view.RefreshDesignerTitle();
+                Assert.Equal("Apprentice", title.text);
+                Assert.True(view.m_Medal.m_StarSprite.gameObject.activeSelf);
+            }
+            finally
+            {
+                challenge.CompletionState = Challenge.eCompletionState.NONE;
+                LocalizationManager.Instance.UseCustomLocale = customLocale;
+                StandInEngine.SceneBuilders.Remove("DesignerCertificate");
+                Object.DestroyImmediate(FlowManager.Instance.gameObject);
+                if (view != null)
+                {
+                    Object.DestroyImmediate(view.gameObject);
+                }
+            }
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace TelraTia.Drawing {
 		/// <value>The canvas texture.</value>
 		public RenderTexture CanvasTexture {
 			get {
-				return m_RenderTexture;
+				return m_CanvasCamera != null ? m_CanvasCamera.RenderTexture : m_RenderTexture;
 			}
 			set {
 				m_RenderTexture = value;

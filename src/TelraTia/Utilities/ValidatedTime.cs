@@ -35,6 +35,11 @@ namespace TelraTia.Utilities
     private static readonly string DEBUG_TAG = typeof( ValidatedTime ).Name;
 
     /// <summary>
+    /// The realtime at which Update next acts: 0, then each RefreshInterval after.
+    /// </summary>
+    private float m_NextRefreshTime;
+
+    /// <summary>
     /// Backing delegate for TrustChanged; it is invoked only from OnInternetTimeReceived.
     /// </summary>
     private static event Action<bool> m_TrustChanged;
@@ -142,10 +147,11 @@ namespace TelraTia.Utilities
       if ( null != m_Configuration )
       {
         var refreshInterval = m_Configuration.RefreshInterval;
-        // With RefreshInterval 300, this passes while the truncated realtime is 300, 600 and so
+        // With RefreshInterval 300, this passes once as the realtime reaches 0, 300, 600 and so
         // on; a zero interval passes on every frame.
-        if ( 0 == refreshInterval || 0 == (int)Time.realtimeSinceStartup % refreshInterval )
+        if ( Time.realtimeSinceStartup >= m_NextRefreshTime )
         {
+          m_NextRefreshTime += refreshInterval;
           // Advances the counter by the interval; a zero interval adds nothing.
           SecondsSinceServerResponse += refreshInterval;
 
