@@ -93,10 +93,10 @@ namespace NailSalon.Tests
             StartStore();
 
             Assert.True(LockableItem.IsPackUnlocked("DEFAULT_PACK"));
-            Assert.True(LockableItem.IsItemUnlocked("polish_red"));
-            Assert.True(LockableItem.IsItemUnlocked("sticker_star"));
+            Assert.True(LockableItem.IsItemUnlocked("Pink"));
+            Assert.True(LockableItem.IsItemUnlocked("Sun"));
             Assert.False(LockableItem.IsPackUnlocked("SparklePack"));
-            Assert.False(LockableItem.IsItemUnlocked("sticker_kitten"));
+            Assert.False(LockableItem.IsItemUnlocked("CharacterKitty"));
             Assert.False(LockableItem.IsItemUnlocked("not_in_any_pack"));
             Assert.True(LockableItem.IsItemUnlocked(null));
         }
@@ -115,7 +115,7 @@ namespace NailSalon.Tests
                 Assert.Empty(m_Successes);
                 Assert.Equal(0, m_Failures[0].Key.PurchaseCount);
                 Assert.False(LockableItem.IsPackUnlocked("SparklePack"));
-                Assert.False(LockableItem.IsItemUnlocked("sticker_diamond"));
+                Assert.False(LockableItem.IsItemUnlocked("PatternHearts"));
             });
         }
 
@@ -136,7 +136,7 @@ namespace NailSalon.Tests
                 Assert.True(bundle.ActiveReceipt.IsValid);
                 Assert.True(LockableItem.IsPackUnlocked("UnlockAll"));
                 Assert.True(LockableItem.IsPackUnlocked("SparklePack"));
-                Assert.True(LockableItem.IsItemUnlocked("sticker_kitten"));
+                Assert.True(LockableItem.IsItemUnlocked("CharacterKitty"));
                 Assert.False(store.HasPendingPurchases);
             });
         }

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources (Unity engine, not available here): loads the src/Resources content copied
 // under StandInEngine.AssetRoot. Text files give TextAssets, <path>.json gives a ScriptableObject (field values
 // plus an optional "m_Script" class name), images give real textures; missing art is a blank placeholder named
-// after the asset, anything else missing (prefabs included) is null. Loaded assets are cached per path and type.
+// after the asset (loaded without a type, art of the folder it lies in: Textures, Materials, Audio), anything
+// else missing (prefabs and text assets included) is null. Loaded assets are cached per path and type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +17,7 @@ namespace UnityEngine
         private static readonly string[] s_ImageExtensions = { ".png", ".jpg", ".jpeg" };
         private static readonly string[] s_AudioExtensions = { ".wav", ".ogg", ".mp3" };
         private static readonly Type[] s_PlaceholderTypes = { typeof(Texture2D), typeof(Sprite), typeof(Material), typeof(AudioClip), typeof(Font), typeof(Shader) };
+        private static readonly Dictionary<string, Type> s_ArtFolders = new Dictionary<string, Type> { { "textures", typeof(Texture2D) }, { "materials", typeof(Material) }, { "audio", typeof(AudioClip) } };
 
         private static readonly Dictionary<string, List<Object>> s_Cache = new Dictionary<string, List<Object>>();
         private static readonly Dictionary<string, Type> s_ScriptTypes = new Dictionary<string, Type>();
@@ -71,9 +73,14 @@ namespace UnityEngine
                     }
                 }
             }
-            if (asset == null && placeholder && s_PlaceholderTypes.Contains(type))
+            Type art = type;
+            if (type == typeof(Object) && key.Contains('/'))
             {
-                asset = CreatePlaceholder(type, AssetName(path.Replace('\\', '/').Trim('/')));
+                s_ArtFolders.TryGetValue(key.Substring(0, key.IndexOf('/')), out art);
+            }
+            if (asset == null && placeholder && s_PlaceholderTypes.Contains(art))
+            {
+                asset = CreatePlaceholder(art, AssetName(path.Replace('\\', '/').Trim('/')));
             }
             if (asset != null)
             {
