@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager (Unity engine, not available here): keeps the loaded
-// scenes and the active one, loads by name or build index (single or additive) at the next frame, as Unity
-// does, and raises its events. The scenes themselves are empty: the host or a test may register a builder
+// scenes and the active one, loads by name or build index (single or additive) and unloads at the next frame,
+// as Unity does, and raises its events. The scenes themselves are empty: the host or a test may register a builder
 // that fills a scene when it loads (StandInEngine.SceneBuilders).
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace UnityEngine.SceneManagement
         private static readonly List<SceneData> s_Scenes = new List<SceneData>();
         private static readonly List<KeyValuePair<SceneData, LoadSceneMode>> s_Pending = new List<KeyValuePair<SceneData, LoadSceneMode>>();
         private static readonly List<AsyncOperation> s_PendingOperations = new List<AsyncOperation>();
+        private static readonly List<KeyValuePair<SceneData, AsyncOperation>> s_PendingUnloads = new List<KeyValuePair<SceneData, AsyncOperation>>();
         private static int s_NextHandle = 1;
         private static int s_ActiveHandle;
         private static SceneData s_DontDestroyOnLoad;
@@ -159,8 +160,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             AsyncOperation operation = new AsyncOperation();
-            Unload(GetData(scene.m_Handle));
-            operation.SetDone();
+            s_PendingUnloads.Add(new KeyValuePair<SceneData, AsyncOperation>(GetData(scene.m_Handle), operation));
             return operation;
         }
 
@@ -187,6 +187,13 @@ namespace UnityEngine.SceneManagement
         // Called by the frame loop (and by the boot for the first scene).
         internal static void LoadPending()
         {
+            KeyValuePair<SceneData, AsyncOperation>[] unloads = s_PendingUnloads.ToArray();
+            s_PendingUnloads.Clear();
+            foreach (KeyValuePair<SceneData, AsyncOperation> unload in unloads)
+            {
+                Unload(unload.Key);
+                unload.Value.SetDone();
+            }
             KeyValuePair<SceneData, LoadSceneMode>[] pending = s_Pending.ToArray();
             AsyncOperation[] operations = s_PendingOperations.ToArray();
             s_Pending.Clear();
