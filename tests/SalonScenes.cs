@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using GameEnums;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace NailSalon.Tests
+{
+    // The salon's prefabs and scenes as the project holds them (only the fields the code reads): the prefabs go to
+    // Resources as assets (StandInEngine.AddAsset), the scenes are built when the flow loads them, and touches go
+    // through TouchManager from the main camera.
+    internal sealed class SalonScenes : IDisposable
+    {
+        public readonly Camera Camera;
+        private readonly GameObject m_Assets;
+        private readonly List<string> m_Scenes = new List<string>();
+
+        public SalonScenes()
+        {
+            ConfigurationManager.Instance.Initialize();
+            m_Assets = new GameObject("Assets");
+            m_Assets.SetActive(false);
+            foreach (string name in new[] { "MainCamera", "GUICamera" })
+            {
+                GameObject camera = Prefab("Prefabs/Cameras/" + name);
+                camera.tag = name == "MainCamera" ? name : "Untagged";
+                camera.transform.localPosition = new Vector3(0f, 0f, -100f);
+                camera.AddComponent<Camera>().orthographic = true;
+            }
+            CameraManager.Init();
+            Camera = CameraManager.Instance.MainCamera;
+            TouchManager.Instance.AddCamera(Camera);
+            GameObject background = Prefab("Prefabs/CommonUI/Background");
+            background.AddComponent<MeshRenderer>();
+            Hand<BaseHand>("Prefabs/GameScene/HandView/ModelHand");
+            PictureHand photoHand = Hand<PictureHand>("Prefabs/GameScene/HandView/PhotoHand");
+            photoHand.m_ToFlipContainer = Add<Transform>(photoHand.gameObject, "ToFlip").gameObject;
+            photoHand.m_Outline = Add<Transform>(photoHand.m_ToFlipContainer, "Outline").gameObject;
+            photoHand.m_PictureContainer = Add<Transform>(photoHand.gameObject, "Picture").gameObject;
+            photoHand.m_UserHand = Add<MeshRenderer>(photoHand.m_PictureContainer, "UserHand");
+            Nail();
+        }
+
+        public void Dispose()
+        {
+            m_Scenes.ForEach(scene => StandInEngine.SceneBuilders.Remove(scene));
+            if (!PersistantObjectManager.IsInstanceNull)
+            {
+                Object.DestroyImmediate(PersistantObjectManager.Instance.gameObject);
+            }
+            if (!FlowManager.IsInstanceNull)
+            {
+                Object.DestroyImmediate(FlowManager.Instance.gameObject);
+            }
+            TouchManager.Instance.RemoveCamera(Camera);
+            Object.DestroyImmediate(CameraManager.Instance.GUICamera.gameObject);
+            Object.DestroyImmediate(Camera.gameObject);
+            Object.DestroyImmediate(CameraManager.Instance.gameObject);
+            Object.DestroyImmediate(m_Assets);
+            StandInEngine.RefreshResources();
+            ChallengeManager.Instance.ResetCurrentChallenge();
+        }
+
+        // The flow loads this scene with the view that build makes.
+        public void Scene<T>(string scene, Action<T> build) where T : View
+        {
+            m_Scenes.Add(scene);
+            StandInEngine.SceneBuilders[scene] = loaded =>
+            {
+                GameObject root = new GameObject(scene);
+                root.SetActive(false);
+                build(root.AddComponent<T>());
+                root.SetActive(true);
+            };
+        }
+
+        public bool OpenAndWait(string action, Func<bool> opened, int frames = 300)
+        {
+            return FlowManager.Instance.TriggerAction(action) && StandInEngine.RunUntil(opened, frames);
+        }
+
+        // A touch began and ended on the button, a frame each.
+        public void Tap(Component button)
+        {
+            Vector3 screen = Camera.WorldToScreenPoint(button.transform.position);
+            StandInEngine.FeedTouch(0, TouchPhase.Began, screen);
+            StandInEngine.Step();
+            StandInEngine.FeedTouch(0, TouchPhase.Ended, screen);
+            StandInEngine.Step();
+        }
+
+        public static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child.GetComponent<T>() ?? child.AddComponent<T>();
+        }
+
+        // A button of the scene at its place on the screen, registered with its view.
+        public static T Button<T>(View view, string name, float x, float y) where T : UIButton
+        {
+            T button = Add<T>(view.gameObject, name);
+            button.transform.position = new Vector3(x, y, 0f);
+            button.gameObject.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+            view.m_SubjectsList.Add(button);
+            return button;
+        }
+
+        private GameObject Prefab(string path)
+        {
+            GameObject prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+            prefab.transform.parent = m_Assets.transform;
+            StandInEngine.AddAsset(path, prefab);
+            return prefab;
+        }
+
+        // A hand with an anchor a finger, each holding the container the nail goes in.
+        private T Hand<T>(string path) where T : BaseHand
+        {
+            T hand = Prefab(path).AddComponent<T>();
+            hand.m_HDFingers = new GameObject[0];
+            hand.m_NailAnchors = new GameObject[5];
+            for (int i = 0; i < 5; ++i)
+            {
+                hand.m_NailAnchors[i] = Add<Transform>(hand.gameObject, "Anchor" + i).gameObject;
+                hand.m_NailAnchors[i].transform.localPosition = new Vector3(-200f + 100f * i, 100f, 0f);
+                Add<Transform>(hand.m_NailAnchors[i], global::HandController.NAIL_ANCHOR_CONTAINER);
+            }
+            return hand;
+        }
+
+        // The nail: a collider a shape, its glitter canvas scored by its evaluation, its pattern and sticker layers.
+        private void Nail()
+        {
+            Nail nail = Prefab(global::HandController.NAIL_PREFAB_PATH).AddComponent<Nail>();
+            nail.m_NailShapesLayer = Add<NailShapesLayer>(nail.gameObject, "Shapes");
+            nail.m_NailShapesLayer.m_CollidersContainer = Add<Transform>(nail.m_NailShapesLayer.gameObject, "Colliders").gameObject;
+            foreach (string shape in GameConstants.NAIL_SHAPES)
+            {
+                Add<PolygonCollider2D>(nail.m_NailShapesLayer.m_CollidersContainer, shape + "_Collider");
+            }
+            nail.m_NailGlitterLayer = Add<NailsGlitterLayer>(nail.gameObject, "Glitter");
+            GlitterCanvas canvas = Add<GlitterCanvas>(nail.m_NailGlitterLayer.gameObject, "Canvas");
+            canvas.m_Renderer = canvas.gameObject.AddComponent<MeshRenderer>();
+            canvas.m_Evaluation = canvas.gameObject.AddComponent<NorleRiaCanvasEvaluation>();
+            nail.m_NailGlitterLayer.m_Canvas = canvas;
+            nail.m_NailPatternLayer = Add<NailPatternsLayer>(nail.gameObject, "Pattern");
+            nail.m_NailCharacterLayer = Add<NailStickersLayer>(nail.gameObject, "Characters");
+            nail.m_NailStickersLayer = Add<NailStickersLayer>(nail.gameObject, "Stickers");
+            nail.m_NailCompletionParticleSystem = Add<ParticleSystem>(nail.gameObject, "Completion");
+        }
+
+        // The free-style / Match This hand screen: a button on each nail, the background, skin and shape buttons,
+        // the home and finish buttons and the camera that takes the finish snapshot.
+        public void HandNailSelection(Action<HandNailSelectionView> built = null)
+        {
+            Scene<HandNailSelectionView>("HandNailSelection", view =>
+            {
+                view.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+                view.m_NailGlowHints = new Animation[0];
+                view.m_BackgroundMaterialPaths = new[] { "Background1", "Background2", "Background3" };
+                view.m_NailButtons = new UIButton[5];
+                for (int i = 0; i < 5; ++i)
+                {
+                    view.m_NailButtons[i] = Button<UIButton>(view, "Nail" + i, 0f, 0f);
+                }
+                view.m_BackgroundButton = Button<UIButton>(view, "Background", -330f, 250f);
+                view.m_SkinToneButton = Button<UIButton>(view, "SkinTone", -330f, 170f);
+                view.m_NailShapeButton = Button<UIButton>(view, "NailShape", -330f, 90f);
+                HomeButton home = Button<HomeButton>(view, "Home", -330f, -250f);
+                CancelButton cancel = Button<CancelButton>(view, "Cancel", -330f, -170f);
+                view.m_HomeOKButton = Button<OkButton>(view, "Ok", -250f, -250f);
+                foreach (HomeButton button in new[] { home, cancel, view.m_HomeOKButton })
+                {
+                    button.m_HomeButton = home;
+                    button.m_CancelButton = cancel;
+                    button.m_OkButton = view.m_HomeOKButton;
+                }
+                FinalizeButton finish = Button<FinalizeButton>(view, "Finish", 330f, -250f);
+                finish.m_ActionKey = "GO_TO_HAND_PAYOFF";
+                finish.m_IconSprite = finish.gameObject.AddComponent<AlriLix>();
+                Camera pictureCamera = Add<Camera>(view.gameObject, "PictureCamera");
+                pictureCamera.enabled = false;
+                EngineTest.Set(finish, "m_PictureCamera", pictureCamera);
+                view.m_FinalizeButton = finish;
+                if (built != null)
+                {
+                    built(view);
+                }
+            });
+        }
+    }
+}
