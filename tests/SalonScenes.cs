@@ -150,6 +150,51 @@ namespace NailSalon.Tests
             nail.m_NailCompletionParticleSystem = Add<ParticleSystem>(nail.gameObject, "Completion");
         }
 
+        // The Match This challenge selection: a tray of challenge cards made from the card prefab, each with its
+        // selection button, the stars under it, the medal and the titles.
+        public void ChallengeSelection()
+        {
+            HandScrollDataItem card = Add<HandScrollDataItem>(m_Assets, "Card");
+            card.m_LockSpritesAndText = new HandScrollDataItem.LockSpritesAndText();
+            card.m_ToBeDisplayed = Add<Transform>(card.gameObject, "Display").gameObject;
+            ChallengeSelectionButton select = Add<ChallengeSelectionButton>(card.m_ToBeDisplayed, "Select");
+            select.gameObject.AddComponent<BoxCollider>().size = new Vector3(150f, 150f, 1f);
+            select.m_StarSprite = Add<AlriLix>(select.gameObject, "Star");
+            select.m_ActionKey = "GO_TO_HAND_NAIL_SELECTION";
+            GameObject star = Add<AlriLix>(m_Assets, "BottomStar").gameObject;
+            Scene<ChallengeSelectionView>("ChallengeSelection_MatchThis", view =>
+            {
+                view.m_Activity = eActivityId.MATCH_THIS;
+                view.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+                view.m_ScrollData = Add<ScrollData>(view.gameObject, "Data");
+                view.m_ScrollItemController = Add<ScrollItemController>(view.gameObject, "Tray");
+                view.m_ScrollItemController.m_InitialScrollData = view.m_ScrollData;
+                view.m_ScrollItemController.DetectButtonsInItemContainer = true;
+                Transform begin = Add<Transform>(view.gameObject, "Begin");
+                begin.position = new Vector3(-300f, 0f, 0f);
+                Transform end = Add<Transform>(view.gameObject, "End");
+                end.position = new Vector3(300f, 0f, 0f);
+                EngineTest.Set(view.m_ScrollItemController, "m_BeginClippingPoint", begin);
+                EngineTest.Set(view.m_ScrollItemController, "m_EndClippingPoint", end);
+                EngineTest.Set(view.m_ScrollItemController, "m_NbItemContainer", 3);
+                view.m_ScrollDataItemPrefab = card;
+                view.m_BottomStarPrefab = star;
+                view.m_BottomStarContainer = Add<Transform>(view.gameObject, "Stars");
+                view.m_ChallengeSelectionItemManager = Add<ChallengeSelectionItemManager>(view.gameObject, "Cards");
+                view.m_Flash = Add<MeshRenderer>(view.gameObject, "Flash");
+                view.m_Medal = Add<Medal>(view.gameObject, "Medal");
+                view.m_Medal.m_StarSprite = Add<AlriLix>(view.m_Medal.gameObject, "Star");
+                EngineTest.Set(view, "m_Title", Add<Transform>(view.gameObject, "Title").gameObject);
+                EngineTest.Set(view, "m_MedalTitle", Add<Transform>(view.gameObject, "MedalTitle").gameObject);
+            });
+        }
+
+        // The card of that challenge, once the selection shows it.
+        public static ChallengeSelectionButton Card(string challenge)
+        {
+            return Array.Find(Object.FindObjectsOfType<ChallengeSelectionButton>(), button => button.m_ChallengeName == challenge && button.gameObject.activeInHierarchy);
+        }
+
         // The free-style / Match This hand screen: a button on each nail, the background, skin and shape buttons,
         // the home and finish buttons and the camera that takes the finish snapshot.
         public void HandNailSelection(Action<HandNailSelectionView> built = null)
