@@ -19,6 +19,67 @@ namespace NailSalon.Tests
             ChallengeManager.Instance.MatchThisChallenges.ForEach(c => c.CompletionState = Challenge.eCompletionState.NONE);
         }
 
+        // The flow has opened that screen and its opening (zoom, tray scroll) is over.
+        private static bool Settle(Func<bool> opened)
+        {
+            bool done = StandInEngine.RunUntil(() => opened() && !FlowManager.Instance.IsBusy, 300);
+            StandInEngine.RunFrames(60);
+            return done && TouchManager.Instance.IsHandlingTouches;
+        }
+
+        [Fact]
+        public void TheHandScreensChoicesAreSavedItsNailsGoThroughTheStepsAndTheFinishTakesTheSnapshot()
+        {
+            HandNailSelectionView hand = null;
+            PhotoOrModelSelectionView popup = null;
+            m_Salon.HandNailSelection(built => hand = built);
+            m_Salon.NailSteps();
+            m_Salon.Scene<PhotoOrModelSelectionView>("PhotoOrModelSelection", built =>
+            {
+                popup = built;
+                popup.m_PhotoButton = SalonScenes.Button<UIButton>(popup, "Photo", -100f, -200f);
+                popup.m_ModelButton = SalonScenes.Button<UIButton>(popup, "Model", 100f, -200f);
+            });
+            // The main menu's free-style button; the model hand is kept.
+            PersistantObjectManager.Instance.GameMode = eActivityId.FREE_STYLE;
+            Assert.True(m_Salon.OpenAndWait("GO_TO_MAIN_MENU", () => FlowManager.Instance.IsViewOnTheStack("MAIN_MENU")));
+            Assert.True(m_Salon.OpenAndWait("GO_TO_HAND_NAIL_SELECTION", () => popup != null && FlowManager.Instance.CurrentView == popup));
+            m_Salon.Tap(popup.m_ModelButton);
+            Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == hand, 300));
+            Assert.Equal(eHandType.MODEL, PersistantObjectManager.Instance.HandMode);
+
+            m_Salon.Tap(hand.m_BackgroundButton);
+            m_Salon.Tap(hand.m_SkinToneButton);
+            m_Salon.Tap(hand.m_NailShapeButton);
+            Assert.Equal(1, SaveManager.Instance.MaterialIndex);
+            Assert.Equal(1, SaveManager.Instance.SkinToneIndex);
+            HandData saved = new HandData();
+            saved.Load();
+            Assert.Equal(GameConstants.NAIL_SHAPES[1], saved.ShapeID);
+
+            // The first nail through the four steps, the others painted only.
+            m_Salon.Tap(hand.m_NailButtons[0]);
+            foreach (Type step in new[] { typeof(NailPolishView), typeof(NailPatternView), typeof(NailCharacterView), typeof(NailStickerView) })
+            {
+                Assert.True(Settle(() => step.IsInstanceOfType(FlowManager.Instance.CurrentView)), step.Name);
+                m_Salon.Tap(((NailView)FlowManager.Instance.CurrentView).m_NextButton);
+            }
+            for (int nail = 1; nail < 5; ++nail)
+            {
+                Assert.True(Settle(() => FlowManager.Instance.CurrentView == hand));
+                m_Salon.Tap(hand.m_NailButtons[nail]);
+                Assert.True(Settle(() => FlowManager.Instance.CurrentView is NailPolishView));
+                m_Salon.Tap(UnityEngine.Object.FindObjectOfType<PolishHandViewButton>());
+            }
+            Assert.True(Settle(() => FlowManager.Instance.CurrentView == hand));
+            Assert.True(hand.m_FinalizeButton.gameObject.activeSelf);
+
+            m_Salon.Tap(hand.m_FinalizeButton);
+            Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.IsViewOnTheStack("HAND_PAYOFF"), 300));
+            Assert.Equal(new Vector2Int(400, 350), new Vector2Int(PersistantObjectManager.Instance.HandPicture.width, PersistantObjectManager.Instance.HandPicture.height));
+            Assert.Empty(StandInEngine.LoggedExceptions);
+        }
+
         [Fact]
         public void AFreeChallengeOpensTheHandScreenAndAPaidOneItsPackInTheStorePopup()
         {

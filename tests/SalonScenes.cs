@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using GameEnums;
+using TelraTia.Drawing;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 namespace NailSalon.Tests
@@ -43,7 +45,16 @@ namespace NailSalon.Tests
 
         public void Dispose()
         {
-            m_Scenes.ForEach(scene => StandInEngine.SceneBuilders.Remove(scene));
+            // The scenes the flow loaded go, as the next test's flow loads its own.
+            foreach (string scene in m_Scenes)
+            {
+                StandInEngine.SceneBuilders.Remove(scene);
+                if (SceneManager.GetSceneByName(scene).isLoaded)
+                {
+                    SceneManager.UnloadSceneAsync(scene);
+                }
+            }
+            StandInEngine.Step();
             if (!PersistantObjectManager.IsInstanceNull)
             {
                 Object.DestroyImmediate(PersistantObjectManager.Instance.gameObject);
@@ -92,7 +103,7 @@ namespace NailSalon.Tests
         public static T Add<T>(GameObject parent, string name) where T : Component
         {
             GameObject child = new GameObject(name);
-            child.transform.parent = parent.transform;
+            child.transform.SetParent(parent.transform, false);
             return child.GetComponent<T>() ?? child.AddComponent<T>();
         }
 
@@ -118,10 +129,11 @@ namespace NailSalon.Tests
         private T Hand<T>(string path) where T : BaseHand
         {
             T hand = Prefab(path).AddComponent<T>();
-            hand.m_HDFingers = new GameObject[0];
+            hand.m_HDFingers = new GameObject[5];
             hand.m_NailAnchors = new GameObject[5];
             for (int i = 0; i < 5; ++i)
             {
+                hand.m_HDFingers[i] = Add<MeshRenderer>(hand.gameObject, "Finger" + i).gameObject;
                 hand.m_NailAnchors[i] = Add<Transform>(hand.gameObject, "Anchor" + i).gameObject;
                 hand.m_NailAnchors[i].transform.localPosition = new Vector3(-200f + 100f * i, 100f, 0f);
                 Add<Transform>(hand.m_NailAnchors[i], global::HandController.NAIL_ANCHOR_CONTAINER);
@@ -143,7 +155,11 @@ namespace NailSalon.Tests
             GlitterCanvas canvas = Add<GlitterCanvas>(nail.m_NailGlitterLayer.gameObject, "Canvas");
             canvas.m_Renderer = canvas.gameObject.AddComponent<MeshRenderer>();
             canvas.m_Evaluation = canvas.gameObject.AddComponent<NorleRiaCanvasEvaluation>();
+            canvas.m_Evaluation.m_Canvas = canvas;
+            canvas.gameObject.AddComponent<BoxCollider>();
             nail.m_NailGlitterLayer.m_Canvas = canvas;
+            nail.m_NailGlitterLayer.m_GlitterMaskCanvas = Add<TouchableCanvas>(nail.m_NailGlitterLayer.gameObject, "Mask");
+            nail.m_NailGlitterLayer.m_GlitterMaskCanvas.m_Renderer = nail.m_NailGlitterLayer.m_GlitterMaskCanvas.gameObject.AddComponent<MeshRenderer>();
             nail.m_NailPatternLayer = Add<NailPatternsLayer>(nail.gameObject, "Pattern");
             nail.m_NailCharacterLayer = Add<NailStickersLayer>(nail.gameObject, "Characters");
             nail.m_NailStickersLayer = Add<NailStickersLayer>(nail.gameObject, "Stickers");
@@ -193,6 +209,96 @@ namespace NailSalon.Tests
         public static ChallengeSelectionButton Card(string challenge)
         {
             return Array.Find(Object.FindObjectsOfType<ChallengeSelectionButton>(), button => button.m_ChallengeName == challenge && button.gameObject.activeInHierarchy);
+        }
+
+        // A tray of those items at the bottom of the screen.
+        public static TTray Tray<TTray, TItem>(View view, string name, ScrollData data, params string[] ids) where TTray : ScrollItemController where TItem : ScrollDataItem
+        {
+            data.transform.parent = view.transform;
+            foreach (string id in ids)
+            {
+                TItem item = Add<TItem>(data.gameObject, id);
+                item.ItemId = id;
+                item.m_ToBeDisplayed = Add<Transform>(item.gameObject, "Display").gameObject;
+                item.m_ToBeDisplayed.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+                if (item is ColorScrollDataItem || item is PatternScrollDataItem)
+                {
+                    EngineTest.Set(item, "m_SpritesToTint", new AlriLix[0]);
+                }
+                if (item is ColorScrollDataItem)
+                {
+                    (item as ColorScrollDataItem).m_BottleCap = Add<AlriLix>(item.m_ToBeDisplayed, "Cap");
+                }
+                data.m_ComponentList.Add(item);
+            }
+            TTray tray = Add<TTray>(view.gameObject, name);
+            tray.m_InitialScrollData = data;
+            Transform begin = Add<Transform>(tray.gameObject, "Begin");
+            begin.position = new Vector3(-150f, -330f, 0f);
+            Transform end = Add<Transform>(tray.gameObject, "End");
+            end.position = new Vector3(150f, -330f, 0f);
+            EngineTest.Set(tray, "m_BeginClippingPoint", begin);
+            EngineTest.Set(tray, "m_EndClippingPoint", end);
+            EngineTest.Set(tray, "m_NbItemContainer", 4);
+            EngineTest.Set(tray, "m_FixedPadding", 20f);
+            tray.SnapItems = true;
+            tray.IsLoopable = true;
+            return tray;
+        }
+
+        // A nail step screen: its tray, the hints, the next and back buttons.
+        private static void Step<TItem>(NailView view, eNailViewActivity activity, ScrollData data, params string[] ids) where TItem : ScrollDataItem
+        {
+            view.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+            view.m_DraggableScrollController = Tray<DraggableScrollItemController, TItem>(view, "Tray", data, ids);
+            view.m_WheelPulseHint = Add<PulseObject>(view.gameObject, "WheelHint");
+            view.m_NextButtonPulseHint = Add<PulseObject>(view.gameObject, "NextHint");
+            view.m_NextButton = Button<NextModeButton>(view, "Next", 330f, -150f);
+            view.m_NextButton.m_CurrentActivity = activity;
+            view.m_BackButton = Button<NextModeButton>(view, "Back", 330f, 150f);
+            view.m_BackButton.m_CurrentActivity = activity;
+            view.m_BackButton.m_BackButton = true;
+        }
+
+        // The four nail steps, as their scenes hold them; the polish one has the button back to the hand.
+        public void NailSteps()
+        {
+            Scene<NailPolishView>("NailPolish", view =>
+            {
+                LockableScrollData colors = Add<LockableScrollData>(view.gameObject, "Colors");
+                Step<ColorScrollDataItem>(view, eNailViewActivity.POLISH, colors, NailPolishView.DEFAULT_COLOR_ID, "Pink", "SkyBlue", "Red");
+                EngineTest.Set(view, "m_ScrollData", colors);
+                view.m_ColorBrushVisual = Add<Transform>(view.gameObject, "ColorBrush");
+                view.m_EraserBrushVisual = Add<Transform>(view.gameObject, "EraserBrush");
+                view.m_InitialBrushSizeButton = Button<BrushSizeButton>(view, "Brush", 330f, 50f);
+                view.m_InitialBrushSizeButton.gameObject.AddComponent<AlriLix>();
+                view.m_SelectableButtons = new UIButton[] { view.m_InitialBrushSizeButton };
+                Button<PolishHandViewButton>(view, "HandView", -330f, 250f).m_ActionKey = "GO_TO_HAND_NAIL_SELECTION";
+            });
+            Scene<NailPatternView>("NailPattern", view =>
+            {
+                Step<PatternScrollDataItem>(view, eNailViewActivity.PATTERNS, Add<ScrollData>(view.gameObject, "Patterns"), NailPatternView.EMPTY_NAIL_ID, "PatternHearts", "TipClassic", "PatternDots");
+                view.m_PaletteScrollController = Tray<CircularScrollItemController, ColorScrollDataItem>(view, "Palette", Add<ScrollData>(view.gameObject, "Palette"), "Red", "White", "Pink", "SkyBlue");
+                view.m_PaletteScrollController.m_PivotPoint = Add<Transform>(view.gameObject, "Pivot");
+                view.m_PaletteScrollController.m_PivotPoint.position = new Vector3(-500f, 0f, 0f);
+                view.m_Slider = Add<UISlider>(view.gameObject, "Slider");
+                view.m_Slider.m_MinBound = Add<Transform>(view.m_Slider.gameObject, "Min");
+                view.m_Slider.m_MaxBound = Add<Transform>(view.m_Slider.gameObject, "Max");
+                view.m_Slider.m_MaxBound.localPosition = new Vector3(200f, 0f, 0f);
+                view.m_Slider.m_Slider = Add<Transform>(view.m_Slider.gameObject, "Knob");
+            });
+            Scene<NailCharacterView>("NailCharacter", view =>
+            {
+                Step<DraggableScrollDataItem>(view, eNailViewActivity.CHARACTER, Add<ScrollData>(view.gameObject, "Characters"), "CharacterKitty", "CharacterPuppy", "Sun", "Daisy");
+                view.m_StickerItemManager = Add<CustomStickerItemManager>(view.gameObject, "Items");
+                view.m_StickerGameManager = Add<CustomStickerOnStageManager>(view.gameObject, "Stage").gameObject;
+            });
+            Scene<NailStickerView>("NailSticker", view =>
+            {
+                Step<DraggableScrollDataItem>(view, eNailViewActivity.STICKERS, Add<ScrollData>(view.gameObject, "Stickers"), "Sun", "Daisy", "YellowStar", "HexaGem");
+                view.m_StickerItemManager = Add<CustomStickerItemManager>(view.gameObject, "Items");
+                view.m_StickerGameManager = Add<CustomStickerOnStageManager>(view.gameObject, "Stage").gameObject;
+            });
         }
 
         // The free-style / Match This hand screen: a button on each nail, the background, skin and shape buttons,
