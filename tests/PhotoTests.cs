@@ -44,6 +44,8 @@ namespace NailSalon.Tests
                 module.m_CameraTexture.gameObject.AddComponent<MeshRenderer>();
                 module.m_PictureContainer = SalonScenes.Add<PictureContainer>(view.gameObject, "PictureContainer");
                 module.m_PictureContainer.gameObject.AddComponent<MeshRenderer>();
+                module.m_ConfirmationPopUp = SalonScenes.Add<ConfirmationPopUp>(view.gameObject, "ConfirmationPopUp");
+                module.m_ConfirmationPopUp.gameObject.SetActive(false);
                 view.m_LeftAnchor = SalonScenes.Add<Transform>(view.gameObject, "LeftAnchor").gameObject;
                 view.m_RightAnchor = SalonScenes.Add<Transform>(view.gameObject, "RightAnchor").gameObject;
                 view.m_BackButton = SalonScenes.Button<UIButton>(view, "Back", -330f, 250f);
@@ -71,6 +73,8 @@ namespace NailSalon.Tests
             StandInEngine.RunFrames(2);
             Assert.Equal(CameraTexture.eStates.CameraIsCapturing, module.m_CameraTexture.CurrentState);
             m_Salon.Tap(view.m_TakePictureButton);
+            // No camera flash in this scene: the confirmation opens at once.
+            Assert.True(module.m_ConfirmationPopUp.gameObject.activeSelf);
             Assert.True(view.m_AcceptPictureButton.gameObject.activeSelf);
             Assert.False(view.m_TakePictureButton.gameObject.activeSelf);
             m_Salon.Tap(view.m_RetakePictureButton);
