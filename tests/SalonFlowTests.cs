@@ -57,7 +57,7 @@ namespace NailSalon.Tests
             saved.Load();
             Assert.Equal(GameConstants.NAIL_SHAPES[1], saved.ShapeID);
 
-            // The first nail through the four steps, the others painted only.
+            // The first nail through the four steps, the others through the polish step and back.
             m_Salon.Tap(hand.m_NailButtons[0]);
             foreach (Type step in new[] { typeof(NailPolishView), typeof(NailPatternView), typeof(NailCharacterView), typeof(NailStickerView) })
             {
@@ -77,6 +77,43 @@ namespace NailSalon.Tests
             m_Salon.Tap(hand.m_FinalizeButton);
             Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.IsViewOnTheStack("HAND_PAYOFF"), 300));
             Assert.Equal(new Vector2Int(400, 350), new Vector2Int(PersistantObjectManager.Instance.HandPicture.width, PersistantObjectManager.Instance.HandPicture.height));
+            Assert.Empty(StandInEngine.LoggedExceptions);
+        }
+
+        [Fact]
+        public void AMatchThisChallengeChosenAndPaintedOnEveryNailIsFinishedAndItsStarsSaved()
+        {
+            HandNailSelectionView hand = null;
+            m_Salon.ChallengeSelection();
+            m_Salon.HandNailSelection(built => hand = built);
+            m_Salon.NailSteps();
+            PersistantObjectManager.Instance.GameMode = eActivityId.MATCH_THIS;
+            Assert.True(m_Salon.OpenAndWait("GO_TO_CHALLENGE_SELECTION_MATCH_THIS", () => FlowManager.Instance.CurrentView is ChallengeSelectionView));
+            StandInEngine.RunFrames(120);
+            m_Salon.Tap(SalonScenes.Card("Challenge01"));
+
+            // Each nail: its button opens the polish step, the challenge's pink painted over it, next back to the hand.
+            for (int nail = 0; nail < 5; ++nail)
+            {
+                Assert.True(Settle(() => FlowManager.Instance.CurrentView == hand));
+                m_Salon.Tap(hand.m_NailButtons[nail]);
+                Assert.True(Settle(() => FlowManager.Instance.CurrentView is NailPolishView));
+                NailPolishView polish = (NailPolishView)FlowManager.Instance.CurrentView;
+                m_Salon.Tap(polish.m_DraggableScrollController.ItemContainers.Find(c => c.GetComponent<ItemContainer>().m_ItemId == "Pink").transform);
+                Bounds bounds = PersistantObjectManager.Instance.HandController.CurrentNailInstance.m_NailGlitterLayer.m_Canvas.m_Renderer.bounds;
+                for (float y = bounds.min.y; y <= bounds.max.y; y += 5f)
+                {
+                    m_Salon.Stroke(new Vector3(bounds.min.x, y, 0f), new Vector3(bounds.max.x, y, 0f));
+                }
+                m_Salon.Tap(polish.m_NextButton);
+            }
+
+            // All met: the finish button comes in by itself, takes the snapshot and opens the payoff.
+            Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.IsViewOnTheStack("HAND_PAYOFF"), 600));
+            Assert.NotNull(PersistantObjectManager.Instance.HandPicture);
+            Assert.Equal(Challenge.eCompletionState.ADVANCED, ChallengeManager.Instance.GetChallenge("Challenge01").CompletionState);
+            Assert.Equal("ADVANCED", SaveManager.Instance.Load("CHALLENGE_COMPLETED_Challenge01", string.Empty));
+            Assert.Equal(1, ChallengeManager.Instance.NumberOfStarsEarned);
             Assert.Empty(StandInEngine.LoggedExceptions);
         }
 

@@ -23,6 +23,8 @@ namespace NailSalon.Tests
             ConfigurationManager.Instance.Initialize();
             m_Assets = new GameObject("Assets");
             m_Assets.SetActive(false);
+            // Assets are no scene's objects: the flow's scene loads leave them.
+            Object.DontDestroyOnLoad(m_Assets);
             foreach (string name in new[] { "MainCamera", "GUICamera" })
             {
                 GameObject camera = Prefab("Prefabs/Cameras/" + name);
@@ -98,6 +100,20 @@ namespace NailSalon.Tests
             StandInEngine.FeedTouch(0, TouchPhase.Began, screen);
             StandInEngine.Step();
             StandInEngine.FeedTouch(0, TouchPhase.Ended, screen);
+            StandInEngine.Step();
+        }
+
+        // A finger drawn across the screen from one point to the other.
+        public void Stroke(Vector3 from, Vector3 to, int steps = 4)
+        {
+            StandInEngine.FeedTouch(0, TouchPhase.Began, Camera.WorldToScreenPoint(from));
+            StandInEngine.Step();
+            for (int i = 1; i <= steps; ++i)
+            {
+                StandInEngine.FeedTouch(0, TouchPhase.Moved, Camera.WorldToScreenPoint(Vector3.Lerp(from, to, i / (float)steps)));
+                StandInEngine.Step();
+            }
+            StandInEngine.FeedTouch(0, TouchPhase.Ended, Camera.WorldToScreenPoint(to));
             StandInEngine.Step();
         }
 
@@ -265,9 +281,9 @@ namespace NailSalon.Tests
             TTray tray = Add<TTray>(view.gameObject, name);
             tray.m_InitialScrollData = data;
             Transform begin = Add<Transform>(tray.gameObject, "Begin");
-            begin.position = new Vector3(-150f, -330f, 0f);
+            begin.position = new Vector3(-150f, -230f, 0f);
             Transform end = Add<Transform>(tray.gameObject, "End");
-            end.position = new Vector3(150f, -330f, 0f);
+            end.position = new Vector3(150f, -230f, 0f);
             EngineTest.Set(tray, "m_BeginClippingPoint", begin);
             EngineTest.Set(tray, "m_EndClippingPoint", end);
             EngineTest.Set(tray, "m_NbItemContainer", 4);
@@ -303,6 +319,9 @@ namespace NailSalon.Tests
                 view.m_EraserBrushVisual = Add<Transform>(view.gameObject, "EraserBrush");
                 view.m_InitialBrushSizeButton = Button<BrushSizeButton>(view, "Brush", 330f, 50f);
                 view.m_InitialBrushSizeButton.gameObject.AddComponent<AlriLix>();
+                view.m_InitialBrushSizeButton.m_ColorBrushTexture = new Texture2D(64, 64);
+                view.m_InitialBrushSizeButton.m_GlitterBrushTexture = new Texture2D(64, 64);
+                Add<SubjectItemManager>(view.gameObject, "Items");
                 view.m_SelectableButtons = new UIButton[] { view.m_InitialBrushSizeButton };
                 Button<PolishHandViewButton>(view, "HandView", -330f, 250f).m_ActionKey = "GO_TO_HAND_NAIL_SELECTION";
             });
@@ -364,6 +383,11 @@ namespace NailSalon.Tests
                 Camera pictureCamera = Add<Camera>(view.gameObject, "PictureCamera");
                 pictureCamera.enabled = false;
                 EngineTest.Set(finish, "m_PictureCamera", pictureCamera);
+                // Where the finish button comes in from when a challenge is met.
+                foreach (string anchor in new[] { "m_FirstFromAnchor", "m_FirstToAnchor", "m_SecondFromAnchor", "m_SecondToAnchor" })
+                {
+                    EngineTest.Set(finish, anchor, Add<Transform>(view.gameObject, anchor));
+                }
                 view.m_FinalizeButton = finish;
                 if (built != null)
                 {
