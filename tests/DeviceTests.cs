@@ -98,25 +98,23 @@ namespace NailSalon.Tests
         public void ValidatedTimeStaysTrustedOfflinePastItsRefreshIntervalWithoutAskingNtp()
         {
             ValidatedTime.PrewarmInstance();
-            using (NtpStandIn server = new NtpStandIn(DateTime.UtcNow))
+            using (NtpServer server = new NtpServer(0))
             {
-                NTPTime.Server = "127.0.0.1";
+                NTPTime.Server = "localhost";
                 NTPTime.Port = server.Port;
-                RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "true");
+                StandInEngine.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
                 Assert.True(RunUntilAnswered(() => ValidatedTime.IsTrusted, 600));
-            }
-            // No answer from now on. Over five minutes at 100 frames a second, the refresh interval (300 s) passes.
-            using (NtpStandIn silent = new NtpStandIn(null))
-            {
-                NTPTime.Port = silent.Port;
+                int asked = server.Requests;
+
+                // Over five minutes at 100 frames a second, the refresh interval (300 s) passes.
                 StandInEngine.FrameTime = 0.01f;
                 StandInEngine.RunFrames(31000);
                 StandInEngine.FrameTime = 1f / 60f;
 
                 Assert.True(ValidatedTime.IsTrusted);
-                Assert.False(silent.Asked.IsSet);
+                Assert.Equal(asked, server.Requests);
             }
-            RenmeRio.Instance.SendMessage("InternetIsReachableCallback", "false");
+            StandInEngine.SetInternetReachability(NetworkReachability.NotReachable);
             NTPTime.Server = "localhost";
             NTPTime.Port = 123;
         }

@@ -21,9 +21,17 @@ namespace StandInServers
             new Thread(Serve) { IsBackground = true, Name = "NtpServer" }.Start();
         }
 
+        private int m_Requests;
+
         public int Port
         {
             get { return ((IPEndPoint)m_Udp.Client.LocalEndPoint).Port; }
+        }
+
+        // How many requests it has answered.
+        public int Requests
+        {
+            get { return Volatile.Read(ref m_Requests); }
         }
 
         public void Dispose()
@@ -55,6 +63,7 @@ namespace StandInServers
                     WriteTimestamp(reply, 32, now);
                     WriteTimestamp(reply, 40, now);
                     m_Udp.Send(reply, reply.Length, client);
+                    Interlocked.Increment(ref m_Requests);
                 }
             }
             catch (SocketException)
