@@ -57,40 +57,11 @@ namespace NailSalon.Tests
         }
 
         // A horizontal tray of five 100-wide items between x = -250 and x = 250, snapping its items.
-        private static DraggableScrollItemController MakeTray(Camera camera, int items = 5)
+        private static DraggableScrollItemController MakeTray(Camera camera)
         {
             GameObject root = new GameObject("Tray");
             root.SetActive(false);
-
-            ScrollData data = new GameObject("Data").AddComponent<ScrollData>();
-            data.transform.parent = root.transform;
-            for (int i = 0; i < items; i++)
-            {
-                GameObject itemObject = new GameObject("Item" + i);
-                itemObject.transform.parent = data.transform;
-                DraggableScrollDataItem item = itemObject.AddComponent<DraggableScrollDataItem>();
-                item.ItemId = "Item" + i;
-                item.m_ToBeDisplayed = new GameObject("Display" + i);
-                item.m_ToBeDisplayed.transform.parent = itemObject.transform;
-                item.m_ToBeDisplayed.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-                data.m_ComponentList.Add(item);
-            }
-
-            Transform begin = new GameObject("Begin").transform;
-            begin.parent = root.transform;
-            begin.position = new Vector3(-250f, 0f, 0f);
-            Transform end = new GameObject("End").transform;
-            end.parent = root.transform;
-            end.position = new Vector3(250f, 0f, 0f);
-
-            DraggableScrollItemController tray = root.AddComponent<DraggableScrollItemController>();
-            tray.m_InitialScrollData = data;
-            Set(tray, "m_BeginClippingPoint", begin);
-            Set(tray, "m_EndClippingPoint", end);
-            Set(tray, "m_FixedPadding", 20f);
-            Set(tray, "m_NbItemContainer", 4);
-            tray.SnapItems = true;
-            tray.IsLoopable = true;
+            DraggableScrollItemController tray = MakeTray<DraggableScrollDataItem>(root, Vector3.zero, "Item0", "Item1", "Item2", "Item3", "Item4");
             root.SetActive(true);
             GiveCamera(tray, camera);
             StandInEngine.Step();

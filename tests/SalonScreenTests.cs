@@ -160,7 +160,8 @@ namespace NailSalon.Tests
                 hand.m_NailAnchors[i] = Child(handObject, "Anchor" + i, new Vector3(-240f + 120f * i, 150f, 0f));
                 GameObject container = Child(hand.m_NailAnchors[i], HandController.NAIL_ANCHOR_CONTAINER, Vector3.zero);
                 container.AddComponent<BoxCollider>().size = new Vector3(60f, 100f, 1f);
-                container.AddComponent<TransformableController>();
+                // Moved only on the place-nails screen, which enables the nail it shows.
+                container.AddComponent<TransformableController>().m_IsEnabled = false;
                 hand.m_HDFingers[i] = Child(handObject, "Finger" + i, Vector3.zero);
                 hand.m_HDFingers[i].AddComponent<MeshRenderer>();
                 hand.m_HDFingers[i].SetActive(false);
@@ -240,6 +241,54 @@ namespace NailSalon.Tests
         }
 
         #endregion
+
+        private static readonly string[] s_Colours = { "Red", "Pink", "LightPink", "RoyalBlue", "Green", "Yellow", "Purple", "Black" };
+
+        // The tray item of the given id that shows in the tray.
+        private static ItemContainer Item(DraggableScrollItemController tray, string id)
+        {
+            return tray.ItemContainers.ConvertAll(c => c.GetComponent<ItemContainer>()).Find(c => c.m_ItemId == id);
+        }
+
+        [Fact]
+        public void AColourChosenInTheTrayAndStrokedOnTheNailCoversPartOfIt()
+        {
+            HandController hand = LoadHand(eHandType.MODEL);
+            DraggableScrollItemController tray = null;
+            NailPolishView view = Open("NailPolish", "GO_TO_NAIL_POLISH_MODE", root =>
+            {
+                NailPolishView screen = root.AddComponent<NailPolishView>();
+                screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+                screen.m_DraggableScrollController = tray = MakeTray<ColorScrollDataItem>(root, new Vector3(0f, 200f, 0f), s_Colours);
+                Array.ForEach(root.GetComponentsInChildren<ColorScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
+                Add<SubjectItemManager>(root, "Items");
+                screen.m_ColorBrushVisual = Child(root, "ColourBrush", Vector3.zero).transform;
+                screen.m_EraserBrushVisual = Child(root, "EraserBrush", Vector3.zero).transform;
+                screen.m_EraserButton = Button<UIButton>(screen, root, "Eraser", new Vector3(-350f, 250f, 0f));
+                BrushSizeButton brush = Button<BrushSizeButton>(screen, root, "Brush", new Vector3(-350f, 180f, 0f));
+                brush.m_ColorBrushTexture = new Texture2D(64, 64);
+                brush.m_GlitterBrushTexture = new Texture2D(64, 64);
+                screen.m_InitialBrushSizeButton = brush;
+                screen.m_SelectableButtons = new UIButton[] { screen.m_EraserButton, brush };
+                Array.ForEach(screen.m_SelectableButtons, button => button.gameObject.AddComponent<AlriLix>());
+                return screen;
+            });
+            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+
+            GlitterCanvas canvas = (GlitterCanvas)hand.CurrentNailInstance.m_NailGlitterLayer.m_Canvas;
+            Assert.True(canvas.m_Evaluation.CheckpointsHaveBeenGenerated);
+            Tap(Item(tray, "Green"));
+            Assert.Equal("Green", canvas.m_ColorID);
+
+            // One stroke across the middle of the nail.
+            Bounds nail = canvas.m_Renderer.bounds;
+            Drag(nail.center - new Vector3(nail.extents.x * 0.9f, 0f, 0f), nail.center + new Vector3(nail.extents.x * 0.9f, 0f, 0f), 6);
+
+            float green = canvas.m_Evaluation.GetPointValues()["Green"];
+            Assert.InRange(green, 0.01f, 0.9f);
+            Assert.Equal("Green", canvas.m_Evaluation.GetHighestPointValue().Key);
+            Assert.True(canvas.m_Evaluation.Percentage > 0f);
+        }
 
         [Fact]
         public void NailsMovedAndWidenedOnThePlaceNailsScreenAreSavedPerFinger()
