@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using GameEnums;
+using TelraTia.PackDefinitionModule;
+using TelraTia.StoreFront;
+using TelraTia.UnityIAP;
+using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -55,6 +59,15 @@ namespace NailSalon.Tests
 
         public void Dispose()
         {
+            StandInBilling.Reset();
+            if (!SingletonComponent<Store>.IsInstanceNull)
+            {
+                foreach (TelraTia.UnityIAP.Products.StoreProduct product in Store.Instance.Products)
+                {
+                    product.PurchaseCount = 0;
+                }
+                Object.DestroyImmediate(Store.Instance.gameObject);
+            }
             foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
             {
                 Object.DestroyImmediate(root);
@@ -259,7 +272,7 @@ namespace NailSalon.Tests
             {
                 NailPolishView screen = root.AddComponent<NailPolishView>();
                 screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
-                screen.m_DraggableScrollController = tray = MakeTray<ColorScrollDataItem>(root, new Vector3(0f, 200f, 0f), s_Colours);
+                screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, ColorScrollDataItem>(root, new Vector3(0f, 200f, 0f), s_Colours);
                 Array.ForEach(root.GetComponentsInChildren<ColorScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
                 Add<SubjectItemManager>(root, "Items");
                 screen.m_ColorBrushVisual = Child(root, "ColourBrush", Vector3.zero).transform;
@@ -288,6 +301,65 @@ namespace NailSalon.Tests
             Assert.InRange(green, 0.01f, 0.9f);
             Assert.Equal("Green", canvas.m_Evaluation.GetHighestPointValue().Key);
             Assert.True(canvas.m_Evaluation.Percentage > 0f);
+        }
+
+        // The parent buys every pack (the billing stand-in switched to paid, as only tests may).
+        private static void BuyEverything()
+        {
+            StandInBilling.Reset();
+            RenmeRio.Instance.InternetIsReachableCallback("true");
+            Assert.True(StandInEngine.RunUntil(() => Store.Instance.IsInitialized, 10));
+            StandInBilling.PaymentsAccepted = true;
+            StoreFrontUnityIAPUtility.Instance.Purchase("UnlockAll");
+            Assert.True(StandInEngine.RunUntil(() => LockableItem.IsPackUnlocked("CutiePack"), 10));
+        }
+
+        [Fact]
+        public void APatternAndATipChosenInTheTrayFollowTheSlider()
+        {
+            BuyEverything();
+            HandController hand = LoadHand(eHandType.MODEL);
+            DraggableScrollItemController tray = null;
+            UISlider slider = null;
+            Open("NailPattern", "GO_TO_NAIL_PATTERN_MODE", root =>
+            {
+                NailPatternView screen = root.AddComponent<NailPatternView>();
+                screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+                screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, PatternScrollDataItem>(root, new Vector3(0f, 200f, 0f), NailPatternView.EMPTY_NAIL_ID, "PatternHearts", "TipClassic");
+                screen.m_PaletteScrollController = MakeTray<CircularScrollItemController, ColorScrollDataItem>(root, new Vector3(330f, 0f, 0f), s_Colours);
+                screen.m_PaletteScrollController.m_PivotPoint = Child(screen.m_PaletteScrollController.gameObject, "Pivot", new Vector3(0f, -150f, 0f)).transform;
+                screen.m_SubjectsList.Add(screen.m_PaletteScrollController);
+                Array.ForEach(root.GetComponentsInChildren<ColorScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
+                Array.ForEach(root.GetComponentsInChildren<PatternScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
+                root.GetComponentsInChildren<PatternScrollDataItem>(true)[2].m_PatternType = PatternScrollDataItem.ePatternType.TIP;
+                Add<SubjectItemManager>(root, "Items");
+                screen.m_Slider = slider = Add<UISlider>(root, "Slider", new Vector3(0f, 100f, 0f));
+                slider.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
+                slider.m_MinBound = Child(slider.gameObject, "Min", new Vector3(-200f, 0f, 0f)).transform;
+                slider.m_MaxBound = Child(slider.gameObject, "Max", new Vector3(200f, 0f, 0f)).transform;
+                slider.m_Slider = Child(slider.gameObject, "Knob", Vector3.zero).transform;
+                screen.m_SubjectsList.Add(slider);
+                return screen;
+            });
+            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            NailPatternsLayer layer = hand.CurrentNailInstance.m_NailPatternLayer;
+            Material pattern = layer.m_PatternRenderer.material;
+
+            // The hearts, then the slider three quarters along: the pattern tiles 3.75 times (from 9 down to 2).
+            Tap(Item(tray, "PatternHearts"));
+            Assert.Equal("PatternHearts", layer.m_PatternId);
+            Assert.Equal(ePatternType.PATTERN, layer.m_PatternType);
+            Drag(slider.transform.position, slider.transform.position + new Vector3(100f, 0f, 0f), 1);
+            Assert.Equal(0.75f, layer.SliderRatio, 3);
+            Assert.Equal(3.75f, pattern.GetTextureScale("_MainTex").x, 3);
+
+            // The classic tip: the slider now moves the tip (its offset from -1 up to 0).
+            Tap(Item(tray, "TipClassic"));
+            Assert.Equal(ePatternType.TIP, layer.m_PatternType);
+            Assert.Equal(-0.25f, pattern.GetTextureOffset("_MainTex").y, 3);
+            Drag(slider.transform.position + new Vector3(100f, 0f, 0f), slider.transform.position - new Vector3(100f, 0f, 0f), 1);
+            Assert.Equal(-0.75f, pattern.GetTextureOffset("_MainTex").y, 3);
+            Assert.Equal(Vector2.one, pattern.GetTextureScale("_MainTex"));
         }
 
         [Fact]
