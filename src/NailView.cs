@@ -209,6 +209,12 @@ public class NailView : InactivityView
 		int initialIndex = GenericFunctions.Modulo(scrollToIndex - indexDelta, scrollItemController.m_InitialScrollData.m_ComponentList.Count);
 		scrollItemController.SnapToItem(initialIndex);
 		scrollItemController.ScrollTo(SCROLL_TO_SPEED, scrollToIndex, false, false);
+
+		// A tray whose items all fit does not scroll and sends no SCROLL_FINISHED: the initial scroll ends at once.
+		if (!scrollItemController.IsScrolling)
+		{
+			OnNotify(m_DraggableScrollController, BaseItemController.eNotifyState.SCROLL_FINISHED);
+		}
 	}
 
 	private IEnumerator ZoomOnFinger()

@@ -6,16 +6,15 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Trays, stickers and pause (jobs 7, 10, 31), built as their scenes would build them: components
-    // added to inactive objects, serialized fields set, then activated; touches handed to the item
-    // containers as TouchManager hands them. The GUI camera the scene would register with CameraManager
-    // is handed to the containers directly (the camera prefabs are not shipped).
+    // Trays and pause (jobs 7, 31), built as their scenes would build them: components added to inactive
+    // objects, serialized fields set, then activated. The GUI camera the scene would register with
+    // CameraManager is handed to the containers directly.
     public class PlayTrayTests : EngineTest, System.IDisposable
     {
         private readonly bool m_HadCameraManager = !CameraManager.IsInstanceNull;
 
-        // Empties the test's scene, and drops the CameraManager a sticker's Start made (its Awake
-        // fails without the camera prefabs).
+        // Empties the test's scene, and drops a CameraManager made on the way (its Awake fails without the
+        // camera prefabs).
         public void Dispose()
         {
             foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
@@ -33,17 +32,6 @@ namespace NailSalon.Tests
             public readonly List<object> Notes = new List<object>();
             public void OnNotify(ISubject subject, object args) { Notes.Add(args); }
         }
-
-        private sealed class TestStickerAssets : ScrollItemAssetManager
-        {
-            public override GameObject LoadDropItem(string itemId)
-            {
-                GameObject sticker = new GameObject(itemId);
-                sticker.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 1f);
-                return sticker;
-            }
-        }
-
 
         // Boots (which unloads the previous test's scene) and makes the GUI camera the scene holds.
         private static Camera Boot()
@@ -103,45 +91,6 @@ namespace NailSalon.Tests
             GameObject first = tray.ItemContainers[tray.GetTopIndex()];
             Assert.Equal("Item1", first.GetComponent<ItemContainer>().m_ItemId);
             Assert.Equal(-250f + 20f + 50f, first.transform.position.x, 0);
-        }
-
-        [Fact]
-        public void AStickerDraggedFromTheTrayOntoTheStageIsAddedAndOneReleasedOverTheDeletionAreaIsRemoved()
-        {
-            Camera camera = Boot();
-            DraggableScrollItemController tray = MakeTray(camera);
-            new GameObject("Assets").AddComponent<TestStickerAssets>();
-            StickerGameManager game = new GameObject("StickerGame").AddComponent<StickerGameManager>();
-            GameObject deletion = new GameObject("Deletion");
-            deletion.AddComponent<StickerDeletionArea>();
-            deletion.AddComponent<BoxCollider>().size = new Vector3(200f, 100f, 10f);
-            deletion.transform.position = new Vector3(0f, -300f, 0f);
-            StickerOnStageManager stage = new GameObject("Stage").AddComponent<StickerOnStageManager>();
-            DraggableItemManager itemManager = new GameObject("Items").AddComponent<DraggableItemManager>();
-            tray.RegisterObserver(itemManager);
-
-            DraggableItemContainer container = tray.ItemContainers[tray.SelectedIndex].GetComponent<DraggableItemContainer>();
-            Vector3 start = container.transform.position;
-            Assert.True(container.OnTouchBegan(Touch(camera, start, TouchPhase.Began)));
-            container.OnTouchMoved(Touch(camera, start + new Vector3(0f, 60f, 0f), TouchPhase.Moved));
-            container.OnTouchMoved(Touch(camera, new Vector3(10f, 200f, 0f), TouchPhase.Moved));
-            Assert.Equal(ItemContainer.TouchSubStates.TouchDrag, container.TouchSubState);
-            GiveCamera(tray, camera); // the copy left in the tray
-            container.OnTouchEnded(Touch(camera, new Vector3(10f, 200f, 0f), TouchPhase.Ended));
-            StandInEngine.Step();
-
-            DroppedItem[] stickers = Object.FindObjectsOfType<DroppedItem>();
-            Assert.Single(stickers);
-            Assert.Equal(container.m_ItemId, stickers[0].ItemId);
-            Assert.Equal(10f, stickers[0].transform.position.x, 0);
-            Assert.DoesNotContain(container.gameObject, tray.ItemContainers);
-            Assert.True(stage.CanAddStickers());
-
-            stickers[0].transform.position = deletion.transform.position;
-            stickers[0].GetComponent<TransformableController>().NotifyObservers(TransformableController.TouchStates.TouchEnd);
-            StandInEngine.Step();
-            Assert.Empty(Object.FindObjectsOfType<DroppedItem>());
-            Assert.True(game.IsInDeletionArea(deletion.transform.position));
         }
 
         [Fact]

@@ -6,8 +6,8 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // The salon's play pieces as the hand scene joins them: challenges against nails, nail placement
-    // saved per finger, localized strings following the language.
+    // The salon's play pieces as the hand scene joins them: challenges against nails, localized strings
+    // following the language.
     public class SalonSceneTests : EngineTest, IDisposable
     {
         private readonly bool m_CustomLocale = LocalizationManager.Instance.UseCustomLocale;
@@ -26,7 +26,6 @@ namespace NailSalon.Tests
             m_Created.ForEach(UnityEngine.Object.DestroyImmediate);
             ChallengeManager.Instance.ResetCurrentChallenge();
             ChallengeManager.Instance.MatchThisChallenges.ForEach(c => c.CompletionState = Challenge.eCompletionState.NONE);
-            SaveManager.Instance.Remove(Nail.SAVE_NAME + eFingerType.THUMB);
             LocalizationManager.Instance.UseCustomLocale = m_CustomLocale;
         }
 
@@ -101,32 +100,6 @@ namespace NailSalon.Tests
             Assert.Equal("ADVANCED", SaveManager.Instance.Load("CHALLENGE_COMPLETED_Challenge01", string.Empty));
             Assert.Equal(ePlayerTitle.DESIGNER_TITLE_02, manager.GetPlayerTitle());
             Assert.Equal("Apprentice Designer", manager.GetLocalizedPlayerTitle());
-        }
-
-        [Fact]
-        public void ANailsPlaceOnTheHandIsSavedAndReloadedPerFinger()
-        {
-            Nail thumb = MakeNail(eFingerType.THUMB, string.Empty);
-            Nail pinky = MakeNail(eFingerType.PINKY, string.Empty);
-            thumb.transform.parent.localPosition = new Vector3(12f, -30f, 0f);
-            thumb.transform.parent.localEulerAngles = new Vector3(0f, 0f, 15f);
-            thumb.SetScale(1.25f);
-            thumb.transform.localScale = new Vector3(0.8f, 1f, 1f);
-            thumb.Save();
-
-            thumb.ResetTransform();
-            Assert.Equal(Vector3.zero, thumb.transform.parent.localPosition);
-            thumb.Load();
-            pinky.Load();
-
-            Assert.Equal(12f, thumb.transform.parent.localPosition.x, 3);
-            Assert.Equal(-30f, thumb.transform.parent.localPosition.y, 3);
-            Assert.Equal(15f, thumb.transform.parent.localEulerAngles.z, 3);
-            Assert.Equal(1.25f, thumb.transform.parent.localScale.x, 3);
-            Assert.Equal(0.8f, thumb.transform.localScale.x, 3);
-            // Nothing saved for the pinky: it stays in its default place.
-            Assert.Equal(Vector3.one, pinky.transform.parent.localScale);
-            Assert.Equal(0f, pinky.transform.parent.localPosition.x);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameEnums;
 using TelraTia.PackDefinitionModule;
 using TelraTia.StoreFront;
@@ -25,7 +26,9 @@ namespace NailSalon.Tests
         {
             StandInEngine.LoggedExceptions.Clear();
             ConfigurationManager.Instance.Initialize();
+            // Assets belong to no scene.
             m_Assets.SetActive(false);
+            Object.DontDestroyOnLoad(m_Assets);
             foreach (string name in new[] { "MainCamera", "GUICamera" })
             {
                 GameObject camera = Child(m_Assets, name, new Vector3(0f, 0f, -10f));
@@ -45,7 +48,7 @@ namespace NailSalon.Tests
             StandInEngine.AddAsset(HandController.HAND_PREFAB_PATH + "PhotoHand", MakeHand<PictureHand>().gameObject);
             // The nail masks: opaque where the nail is.
             Texture2D mask = new Texture2D(8, 8);
-            mask.SetPixels(Fill(64, Color.white));
+            mask.SetPixels(Enumerable.Repeat(Color.white, 64).ToArray());
             mask.Apply();
             foreach (string shape in new[] { "Nail01", "Nail02", "Nail03" })
             {
@@ -86,17 +89,10 @@ namespace NailSalon.Tests
             Assert.Empty(StandInEngine.LoggedExceptions);
         }
 
-        private static Color[] Fill(int count, Color color)
-        {
-            Color[] colors = new Color[count];
-            Array.Fill(colors, color);
-            return colors;
-        }
-
         private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
         {
             GameObject child = new GameObject(name);
-            child.transform.parent = parent == null ? null : parent.transform;
+            child.transform.parent = parent.transform;
             child.transform.localPosition = localPosition;
             return child;
         }
@@ -231,6 +227,26 @@ namespace NailSalon.Tests
             return button;
         }
 
+        // A slider 400 wide, its knob from one end to the other.
+        private static UISlider Slider(View view, GameObject root, Vector3 position)
+        {
+            UISlider slider = Add<UISlider>(root, "Slider", position);
+            slider.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
+            slider.m_MinBound = Child(slider.gameObject, "Min", new Vector3(-200f, 0f, 0f)).transform;
+            slider.m_MaxBound = Child(slider.gameObject, "Max", new Vector3(200f, 0f, 0f)).transform;
+            slider.m_Slider = Child(slider.gameObject, "Knob", Vector3.zero).transform;
+            view.m_SubjectsList.Add(slider);
+            return slider;
+        }
+
+        private static readonly string[] s_Colours = { "Red", "Pink", "LightPink", "RoyalBlue", "Green", "Yellow", "Purple", "Black" };
+
+        // The tray item of the given id that shows in the tray.
+        private static ItemContainer Item(DraggableScrollItemController tray, string id)
+        {
+            return tray.ItemContainers.ConvertAll(c => c.GetComponent<ItemContainer>()).Find(c => c.m_ItemId == id);
+        }
+
         private void Touch(TouchPhase phase, Vector3 world)
         {
             StandInEngine.FeedTouch(0, phase, m_Camera.WorldToScreenPoint(world));
@@ -255,20 +271,12 @@ namespace NailSalon.Tests
 
         #endregion
 
-        private static readonly string[] s_Colours = { "Red", "Pink", "LightPink", "RoyalBlue", "Green", "Yellow", "Purple", "Black" };
-
-        // The tray item of the given id that shows in the tray.
-        private static ItemContainer Item(DraggableScrollItemController tray, string id)
-        {
-            return tray.ItemContainers.ConvertAll(c => c.GetComponent<ItemContainer>()).Find(c => c.m_ItemId == id);
-        }
-
         [Fact]
         public void AColourChosenInTheTrayAndStrokedOnTheNailCoversPartOfIt()
         {
             HandController hand = LoadHand(eHandType.MODEL);
             DraggableScrollItemController tray = null;
-            NailPolishView view = Open("NailPolish", "GO_TO_NAIL_POLISH_MODE", root =>
+            Open("NailPolish", "GO_TO_NAIL_POLISH_MODE", root =>
             {
                 NailPolishView screen = root.AddComponent<NailPolishView>();
                 screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
@@ -333,12 +341,7 @@ namespace NailSalon.Tests
                 Array.ForEach(root.GetComponentsInChildren<PatternScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
                 root.GetComponentsInChildren<PatternScrollDataItem>(true)[2].m_PatternType = PatternScrollDataItem.ePatternType.TIP;
                 Add<SubjectItemManager>(root, "Items");
-                screen.m_Slider = slider = Add<UISlider>(root, "Slider", new Vector3(0f, 100f, 0f));
-                slider.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
-                slider.m_MinBound = Child(slider.gameObject, "Min", new Vector3(-200f, 0f, 0f)).transform;
-                slider.m_MaxBound = Child(slider.gameObject, "Max", new Vector3(200f, 0f, 0f)).transform;
-                slider.m_Slider = Child(slider.gameObject, "Knob", Vector3.zero).transform;
-                screen.m_SubjectsList.Add(slider);
+                screen.m_Slider = slider = Slider(screen, root, new Vector3(0f, 100f, 0f));
                 return screen;
             });
             Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
@@ -362,13 +365,73 @@ namespace NailSalon.Tests
             Assert.Equal(Vector2.one, pattern.GetTextureScale("_MainTex"));
         }
 
+        // A sticker or character screen: its tray (items with their outline), its item manager, the sticker game
+        // holding the stage the stickers go on; the prefab of each item in its folder.
+        private T StickerScreen<T>(GameObject root, eNailViewActivity activity, string folder, out DraggableScrollItemController tray, params string[] ids) where T : NailView
+        {
+            T screen = root.AddComponent<T>();
+            screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+            screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, DraggableScrollDataItem>(root, new Vector3(0f, 200f, 0f), ids);
+            foreach (DraggableScrollDataItem item in root.GetComponentsInChildren<DraggableScrollDataItem>(true))
+            {
+                Outline(item.m_ToBeDisplayed);
+            }
+            screen.m_WheelPulseHint = Add<PulseObject>(root, "TrayHint");
+            CustomStickerItemManager items = Add<CustomStickerItemManager>(root, "Items");
+            items.m_ActivityType = activity;
+            Set(screen, "m_StickerItemManager", items);
+            GameObject game = Add<StickerGameManager>(root, "StickerGame").gameObject;
+            Add<CustomStickerOnStageManager>(game, "Stage");
+            Set(screen, "m_StickerGameManager", game);
+            foreach (string id in ids)
+            {
+                GameObject prefab = Child(m_Assets, id, Vector3.zero);
+                prefab.AddComponent<MeshRenderer>();
+                Outline(prefab);
+                StandInEngine.AddAsset("Prefabs/GameScene/NailView/" + folder + "/" + id, prefab);
+            }
+            return screen;
+        }
+
+        private static void Outline(GameObject item)
+        {
+            item.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-20f, -20f), new Vector2(-20f, 20f), new Vector2(20f, 20f), new Vector2(20f, -20f) };
+        }
+
+        [Fact]
+        public void ACharacterAndAStickerDraggedFromTheirTraysOntoTheNailStayOnIt()
+        {
+            BuyEverything();
+            HandController hand = LoadHand(eHandType.MODEL);
+            Nail nail = hand.CurrentNailInstance;
+            DraggableScrollItemController tray = null;
+            Open("NailCharacter", "GO_TO_NAIL_CHARACTER_MODE", root => StickerScreen<NailCharacterView>(root, eNailViewActivity.CHARACTER, "Characters", out tray, "CharacterKitty", "CharacterPuppy"));
+            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+
+            // The kitty dragged onto the nail stays there; the puppy dropped beside it does not.
+            Drag(Item(tray, "CharacterKitty").transform.position, nail.CenterPosition);
+            Drag(Item(tray, "CharacterPuppy").transform.position, nail.CenterPosition + new Vector3(200f, 0f, 0f));
+            StandInEngine.Step();
+            Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
+
+            Open("NailSticker", "GO_TO_NAIL_STICKER_MODE", root => StickerScreen<NailStickerView>(root, eNailViewActivity.STICKERS, "Stickers", out tray, "Sun", "YellowStar", "HexaGem"));
+            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            Drag(Item(tray, "YellowStar").transform.position, nail.CenterPosition);
+            StandInEngine.Step();
+            GameObject star = nail.m_NailStickersLayer.m_StickersOnNail.Single();
+            Assert.Equal("YellowStar", star.transform.GetChild(0).name);
+            Assert.Equal(nail.CenterPosition.x, star.transform.position.x, 0);
+            Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
+            Assert.Same(nail.m_NailCharacterLayer.transform, nail.m_NailCharacterLayer.m_StickersOnNail[0].transform.parent);
+        }
+
         [Fact]
         public void NailsMovedAndWidenedOnThePlaceNailsScreenAreSavedPerFinger()
         {
             HandController hand = LoadHand(eHandType.PHOTO);
             UIButton next = null, done = null;
             UISlider width = null;
-            PlaceNailsView view = Open("PlaceNails", "GO_TO_PLACE_NAILS", root =>
+            Open("PlaceNails", "GO_TO_PLACE_NAILS", root =>
             {
                 PlaceNailsView screen = root.AddComponent<PlaceNailsView>();
                 screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
@@ -381,15 +444,9 @@ namespace NailSalon.Tests
                 {
                     screen.m_NailButtons[i] = Button<UIButton>(screen, root, "Nail" + i, new Vector3(-350f + 60f * i, -180f, 0f));
                 }
-                width = Add<UISlider>(root, "Width", new Vector3(0f, -250f, 0f));
-                width.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
-                width.m_MinBound = Child(width.gameObject, "Min", new Vector3(-200f, 0f, 0f)).transform;
-                width.m_MaxBound = Child(width.gameObject, "Max", new Vector3(200f, 0f, 0f)).transform;
-                width.m_Slider = Child(width.gameObject, "Knob", Vector3.zero).transform;
+                screen.m_NailWidthSlider = width = Slider(screen, root, new Vector3(0f, -250f, 0f));
                 width.m_MinValue = 0.5f;
                 width.m_MaxValue = 1.5f;
-                screen.m_NailWidthSlider = width;
-                screen.m_SubjectsList.Add(width);
                 return screen;
             });
 
