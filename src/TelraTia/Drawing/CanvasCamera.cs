@@ -168,10 +168,11 @@ namespace TelraTia.Drawing {
 
 			// Setup the render texture that's being rendered to.
 			if(m_Canvas.m_CreateCanvasTexture) {
-				m_Canvas.CanvasTexture = new RenderTexture(m_Canvas.m_CanvasSize,
+				m_Camera.targetTexture = new RenderTexture(m_Canvas.m_CanvasSize,
 					m_Canvas.m_Height != 0 ? m_Canvas.m_Height : m_Canvas.m_CanvasSize, 0, m_Canvas.RenderTextureFormat);
+			} else {
+                m_Camera.targetTexture = m_Canvas.RenderTexture;
 			}
-            m_Camera.targetTexture = m_Canvas.RenderTexture;
 
 			// Set the render texture to use on our renderer.
 			m_Canvas.m_Renderer.material.SetTexture(MAIN_TEXTURE_PROPERTY_NAME, m_Camera.targetTexture);
