@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GameEnums;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -106,7 +107,8 @@ namespace NailSalon.Tests
             return button;
         }
 
-        private GameObject Prefab(string path)
+        // A prefab of the project, at its path in Resources.
+        public GameObject Prefab(string path)
         {
             GameObject prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
             prefab.transform.parent = m_Assets.transform;
@@ -118,13 +120,18 @@ namespace NailSalon.Tests
         private T Hand<T>(string path) where T : BaseHand
         {
             T hand = Prefab(path).AddComponent<T>();
-            hand.m_HDFingers = new GameObject[0];
+            hand.m_HDFingers = new GameObject[5];
             hand.m_NailAnchors = new GameObject[5];
             for (int i = 0; i < 5; ++i)
             {
                 hand.m_NailAnchors[i] = Add<Transform>(hand.gameObject, "Anchor" + i).gameObject;
                 hand.m_NailAnchors[i].transform.localPosition = new Vector3(-200f + 100f * i, 100f, 0f);
-                Add<Transform>(hand.m_NailAnchors[i], global::HandController.NAIL_ANCHOR_CONTAINER);
+                GameObject container = Add<BoxCollider>(hand.m_NailAnchors[i], global::HandController.NAIL_ANCHOR_CONTAINER).gameObject;
+                container.GetComponent<BoxCollider>().size = new Vector3(60f, 100f, 1f);
+                // Moved only on the place-nails screen, which enables the nail it shows.
+                container.AddComponent<TransformableController>().m_IsEnabled = false;
+                hand.m_HDFingers[i] = Add<MeshRenderer>(hand.gameObject, "Finger" + i).gameObject;
+                hand.m_HDFingers[i].SetActive(false);
             }
             return hand;
         }
@@ -137,17 +144,46 @@ namespace NailSalon.Tests
             nail.m_NailShapesLayer.m_CollidersContainer = Add<Transform>(nail.m_NailShapesLayer.gameObject, "Colliders").gameObject;
             foreach (string shape in GameConstants.NAIL_SHAPES)
             {
-                Add<PolygonCollider2D>(nail.m_NailShapesLayer.m_CollidersContainer, shape + "_Collider");
+                Add<PolygonCollider2D>(nail.m_NailShapesLayer.m_CollidersContainer, shape + "_Collider").points =
+                    new[] { new Vector2(-30f, -50f), new Vector2(-30f, 50f), new Vector2(30f, 50f), new Vector2(30f, -50f) };
+                // The shape's mask: opaque where the nail is.
+                Texture2D mask = new Texture2D(8, 8);
+                mask.SetPixels(Enumerable.Repeat(Color.white, 64).ToArray());
+                mask.Apply();
+                StandInEngine.AddAsset(HandData.MASK_TEXTURE_PATH + shape, mask);
             }
             nail.m_NailGlitterLayer = Add<NailsGlitterLayer>(nail.gameObject, "Glitter");
-            GlitterCanvas canvas = Add<GlitterCanvas>(nail.m_NailGlitterLayer.gameObject, "Canvas");
-            canvas.m_Renderer = canvas.gameObject.AddComponent<MeshRenderer>();
+            GlitterCanvas canvas = Quad<GlitterCanvas>(nail.m_NailGlitterLayer.gameObject, "Canvas");
+            canvas.m_Renderer = canvas.GetComponent<MeshRenderer>();
+            canvas.gameObject.AddComponent<BoxCollider>();
             canvas.m_Evaluation = canvas.gameObject.AddComponent<NorleRiaCanvasEvaluation>();
+            canvas.m_Evaluation.m_Canvas = canvas;
             nail.m_NailGlitterLayer.m_Canvas = canvas;
+            nail.m_NailGlitterLayer.m_GlitterMaskCanvas = Quad<TelraTia.Drawing.TouchableCanvas>(nail.m_NailGlitterLayer.gameObject, "GlitterMask");
+            nail.m_NailGlitterLayer.m_GlitterMaskCanvas.m_Renderer = nail.m_NailGlitterLayer.m_GlitterMaskCanvas.GetComponent<MeshRenderer>();
             nail.m_NailPatternLayer = Add<NailPatternsLayer>(nail.gameObject, "Pattern");
+            nail.m_NailPatternLayer.m_PatternRenderer = Quad<MeshRenderer>(nail.m_NailPatternLayer.gameObject, "Renderer");
             nail.m_NailCharacterLayer = Add<NailStickersLayer>(nail.gameObject, "Characters");
             nail.m_NailStickersLayer = Add<NailStickersLayer>(nail.gameObject, "Stickers");
+            foreach (NailStickersLayer layer in new[] { nail.m_NailCharacterLayer, nail.m_NailStickersLayer })
+            {
+                EngineTest.Set(layer, "m_WorldSpaceMaskAnchor", Add<Transform>(layer.gameObject, "MaskAnchor"));
+            }
             nail.m_NailCompletionParticleSystem = Add<ParticleSystem>(nail.gameObject, "Completion");
+            nail.m_StickerOnTapPosition = Add<Transform>(nail.gameObject, "StickerOnTap");
+        }
+
+        // A nail-sized quad (60 x 100) drawn by a renderer, as the nail's layers are.
+        private static T Quad<T>(GameObject parent, string name) where T : Component
+        {
+            T quad = Add<T>(parent, name);
+            Mesh mesh = new Mesh();
+            mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+            quad.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
+            MeshRenderer renderer = quad.GetComponent<MeshRenderer>() ?? quad.gameObject.AddComponent<MeshRenderer>();
+            renderer.material = new Material(Shader.Find("TelraTia/Colouring"));
+            quad.transform.localScale = new Vector3(60f, 100f, 1f);
+            return quad;
         }
 
         // The Match This challenge selection: a tray of challenge cards made from the card prefab, each with its
