@@ -49,7 +49,7 @@ namespace NailSalon.Tests
         {
             GameObject root = new GameObject("Tray");
             root.SetActive(false);
-            DraggableScrollItemController tray = MakeTray<DraggableScrollItemController, DraggableScrollDataItem>(root, Vector3.zero, "Item0", "Item1", "Item2", "Item3", "Item4");
+            DraggableScrollItemController tray = MakeTray<DraggableScrollItemController, DraggableScrollDataItem>(root, Vector3.zero, 250f, null, "Item0", "Item1", "Item2", "Item3", "Item4");
             root.SetActive(true);
             GiveCamera(tray, camera);
             StandInEngine.Step();

@@ -242,39 +242,31 @@ namespace NailSalon.Tests
             return Array.Find(Object.FindObjectsOfType<ChallengeSelectionButton>(), button => button.m_ChallengeName == challenge && button.gameObject.activeInHierarchy);
         }
 
-        // A tray of those items at the bottom of the screen.
+        // A tray of those items at the top of the screen.
         public static TTray Tray<TTray, TItem>(View view, string name, ScrollData data, params string[] ids) where TTray : ScrollItemController where TItem : ScrollDataItem
         {
-            data.transform.parent = view.transform;
-            foreach (string id in ids)
+            TTray tray = EngineTest.MakeTray<TTray, TItem>(view.gameObject, new Vector3(0f, 230f, 0f), 150f, data, ids);
+            tray.name = name;
+            foreach (ColorScrollDataItem item in data.GetComponentsInChildren<ColorScrollDataItem>(true))
             {
-                TItem item = Add<TItem>(data.gameObject, id);
-                item.ItemId = id;
-                item.m_ToBeDisplayed = Add<Transform>(item.gameObject, "Display").gameObject;
-                item.m_ToBeDisplayed.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
-                if (item is ColorScrollDataItem || item is PatternScrollDataItem)
-                {
-                    EngineTest.Set(item, "m_SpritesToTint", new AlriLix[0]);
-                }
-                if (item is ColorScrollDataItem)
-                {
-                    (item as ColorScrollDataItem).m_BottleCap = Add<AlriLix>(item.m_ToBeDisplayed, "Cap");
-                }
-                data.m_ComponentList.Add(item);
+                item.m_BottleCap = Add<AlriLix>(item.m_ToBeDisplayed, "Cap");
             }
-            TTray tray = Add<TTray>(view.gameObject, name);
-            tray.m_InitialScrollData = data;
-            Transform begin = Add<Transform>(tray.gameObject, "Begin");
-            begin.position = new Vector3(-150f, -330f, 0f);
-            Transform end = Add<Transform>(tray.gameObject, "End");
-            end.position = new Vector3(150f, -330f, 0f);
-            EngineTest.Set(tray, "m_BeginClippingPoint", begin);
-            EngineTest.Set(tray, "m_EndClippingPoint", end);
-            EngineTest.Set(tray, "m_NbItemContainer", 4);
-            EngineTest.Set(tray, "m_FixedPadding", 20f);
-            tray.SnapItems = true;
-            tray.IsLoopable = true;
             return tray;
+        }
+
+        // A slider 400 wide, its knob from one end to the other, registered with its view.
+        public static UISlider Slider(View view, float x, float y)
+        {
+            UISlider slider = Add<UISlider>(view.gameObject, "Slider");
+            slider.transform.position = new Vector3(x, y, 0f);
+            slider.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
+            slider.m_MinBound = Add<Transform>(slider.gameObject, "Min");
+            slider.m_MinBound.localPosition = new Vector3(-200f, 0f, 0f);
+            slider.m_MaxBound = Add<Transform>(slider.gameObject, "Max");
+            slider.m_MaxBound.localPosition = new Vector3(200f, 0f, 0f);
+            slider.m_Slider = Add<Transform>(slider.gameObject, "Knob");
+            view.m_SubjectsList.Add(slider);
+            return slider;
         }
 
         // A nail step screen: its tray, the hints, the next and back buttons.
@@ -291,6 +283,32 @@ namespace NailSalon.Tests
             view.m_BackButton.m_BackButton = true;
         }
 
+        // A character or sticker step: its tray of items (each with its outline, its prefab in the folder), its item
+        // manager holding the sticker game and the stage the stickers go on.
+        private CustomStickerItemManager Stickers(NailView view, eNailViewActivity activity, string folder, params string[] ids)
+        {
+            Step<DraggableScrollDataItem>(view, activity, Add<ScrollData>(view.gameObject, folder), ids);
+            foreach (DraggableScrollDataItem item in view.GetComponentsInChildren<DraggableScrollDataItem>(true))
+            {
+                Outline(item.m_ToBeDisplayed);
+            }
+            foreach (string id in ids)
+            {
+                GameObject prefab = Prefab("Prefabs/GameScene/NailView/" + folder + "/" + id);
+                prefab.AddComponent<MeshRenderer>();
+                Outline(prefab);
+            }
+            CustomStickerItemManager items = Add<CustomStickerItemManager>(view.gameObject, "Items");
+            items.m_ActivityType = activity;
+            Add<CustomStickerOnStageManager>(Add<StickerGameManager>(items.gameObject, "StickerGame").gameObject, "Stage");
+            return items;
+        }
+
+        private static void Outline(GameObject item)
+        {
+            item.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-20f, -20f), new Vector2(-20f, 20f), new Vector2(20f, 20f), new Vector2(20f, -20f) };
+        }
+
         // The four nail steps, as their scenes hold them; the polish one has the button back to the hand.
         public void NailSteps()
         {
@@ -302,33 +320,35 @@ namespace NailSalon.Tests
                 view.m_ColorBrushVisual = Add<Transform>(view.gameObject, "ColorBrush");
                 view.m_EraserBrushVisual = Add<Transform>(view.gameObject, "EraserBrush");
                 view.m_InitialBrushSizeButton = Button<BrushSizeButton>(view, "Brush", 330f, 50f);
+                view.m_InitialBrushSizeButton.m_ColorBrushTexture = new Texture2D(64, 64);
+                view.m_InitialBrushSizeButton.m_GlitterBrushTexture = new Texture2D(64, 64);
                 view.m_InitialBrushSizeButton.gameObject.AddComponent<AlriLix>();
                 view.m_SelectableButtons = new UIButton[] { view.m_InitialBrushSizeButton };
                 Button<PolishHandViewButton>(view, "HandView", -330f, 250f).m_ActionKey = "GO_TO_HAND_NAIL_SELECTION";
+                Add<SubjectItemManager>(view.gameObject, "Items");
             });
             Scene<NailPatternView>("NailPattern", view =>
             {
                 Step<PatternScrollDataItem>(view, eNailViewActivity.PATTERNS, Add<ScrollData>(view.gameObject, "Patterns"), NailPatternView.EMPTY_NAIL_ID, "PatternHearts", "TipClassic", "PatternDots");
+                view.GetComponentsInChildren<PatternScrollDataItem>(true)[2].m_PatternType = PatternScrollDataItem.ePatternType.TIP;
                 view.m_PaletteScrollController = Tray<CircularScrollItemController, ColorScrollDataItem>(view, "Palette", Add<ScrollData>(view.gameObject, "Palette"), "Red", "White", "Pink", "SkyBlue");
+                // The colour wheel on the left edge.
+                view.m_PaletteScrollController.transform.position = new Vector3(-380f, 0f, 0f);
                 view.m_PaletteScrollController.m_PivotPoint = Add<Transform>(view.gameObject, "Pivot");
                 view.m_PaletteScrollController.m_PivotPoint.position = new Vector3(-500f, 0f, 0f);
-                view.m_Slider = Add<UISlider>(view.gameObject, "Slider");
-                view.m_Slider.m_MinBound = Add<Transform>(view.m_Slider.gameObject, "Min");
-                view.m_Slider.m_MaxBound = Add<Transform>(view.m_Slider.gameObject, "Max");
-                view.m_Slider.m_MaxBound.localPosition = new Vector3(200f, 0f, 0f);
-                view.m_Slider.m_Slider = Add<Transform>(view.m_Slider.gameObject, "Knob");
+                view.m_SubjectsList.Add(view.m_PaletteScrollController);
+                view.m_Slider = Slider(view, 0f, 100f);
+                Add<SubjectItemManager>(view.gameObject, "Items");
             });
             Scene<NailCharacterView>("NailCharacter", view =>
             {
-                Step<DraggableScrollDataItem>(view, eNailViewActivity.CHARACTER, Add<ScrollData>(view.gameObject, "Characters"), "CharacterKitty", "CharacterPuppy", "Sun", "Daisy");
-                view.m_StickerItemManager = Add<CustomStickerItemManager>(view.gameObject, "Items");
-                view.m_StickerGameManager = Add<CustomStickerOnStageManager>(view.gameObject, "Stage").gameObject;
+                view.m_StickerItemManager = Stickers(view, eNailViewActivity.CHARACTER, "Characters", "CharacterKitty", "CharacterPuppy");
+                view.m_StickerGameManager = view.m_StickerItemManager.GetComponentInChildren<StickerGameManager>(true).gameObject;
             });
             Scene<NailStickerView>("NailSticker", view =>
             {
-                Step<DraggableScrollDataItem>(view, eNailViewActivity.STICKERS, Add<ScrollData>(view.gameObject, "Stickers"), "Sun", "Daisy", "YellowStar", "HexaGem");
-                view.m_StickerItemManager = Add<CustomStickerItemManager>(view.gameObject, "Items");
-                view.m_StickerGameManager = Add<CustomStickerOnStageManager>(view.gameObject, "Stage").gameObject;
+                view.m_StickerItemManager = Stickers(view, eNailViewActivity.STICKERS, "Stickers", "Sun", "Daisy", "YellowStar", "HexaGem");
+                view.m_StickerGameManager = view.m_StickerItemManager.GetComponentInChildren<StickerGameManager>(true).gameObject;
             });
         }
 

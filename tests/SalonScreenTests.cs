@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using GameEnums;
 using TelraTia.PackDefinitionModule;
@@ -13,14 +12,12 @@ using Object = UnityEngine.Object;
 
 namespace NailSalon.Tests
 {
-    // The salon's screens (jobs 8-11), each built as its scene holds it, opened by the flow's action that the
-    // game's buttons trigger and driven by touches through TouchManager. The prefabs and art they load (cameras,
-    // background, hands, nail, nail masks: SalonScenes; the stickers and characters) are handed to Resources as the
-    // project's assets hold them.
+    // The salon's screens (jobs 8-11), each built as its scene holds it (SalonScenes, with the prefabs and art they
+    // load handed to Resources as the project's assets hold them), opened by the flow's action that the game's
+    // buttons trigger and driven by touches through TouchManager.
     public class SalonScreenTests : EngineTest, IDisposable
     {
         private readonly SalonScenes m_Salon = new SalonScenes();
-        private readonly List<View> m_Views = new List<View>();
 
         public SalonScreenTests()
         {
@@ -38,20 +35,8 @@ namespace NailSalon.Tests
                 }
                 Object.DestroyImmediate(Store.Instance.gameObject);
             }
-            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
-            {
-                Object.DestroyImmediate(root);
-            }
-            m_Views.FindAll(view => view != null).ForEach(view => Object.DestroyImmediate(view.gameObject));
             m_Salon.Dispose();
             Assert.Empty(StandInEngine.LoggedExceptions);
-        }
-
-        private static GameObject Child(GameObject parent, string name, Vector3 localPosition)
-        {
-            GameObject child = SalonScenes.Add<Transform>(parent, name).gameObject;
-            child.transform.localPosition = localPosition;
-            return child;
         }
 
         #region Scenes and touches
@@ -67,37 +52,16 @@ namespace NailSalon.Tests
             return PersistantObjectManager.Instance.HandController;
         }
 
-        // Builds the screen when the flow loads its scene, then opens it by the flow's action, in the scene beside the
-        // hand's as the next-step buttons open it.
-        private T Open<T>(string scene, string action, Action<T> build) where T : View
+        // Opens the screen by the flow's action, in the scene beside the hand's as the next-step buttons open it, and
+        // waits for its opening (the hand's zoom, the tray's first scroll).
+        private static T Open<T>(string action) where T : View
         {
-            T view = null;
-            m_Salon.Scene<T>(scene, built =>
-            {
-                view = built;
-                m_Views.Add(view);
-                build(built);
-            });
             Assert.True(FlowManager.Instance.TriggerAction(action, null, null, LoadSceneMode.Additive));
-            Assert.True(StandInEngine.RunUntil(() => view != null && FlowManager.Instance.CurrentView == view, 120));
+            Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView is T, 120));
             StandInEngine.RunFrames(60);
-            return view;
+            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            return (T)FlowManager.Instance.CurrentView;
         }
-
-        // A slider 400 wide, its knob from one end to the other.
-        private static UISlider Slider(View view, GameObject root, Vector3 position)
-        {
-            UISlider slider = SalonScenes.Add<UISlider>(root, "Slider");
-            slider.transform.position = position;
-            slider.GetComponent<BoxCollider>().size = new Vector3(400f, 40f, 1f);
-            slider.m_MinBound = Child(slider.gameObject, "Min", new Vector3(-200f, 0f, 0f)).transform;
-            slider.m_MaxBound = Child(slider.gameObject, "Max", new Vector3(200f, 0f, 0f)).transform;
-            slider.m_Slider = Child(slider.gameObject, "Knob", Vector3.zero).transform;
-            view.m_SubjectsList.Add(slider);
-            return slider;
-        }
-
-        private static readonly string[] s_Colours = { "Red", "Pink", "LightPink", "RoyalBlue", "Green", "Yellow", "Purple", "Black" };
 
         // The tray item of the given id that shows in the tray.
         private static ItemContainer Item(DraggableScrollItemController tray, string id)
@@ -127,38 +91,21 @@ namespace NailSalon.Tests
         public void AColourChosenInTheTrayAndStrokedOnTheNailCoversPartOfIt()
         {
             HandController hand = LoadHand(eHandType.MODEL);
-            DraggableScrollItemController tray = null;
-            Open<NailPolishView>("NailPolish", "GO_TO_NAIL_POLISH_MODE", screen =>
-            {
-                GameObject root = screen.gameObject;
-                screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
-                screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, ColorScrollDataItem>(root, new Vector3(0f, 200f, 0f), s_Colours);
-                Array.ForEach(root.GetComponentsInChildren<ColorScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
-                SalonScenes.Add<SubjectItemManager>(root, "Items");
-                screen.m_ColorBrushVisual = Child(root, "ColourBrush", Vector3.zero).transform;
-                screen.m_EraserBrushVisual = Child(root, "EraserBrush", Vector3.zero).transform;
-                screen.m_EraserButton = SalonScenes.Button<UIButton>(screen, "Eraser", -350f, 250f);
-                BrushSizeButton brush = SalonScenes.Button<BrushSizeButton>(screen, "Brush", -350f, 180f);
-                brush.m_ColorBrushTexture = new Texture2D(64, 64);
-                brush.m_GlitterBrushTexture = new Texture2D(64, 64);
-                screen.m_InitialBrushSizeButton = brush;
-                screen.m_SelectableButtons = new UIButton[] { screen.m_EraserButton, brush };
-                Array.ForEach(screen.m_SelectableButtons, button => button.gameObject.AddComponent<AlriLix>());
-            });
-            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            m_Salon.NailSteps();
+            DraggableScrollItemController tray = Open<NailPolishView>("GO_TO_NAIL_POLISH_MODE").m_DraggableScrollController;
 
             GlitterCanvas canvas = (GlitterCanvas)hand.CurrentNailInstance.m_NailGlitterLayer.m_Canvas;
             Assert.True(canvas.m_Evaluation.CheckpointsHaveBeenGenerated);
-            m_Salon.Tap(Item(tray, "Green"));
-            Assert.Equal("Green", canvas.m_ColorID);
+            m_Salon.Tap(Item(tray, "Pink"));
+            Assert.Equal("Pink", canvas.m_ColorID);
 
             // One stroke across the middle of the nail.
             Bounds nail = canvas.m_Renderer.bounds;
             Drag(nail.center - new Vector3(nail.extents.x * 0.9f, 0f, 0f), nail.center + new Vector3(nail.extents.x * 0.9f, 0f, 0f), 6);
 
-            float green = canvas.m_Evaluation.GetPointValues()["Green"];
-            Assert.InRange(green, 0.01f, 0.9f);
-            Assert.Equal("Green", canvas.m_Evaluation.GetHighestPointValue().Key);
+            float pink = canvas.m_Evaluation.GetPointValues()["Pink"];
+            Assert.InRange(pink, 0.01f, 0.9f);
+            Assert.Equal("Pink", canvas.m_Evaluation.GetHighestPointValue().Key);
             Assert.True(canvas.m_Evaluation.Percentage > 0f);
         }
 
@@ -178,23 +125,10 @@ namespace NailSalon.Tests
         {
             BuyEverything();
             HandController hand = LoadHand(eHandType.MODEL);
-            DraggableScrollItemController tray = null;
-            UISlider slider = null;
-            Open<NailPatternView>("NailPattern", "GO_TO_NAIL_PATTERN_MODE", screen =>
-            {
-                GameObject root = screen.gameObject;
-                screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
-                screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, PatternScrollDataItem>(root, new Vector3(0f, 200f, 0f), NailPatternView.EMPTY_NAIL_ID, "PatternHearts", "TipClassic");
-                screen.m_PaletteScrollController = MakeTray<CircularScrollItemController, ColorScrollDataItem>(root, new Vector3(330f, 0f, 0f), s_Colours);
-                screen.m_PaletteScrollController.m_PivotPoint = Child(screen.m_PaletteScrollController.gameObject, "Pivot", new Vector3(0f, -150f, 0f)).transform;
-                screen.m_SubjectsList.Add(screen.m_PaletteScrollController);
-                Array.ForEach(root.GetComponentsInChildren<ColorScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
-                Array.ForEach(root.GetComponentsInChildren<PatternScrollDataItem>(true), item => item.m_SpritesToTint = new AlriLix[0]);
-                root.GetComponentsInChildren<PatternScrollDataItem>(true)[2].m_PatternType = PatternScrollDataItem.ePatternType.TIP;
-                SalonScenes.Add<SubjectItemManager>(root, "Items");
-                screen.m_Slider = slider = Slider(screen, root, new Vector3(0f, 100f, 0f));
-            });
-            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            m_Salon.NailSteps();
+            NailPatternView view = Open<NailPatternView>("GO_TO_NAIL_PATTERN_MODE");
+            DraggableScrollItemController tray = view.m_DraggableScrollController;
+            UISlider slider = view.m_Slider;
             NailPatternsLayer layer = hand.CurrentNailInstance.m_NailPatternLayer;
             Material pattern = layer.m_PatternRenderer.material;
 
@@ -215,46 +149,14 @@ namespace NailSalon.Tests
             Assert.Equal(Vector2.one, pattern.GetTextureScale("_MainTex"));
         }
 
-        // A sticker or character screen: its tray (items with their outline), its item manager, the sticker game
-        // holding the stage the stickers go on; the prefab of each item in its folder.
-        private void StickerScreen<T>(T screen, eNailViewActivity activity, string folder, out DraggableScrollItemController tray, params string[] ids) where T : NailView
-        {
-            GameObject root = screen.gameObject;
-            screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
-            screen.m_DraggableScrollController = tray = MakeTray<DraggableScrollItemController, DraggableScrollDataItem>(root, new Vector3(0f, 200f, 0f), ids);
-            foreach (DraggableScrollDataItem item in root.GetComponentsInChildren<DraggableScrollDataItem>(true))
-            {
-                Outline(item.m_ToBeDisplayed);
-            }
-            screen.m_WheelPulseHint = SalonScenes.Add<PulseObject>(root, "TrayHint");
-            CustomStickerItemManager items = SalonScenes.Add<CustomStickerItemManager>(root, "Items");
-            items.m_ActivityType = activity;
-            Set(screen, "m_StickerItemManager", items);
-            GameObject game = SalonScenes.Add<StickerGameManager>(root, "StickerGame").gameObject;
-            SalonScenes.Add<CustomStickerOnStageManager>(game, "Stage");
-            Set(screen, "m_StickerGameManager", game);
-            foreach (string id in ids)
-            {
-                GameObject prefab = m_Salon.Prefab("Prefabs/GameScene/NailView/" + folder + "/" + id);
-                prefab.AddComponent<MeshRenderer>();
-                Outline(prefab);
-            }
-        }
-
-        private static void Outline(GameObject item)
-        {
-            item.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-20f, -20f), new Vector2(-20f, 20f), new Vector2(20f, 20f), new Vector2(20f, -20f) };
-        }
-
         [Fact]
         public void ACharacterAndAStickerDraggedFromTheirTraysOntoTheNailStayOnIt()
         {
             BuyEverything();
             HandController hand = LoadHand(eHandType.MODEL);
             Nail nail = hand.CurrentNailInstance;
-            DraggableScrollItemController tray = null;
-            Open<NailCharacterView>("NailCharacter", "GO_TO_NAIL_CHARACTER_MODE", screen => StickerScreen(screen, eNailViewActivity.CHARACTER, "Characters", out tray, "CharacterKitty", "CharacterPuppy"));
-            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            m_Salon.NailSteps();
+            DraggableScrollItemController tray = Open<NailCharacterView>("GO_TO_NAIL_CHARACTER_MODE").m_DraggableScrollController;
 
             // The kitty dragged onto the nail stays there; the puppy dropped beside it does not.
             Drag(Item(tray, "CharacterKitty").transform.position, nail.CenterPosition);
@@ -262,8 +164,7 @@ namespace NailSalon.Tests
             StandInEngine.Step();
             Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
 
-            Open<NailStickerView>("NailSticker", "GO_TO_NAIL_STICKER_MODE", screen => StickerScreen(screen, eNailViewActivity.STICKERS, "Stickers", out tray, "Sun", "YellowStar", "HexaGem"));
-            Assert.True(StandInEngine.RunUntil(() => TouchManager.Instance.IsHandlingTouches, 300));
+            tray = Open<NailStickerView>("GO_TO_NAIL_STICKER_MODE").m_DraggableScrollController;
             Drag(Item(tray, "YellowStar").transform.position, nail.CenterPosition);
             StandInEngine.Step();
             GameObject star = nail.m_NailStickersLayer.m_StickersOnNail.Single();
@@ -279,9 +180,8 @@ namespace NailSalon.Tests
             HandController hand = LoadHand(eHandType.PHOTO);
             UIButton next = null, done = null;
             UISlider width = null;
-            Open<PlaceNailsView>("PlaceNails", "GO_TO_PLACE_NAILS", screen =>
+            m_Salon.Scene<PlaceNailsView>("PlaceNails", screen =>
             {
-                GameObject root = screen.gameObject;
                 screen.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
                 screen.m_BackButton = SalonScenes.Button<UIButton>(screen, "Back", -350f, 250f);
                 screen.m_ResetButton = SalonScenes.Button<UIButton>(screen, "Reset", -350f, 180f);
@@ -292,10 +192,11 @@ namespace NailSalon.Tests
                 {
                     screen.m_NailButtons[i] = SalonScenes.Button<UIButton>(screen, "Nail" + i, -350f + 60f * i, -180f);
                 }
-                screen.m_NailWidthSlider = width = Slider(screen, root, new Vector3(0f, -250f, 0f));
+                screen.m_NailWidthSlider = width = SalonScenes.Slider(screen, 0f, -250f);
                 width.m_MinValue = 0.5f;
                 width.m_MaxValue = 1.5f;
             });
+            Open<PlaceNailsView>("GO_TO_PLACE_NAILS");
 
             // The first nail (the pinky of the left hand): drag it up and to the right, widen it to 1.25 on the slider.
             Nail first = hand.CurrentNailInstance;
