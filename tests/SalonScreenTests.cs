@@ -69,22 +69,6 @@ namespace NailSalon.Tests
             return tray.ItemContainers.ConvertAll(c => c.GetComponent<ItemContainer>()).Find(c => c.m_ItemId == id);
         }
 
-        private void Touch(TouchPhase phase, Vector3 world)
-        {
-            StandInEngine.FeedTouch(0, phase, m_Salon.Camera.WorldToScreenPoint(world));
-            StandInEngine.Step();
-        }
-
-        private void Drag(Vector3 from, Vector3 to, int steps = 4)
-        {
-            Touch(TouchPhase.Began, from);
-            for (int i = 1; i <= steps; ++i)
-            {
-                Touch(TouchPhase.Moved, Vector3.Lerp(from, to, i / (float)steps));
-            }
-            Touch(TouchPhase.Ended, to);
-        }
-
         #endregion
 
         [Fact]
@@ -101,7 +85,7 @@ namespace NailSalon.Tests
 
             // One stroke across the middle of the nail.
             Bounds nail = canvas.m_Renderer.bounds;
-            Drag(nail.center - new Vector3(nail.extents.x * 0.9f, 0f, 0f), nail.center + new Vector3(nail.extents.x * 0.9f, 0f, 0f), 6);
+            m_Salon.Stroke(nail.center - new Vector3(nail.extents.x * 0.9f, 0f, 0f), nail.center + new Vector3(nail.extents.x * 0.9f, 0f, 0f), 6);
 
             float pink = canvas.m_Evaluation.GetPointValues()["Pink"];
             Assert.InRange(pink, 0.01f, 0.9f);
@@ -136,7 +120,7 @@ namespace NailSalon.Tests
             m_Salon.Tap(Item(tray, "PatternHearts"));
             Assert.Equal("PatternHearts", layer.m_PatternId);
             Assert.Equal(ePatternType.PATTERN, layer.m_PatternType);
-            Drag(slider.transform.position, slider.transform.position + new Vector3(100f, 0f, 0f), 1);
+            m_Salon.Stroke(slider.transform.position, slider.transform.position + new Vector3(100f, 0f, 0f), 1);
             Assert.Equal(0.75f, layer.SliderRatio, 3);
             Assert.Equal(3.75f, pattern.GetTextureScale("_MainTex").x, 3);
 
@@ -144,7 +128,7 @@ namespace NailSalon.Tests
             m_Salon.Tap(Item(tray, "TipClassic"));
             Assert.Equal(ePatternType.TIP, layer.m_PatternType);
             Assert.Equal(-0.25f, pattern.GetTextureOffset("_MainTex").y, 3);
-            Drag(slider.transform.position + new Vector3(100f, 0f, 0f), slider.transform.position - new Vector3(100f, 0f, 0f), 1);
+            m_Salon.Stroke(slider.transform.position + new Vector3(100f, 0f, 0f), slider.transform.position - new Vector3(100f, 0f, 0f), 1);
             Assert.Equal(-0.75f, pattern.GetTextureOffset("_MainTex").y, 3);
             Assert.Equal(Vector2.one, pattern.GetTextureScale("_MainTex"));
         }
@@ -159,13 +143,13 @@ namespace NailSalon.Tests
             DraggableScrollItemController tray = Open<NailCharacterView>("GO_TO_NAIL_CHARACTER_MODE").m_DraggableScrollController;
 
             // The kitty dragged onto the nail stays there; the puppy dropped beside it does not.
-            Drag(Item(tray, "CharacterKitty").transform.position, nail.CenterPosition);
-            Drag(Item(tray, "CharacterPuppy").transform.position, nail.CenterPosition + new Vector3(200f, 0f, 0f));
+            m_Salon.Stroke(Item(tray, "CharacterKitty").transform.position, nail.CenterPosition);
+            m_Salon.Stroke(Item(tray, "CharacterPuppy").transform.position, nail.CenterPosition + new Vector3(200f, 0f, 0f));
             StandInEngine.Step();
             Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
 
             tray = Open<NailStickerView>("GO_TO_NAIL_STICKER_MODE").m_DraggableScrollController;
-            Drag(Item(tray, "YellowStar").transform.position, nail.CenterPosition);
+            m_Salon.Stroke(Item(tray, "YellowStar").transform.position, nail.CenterPosition);
             StandInEngine.Step();
             GameObject star = nail.m_NailStickersLayer.m_StickersOnNail.Single();
             Assert.Equal("YellowStar", star.transform.GetChild(0).name);
@@ -202,8 +186,8 @@ namespace NailSalon.Tests
             Nail first = hand.CurrentNailInstance;
             Assert.Equal(eFingerType.PINKY, first.m_NailType);
             Vector3 start = first.transform.parent.position;
-            Drag(start, start + new Vector3(12f, 30f, 0f));
-            Drag(width.transform.position, width.transform.position + new Vector3(100f, 0f, 0f), 1);
+            m_Salon.Stroke(start, start + new Vector3(12f, 30f, 0f));
+            m_Salon.Stroke(width.transform.position, width.transform.position + new Vector3(100f, 0f, 0f), 1);
             Assert.NotEqual(start, first.transform.parent.position);
             Assert.Equal(1.25f, first.transform.parent.localScale.x, 3);
 
