@@ -688,7 +688,7 @@ public class DataServerClient : Subject
 
     bool DataServerOffline()
     {
-        bool isOffline = false;
+        bool isOffline = PlayerPrefs.GetInt(DATA_SERVER_OFFLINE, 0) == 1;
 
         return isOffline;
     }
