@@ -97,7 +97,7 @@ namespace NailSalon.Tests
         private static void BuyEverything()
         {
             StandInBilling.Reset();
-            RenmeRio.Instance.InternetIsReachableCallback("true");
+            SetInternetReachable(true);
             Assert.True(StandInEngine.RunUntil(() => Store.Instance.IsInitialized, 10));
             StandInBilling.PaymentsAccepted = true;
             StoreFrontUnityIAPUtility.Instance.Purchase("UnlockAll");

@@ -24,7 +24,7 @@ namespace NailSalon.Tests
             {
                 UnityEngine.Object.DestroyImmediate(Store.Instance.gameObject);
             }
-            RenmeRio.Instance.InternetIsReachableCallback("true");
+            SetInternetReachable(true);
             Store store = Store.Instance;
             Assert.True(StandInEngine.RunUntil(() => store.IsInitialized, 10));
             // Purchase counts are saved state: clear what another test of this process bought.
@@ -218,7 +218,7 @@ namespace NailSalon.Tests
                 StandInEngine.Step();
                 Assert.Equal("$1.99", price.GetComponent<TextMesh>().text);
 
-                RenmeRio.Instance.InternetIsReachableCallback("false");
+                SetInternetReachable(false);
                 Assert.Equal("Buy", price.GetComponent<TextMesh>().text);
                 Vector3 onButton = camera.WorldToScreenPoint(Vector3.zero);
                 StandInEngine.FeedTouch(0, TouchPhase.Began, onButton);

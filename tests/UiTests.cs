@@ -277,7 +277,7 @@ namespace NailSalon.Tests
         [Fact]
         public void RestorePurchasesButtonAsksTheStoreToRestore()
         {
-            RenmeRio.Instance.InternetIsReachableCallback("true");
+            SetInternetReachable(true);
             GameObject root = Root("Restore");
             root.SetActive(true);
             BUIButton button = root.AddComponent<BUIButton>();
@@ -292,7 +292,7 @@ namespace NailSalon.Tests
             Assert.True(StandInEngine.RunUntil(() => restores > 0, 300));
             TelraTia.UnityIAP.Store.PurchaseRestoreSucceeded -= counted;
             TelraTia.UnityIAP.Store.PurchaseRestoreFailed -= counted;
-            RenmeRio.Instance.InternetIsReachableCallback("false");
+            SetInternetReachable(false);
         }
 
         // ---------------------------------------------------------------- dialogs (job 22)
@@ -339,7 +339,7 @@ namespace NailSalon.Tests
             Set(effect, "m_Configuration", LoadedSettingsConfiguration());
             Set(effect, "m_UrlType", SettingsConfiguration.eUrlType.PRIVACY_POLICY);
 
-            RenmeRio.Instance.InternetIsReachableCallback("false");
+            SetInternetReachable(false);
             Click(button);
             Assert.True(StandInEngine.RunUntil(() => dialog.IsOpen, 120));
             Assert.Equal("No internet", dialog.Title.Value);
@@ -351,14 +351,14 @@ namespace NailSalon.Tests
             Click(dialog.Confirm);
             Assert.True(StandInEngine.RunUntil(() => dialog.View == null, 120));
 
-            RenmeRio.Instance.InternetIsReachableCallback("true");
+            SetInternetReachable(true);
             Click(button);
             Assert.True(StandInEngine.RunUntil(() => gate != null && FlowManager.Instance.CurrentView is AgeGateView, 120));
             Assert.False(string.IsNullOrEmpty(gate.Title.Value));
             Assert.DoesNotContain("AGEGATE", gate.Title.Value);
             Press(gate, RightAnswer(gate));
             Assert.True(StandInEngine.RunUntil(() => StandInEngine.LastOpenedUrl == "https://www.example.com/privacy", 180));
-            RenmeRio.Instance.InternetIsReachableCallback("false");
+            SetInternetReachable(false);
         }
 
         private sealed class Dialog
