@@ -236,6 +236,24 @@ namespace NailSalon.Tests
             Assert.False(StandInEngine.QuitRequested);
         }
 
+        [Fact]
+        public void AStoragePermissionTheUserRefusesIsExplainedAndAskedAgainThenTheGameQuits()
+        {
+            Environment.SetEnvironmentVariable("NAILSALON_REFUSED_PERMISSIONS", "STORAGE");
+            string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+            GameObject obj = new GameObject("OBBDownloader");
+            obj.AddComponent<OBBDownloaderView>();
+            // Explanation, request refused, explanation again, request refused again, the go-to-settings prompt: quit.
+            Assert.True(StandInEngine.RunUntil(() => StandInEngine.QuitRequested, 30));
+            Environment.SetEnvironmentVariable("NAILSALON_REFUSED_PERMISSIONS", null);
+
+            Assert.Equal(Permissions.eStatusType.UNKNOWN, Permissions.GetDeviceStatus(Permissions.eMediaType.STORAGE));
+            Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(obj != null);
+            StandInEngine.QuitRequested = false;
+            UnityEngine.Object.Destroy(obj);
+        }
+
         // ---------------------------------------------------------------- save to the photo library (jobs 15, 30)
 
         [Fact]
