@@ -1,5 +1,10 @@
 using System;
+using System.IO;
+using System.Linq;
 using GameEnums;
+using StandInServers;
+using TelraTia.AgeGates;
+using TelraTia.MoreApps;
 using TelraTia.PackDefinitionModule;
 using UnityEngine;
 using Xunit;
@@ -8,7 +13,7 @@ namespace NailSalon.Tests
 {
     // The salon's screens as their scenes hold them, opened by the flow's actions and driven by touches: the hand
     // screen's steps to the finish snapshot and the payoff (job 12), Match This chosen and finished (job 16), the
-    // challenges' packs (job 19).
+    // challenges' packs (job 19), the main menu's more apps (job 25).
     public class SalonFlowTests : EngineTest, IDisposable
     {
         private readonly SalonScenes m_Salon = new SalonScenes();
@@ -138,6 +143,74 @@ namespace NailSalon.Tests
             Assert.True(StandInEngine.RunUntil(() => hand != null && FlowManager.Instance.CurrentView == hand, 300));
             Assert.Equal("Challenge01", ChallengeManager.Instance.CurrentChallenge.ChallengeName);
             Assert.Empty(StandInEngine.LoggedExceptions);
+        }
+
+        [Fact]
+        public void TheMainMenusMoreAppsButtonCyclesTheServersAppsAndAStorePreviewPassedByTheAgeGateLeavesTimeRunning()
+        {
+            using (MoreAppsServer server = new MoreAppsServer(0, Path.Combine(AppContext.BaseDirectory, "MoreApps")))
+            {
+                // The more-apps settings on this server, as the host points them.
+                MoreAppsImageDownloader.SERVER_BASE_URL = server.Url;
+                string config = Resources.Load<TextAsset>("Configs/MoreApps").text.Replace("http://localhost:5081/", server.Url);
+                StandInEngine.AddAsset("Configs/MoreApps", new TextAsset(config));
+                SetInternetReachable(true);
+                ScriptableObject.CreateInstance<MoreAppsInitializer>().Initialize();
+                string[] images = { "App1", "App2", "MainMenuMask", "MainMenuOutline" };
+                Assert.True(RunUntilAnswered(() => images.All(key => MoreAppsImageDownloader.GetImageDataForApp(key).Result == eDownloadResult.SUCCESS), 600));
+
+                // The button prefab and the page's overlay; the content age gate's scene.
+                GameObject prefab = m_Salon.Prefab("Prefabs/MoreApps/MoreAppsButtonMainMenu");
+                prefab.transform.position = new Vector3(330f, 250f, 0f);
+                MoreAppsButton prefabButton = prefab.AddComponent<MoreAppsButton>();
+                MoreAppsButtonUIPanel panel = SalonScenes.Add<MoreAppsButtonUIPanel>(prefab, "Panel");
+                MoreAppsUISpinner spinner = SalonScenes.Add<MoreAppsUISpinner>(panel.gameObject, "Spinner");
+                UIButton icon = SalonScenes.Add<UIButton>(spinner.gameObject, "Icon");
+                icon.gameObject.AddComponent<MeshRenderer>();
+                icon.gameObject.AddComponent<BoxCollider>().size = new Vector3(60f, 60f, 1f);
+                Set(prefabButton, "m_Button", icon);
+                Set(prefabButton, "m_MoreAppsUIPanel", panel);
+                Set(prefabButton, "m_MoreAppsUISpinner", spinner);
+                m_Salon.Prefab("MoreAppsOverlayScreen");
+                UiTests.Gate gate = null;
+                m_Salon.Scene<AgeGateView>("AgeGate", view =>
+                {
+                    gate = UiTests.BuildGate(view.gameObject);
+                    Set(view, "m_AgeGate", gate.AgeGate);
+                });
+
+                MainMenuView menu = null;
+                m_Salon.MainMenu(built => menu = built);
+                Assert.True(m_Salon.OpenAndWait("GO_TO_MAIN_MENU", () => menu != null && FlowManager.Instance.CurrentView == menu));
+                MoreAppsButton button = MoreAppsManager.Instance.CurrentButton;
+                Assert.True(StandInEngine.RunUntil(() => button.CurrentStatus == MoreAppsService.eMoreAppsButtonStatus.DISPLAYED, 60));
+                Assert.Equal("App1", button.GetCurrentImage());
+                Material material = button.Button.GetComponent<Renderer>().material;
+                Assert.Same(MoreAppsImageDownloader.GetImageDataForApp("App1").Image, material.GetTexture("_MainTex"));
+                Assert.Same(MoreAppsImageDownloader.GetImageDataForApp("MainMenuMask").Image, material.GetTexture("_MaskTex"));
+                StandInEngine.RunFrames(200);
+                Assert.Equal("App2", button.GetCurrentImage());
+                StandInEngine.RunFrames(200);
+                Assert.Equal("App1", button.GetCurrentImage());
+
+                // The page opened by the button once it has turned; its second app's store preview, once the content age
+                // gate is passed.
+                Assert.True(StandInEngine.RunUntil(() => button.CurrentStatus == MoreAppsService.eMoreAppsButtonStatus.DISPLAYED, 60));
+                m_Salon.Tap(button.Button);
+                StandInEngine.RunFrames(2);
+                Assert.True(StandInEngine.TapMoreAppsLink("openStorePreview/App2"));
+                Assert.True(StandInEngine.RunUntil(() => gate != null && FlowManager.Instance.CurrentView is AgeGateView, 120));
+                UiTests.Press(gate, UiTests.RightAnswer(gate));
+                Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == menu, 180));
+                StandInEngine.RunFrames(2);
+
+                Assert.Contains(FlurryTracking.Instance.Records, r => r.Name == "MoreApps.AppStoreShown");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<MoreAppsInterface>());
+                Assert.False(MoreAppsManager.Instance.IsPaused);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Empty(StandInEngine.LoggedExceptions);
+                SetInternetReachable(false);
+            }
         }
     }
 }

@@ -368,6 +368,38 @@ namespace NailSalon.Tests
             });
         }
 
+        // The main menu: its buttons, the Match This panel made from its prefab with a star per challenge under it, the
+        // medal, the remove-ads button and the confetti.
+        public void MainMenu(Action<MainMenuView> built)
+        {
+            HandScrollDataItem panel = Add<HandScrollDataItem>(m_Assets, "MatchThisPanel");
+            panel.m_Anchors = new Transform[0];
+            panel.m_Hand = Add<Transform>(panel.gameObject, "Hand").gameObject;
+            Scene<MainMenuView>("MainMenu", view =>
+            {
+                view.m_InactivityTimerData = new InactivityView.InactivityTimerData[0];
+                view.m_MatchThisPanelPrefab = panel;
+                view.m_MatchThisContainer = Add<Transform>(view.gameObject, "MatchThis").gameObject;
+                view.m_MatchThisStarsHolder = Add<Transform>(view.gameObject, "Stars").gameObject;
+                for (int i = 0; i < ChallengeManager.Instance.MatchThisChallenges.Count; ++i)
+                {
+                    Add<AlriLix>(view.m_MatchThisStarsHolder, "Star" + i);
+                }
+                view.m_Medal = Add<Medal>(view.gameObject, "Medal");
+                view.m_Medal.m_StarSprite = Add<AlriLix>(view.m_Medal.gameObject, "Star");
+                view.m_ConfettiMaker = Add<ConfettiMaker>(view.gameObject, "Confetti");
+                view.m_ConfettiMaker.m_ConfettiPrefabs = new[] { Add<Confetti>(m_Assets, "Confetti") };
+                view.m_RemoveAdsButton = Add<Transform>(view.gameObject, "RemoveAds").gameObject;
+                view.m_MatchThisButton = Button<UIButton>(view, "MatchThisButton", -200f, -200f);
+                view.m_FreeStyleButton = Button<UIButton>(view, "FreeStyleButton", 200f, -200f);
+                view.m_MedalButton = Button<UIButton>(view, "MedalButton", -330f, 250f);
+                view.m_StoreButton = Button<UIButton>(view, "StoreButton", 330f, -250f);
+                view.m_AlbumButton = Button<UIButton>(view, "AlbumButton", 250f, -250f);
+                view.m_SettingsButton = Button<UIButton>(view, "SettingsButton", 170f, -250f);
+                built(view);
+            });
+        }
+
         // The free-style / Match This hand screen: a button on each nail, the background, skin and shape buttons,
         // the home and finish buttons and the camera that takes the finish snapshot.
         public void HandNailSelection(Action<HandNailSelectionView> built = null)

@@ -48,7 +48,7 @@ namespace NailSalon.Tests
 
         // ---------------------------------------------------------------- age gate (job 21)
 
-        private sealed class Gate
+        internal sealed class Gate
         {
             public AgeGate AgeGate;
             public BUIButton[] Digits;
@@ -139,7 +139,7 @@ namespace NailSalon.Tests
         }
 
         // The age gate's screen as its scene holds it: keypads, texts, the gate (the root stays inactive).
-        private static Gate BuildGate(GameObject root)
+        internal static Gate BuildGate(GameObject root)
         {
             AgeGateViewUI ui = root.AddComponent<AgeGateViewUI>();
             BUIButton[] digits = Enumerable.Range(0, 10).Select(i => Add<BUIButton>(root, "Key" + i)).ToArray();
@@ -157,7 +157,7 @@ namespace NailSalon.Tests
             return gate;
         }
 
-        private static string RightAnswer(Gate gate)
+        internal static string RightAnswer(Gate gate)
         {
             var challenge = gate.AgeGate.Challenge;
             switch (gate.AgeGate.ChallengeType)
@@ -203,7 +203,7 @@ namespace NailSalon.Tests
             }
         }
 
-        private static void Press(Gate gate, string answer)
+        internal static void Press(Gate gate, string answer)
         {
             foreach (char key in answer)
             {

@@ -48,6 +48,12 @@ namespace UnityEngine
             AndroidPlugin.Reachability.ReachabilityChanged();
         }
 
+        // The more-apps page's user taps its link whose address holds the text; false if the shown page has none.
+        public static bool TapMoreAppsLink(string text)
+        {
+            return AndroidPlugin.MoreApps.TapLink(text);
+        }
+
         public static void SetSystemLanguage(SystemLanguage language)
         {
             Application.systemLanguage = language;

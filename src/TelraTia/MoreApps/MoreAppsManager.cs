@@ -185,7 +185,7 @@ namespace TelraTia.MoreApps
 				m_ButtonObject = obj;
 				m_CurrentLocation = location;
 				m_Button.InitializeButton(entry, location);
-				m_Button.Button.ButtonUpResponse += OpenMoreApps;
+				m_Button.Button.ButtonFiredResponse += OpenMoreApps;
 			}
 
 			m_Button.IsVisible = true;
@@ -222,10 +222,16 @@ namespace TelraTia.MoreApps
 		}
 
 		/// <summary>
-		/// Freezes game time while the more apps page is shown, and restores it after.
+		/// Freezes game time while the more apps page is shown, and restores it after. With no page
+		/// open (it closed on its way to the store), nothing is paused.
 		/// </summary>
 		public void Pause(bool isPaused)
 		{
+			if (isPaused && m_Interface == null)
+			{
+				return;
+			}
+
 			if (isPaused && !m_IsPaused)
 			{
 				m_TimeScaleBeforePause = Time.timeScale;
@@ -312,7 +318,7 @@ namespace TelraTia.MoreApps
 		{
 			if (m_Button != null)
 			{
-				m_Button.Button.ButtonUpResponse -= OpenMoreApps;
+				m_Button.Button.ButtonFiredResponse -= OpenMoreApps;
 				Destroy(m_ButtonObject);
 			}
 

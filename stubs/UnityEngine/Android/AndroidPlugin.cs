@@ -8,11 +8,13 @@ namespace UnityEngine
     internal abstract class AndroidPlugin
     {
         internal static readonly NetworkReachabilityPlugin Reachability = new NetworkReachabilityPlugin();
+        internal static readonly MoreAppsWebViewPlugin MoreApps = new MoreAppsWebViewPlugin();
 
         private static readonly Dictionary<string, AndroidPlugin> s_Plugins = new Dictionary<string, AndroidPlugin>
         {
             { "com.NativeUtilities.NetworkReachability.NetworkReachability", Reachability },
             { "com.Permissions.Permissions", new PermissionsPlugin() },
+            { "com.NativeUtilities.MoreApps.MoreAppsController", MoreApps },
             { "com.NativeImage.NativeImageManager", new PhotoLibraryPlugin("SaveResult") },
             { "com.Sharing.SharingManager", new PhotoLibraryPlugin(null) }
         };

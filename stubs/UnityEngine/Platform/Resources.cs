@@ -149,7 +149,8 @@ namespace UnityEngine
                     cached = new List<Object>();
                     s_Cache[Normalize(path)] = cached;
                 }
-                cached.Add(asset);
+                // Ahead of an asset of the same type loaded before it.
+                cached.Insert(0, asset);
             }
         }
 
