@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 using GameEnums;
-using TelraTia.PackDefinitionModule;
-using TelraTia.StoreFront;
 using TelraTia.UnityIAP;
-using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -26,13 +23,9 @@ namespace NailSalon.Tests
 
         public void Dispose()
         {
-            StandInBilling.Reset();
+            // The store a paid item's lock check made.
             if (!SingletonComponent<Store>.IsInstanceNull)
             {
-                foreach (TelraTia.UnityIAP.Products.StoreProduct product in Store.Instance.Products)
-                {
-                    product.PurchaseCount = 0;
-                }
                 Object.DestroyImmediate(Store.Instance.gameObject);
             }
             m_Salon.Dispose();
@@ -93,21 +86,9 @@ namespace NailSalon.Tests
             Assert.True(canvas.m_Evaluation.Percentage > 0f);
         }
 
-        // The parent buys every pack (the billing stand-in switched to paid, as only tests may).
-        private static void BuyEverything()
-        {
-            StandInBilling.Reset();
-            SetInternetReachable(true);
-            Assert.True(StandInEngine.RunUntil(() => Store.Instance.IsInitialized, 10));
-            StandInBilling.PaymentsAccepted = true;
-            StoreFrontUnityIAPUtility.Instance.Purchase("UnlockAll");
-            Assert.True(StandInEngine.RunUntil(() => LockableItem.IsPackUnlocked("CutiePack"), 10));
-        }
-
         [Fact]
-        public void APatternAndATipChosenInTheTrayFollowTheSlider()
+        public void AFreePlayersPatternAndTipChosenInTheTrayFollowTheSlider()
         {
-            BuyEverything();
             HandController hand = LoadHand(eHandType.MODEL);
             m_Salon.NailSteps();
             NailPatternView view = Open<NailPatternView>("GO_TO_NAIL_PATTERN_MODE");
@@ -116,15 +97,16 @@ namespace NailSalon.Tests
             NailPatternsLayer layer = hand.CurrentNailInstance.m_NailPatternLayer;
             Material pattern = layer.m_PatternRenderer.material;
 
-            // The hearts, then the slider three quarters along: the pattern tiles 3.75 times (from 9 down to 2).
-            m_Salon.Tap(Item(tray, "PatternHearts"));
-            Assert.Equal("PatternHearts", layer.m_PatternId);
+            // Nothing bought (the billing stand-in unpaid): the free pack's dots, then the slider three quarters along:
+            // the pattern tiles 3.75 times (from 9 down to 2).
+            m_Salon.Tap(Item(tray, "PatternDots"));
+            Assert.Equal("PatternDots", layer.m_PatternId);
             Assert.Equal(ePatternType.PATTERN, layer.m_PatternType);
             m_Salon.Stroke(slider.transform.position, slider.transform.position + new Vector3(100f, 0f, 0f), 1);
             Assert.Equal(0.75f, layer.SliderRatio, 3);
             Assert.Equal(3.75f, pattern.GetTextureScale("_MainTex").x, 3);
 
-            // The classic tip: the slider now moves the tip (its offset from -1 up to 0).
+            // The free pack's classic tip: the slider now moves the tip (its offset from -1 up to 0).
             m_Salon.Tap(Item(tray, "TipClassic"));
             Assert.Equal(ePatternType.TIP, layer.m_PatternType);
             Assert.Equal(-0.25f, pattern.GetTextureOffset("_MainTex").y, 3);
@@ -134,27 +116,29 @@ namespace NailSalon.Tests
         }
 
         [Fact]
-        public void ACharacterAndAStickerDraggedFromTheirTraysOntoTheNailStayOnIt()
+        public void AFreePlayersCharacterAndStickerDraggedFromTheirTraysOntoTheNailStayOnIt()
         {
-            BuyEverything();
             HandController hand = LoadHand(eHandType.MODEL);
             Nail nail = hand.CurrentNailInstance;
             m_Salon.NailSteps();
             DraggableScrollItemController tray = Open<NailCharacterView>("GO_TO_NAIL_CHARACTER_MODE").m_DraggableScrollController;
 
-            // The kitty dragged onto the nail stays there; the puppy dropped beside it does not.
+            // Nothing bought (the billing stand-in unpaid): the free pack's puppy dragged onto the nail stays there; the
+            // kitty, in a paid pack, dragged onto it is refused.
+            m_Salon.Stroke(Item(tray, "CharacterPuppy").transform.position, nail.CenterPosition);
             m_Salon.Stroke(Item(tray, "CharacterKitty").transform.position, nail.CenterPosition);
-            m_Salon.Stroke(Item(tray, "CharacterPuppy").transform.position, nail.CenterPosition + new Vector3(200f, 0f, 0f));
             StandInEngine.Step();
-            Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
+            Assert.Equal("CharacterPuppy", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
 
+            // The sun dragged onto the nail stays there; the daisy dropped beside it does not.
             tray = Open<NailStickerView>("GO_TO_NAIL_STICKER_MODE").m_DraggableScrollController;
-            m_Salon.Stroke(Item(tray, "YellowStar").transform.position, nail.CenterPosition);
+            m_Salon.Stroke(Item(tray, "Sun").transform.position, nail.CenterPosition);
+            m_Salon.Stroke(Item(tray, "Daisy").transform.position, nail.CenterPosition + new Vector3(200f, 0f, 0f));
             StandInEngine.Step();
-            GameObject star = nail.m_NailStickersLayer.m_StickersOnNail.Single();
-            Assert.Equal("YellowStar", star.transform.GetChild(0).name);
-            Assert.Equal(nail.CenterPosition.x, star.transform.position.x, 0);
-            Assert.Equal("CharacterKitty", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
+            GameObject sun = nail.m_NailStickersLayer.m_StickersOnNail.Single();
+            Assert.Equal("Sun", sun.transform.GetChild(0).name);
+            Assert.Equal(nail.CenterPosition.x, sun.transform.position.x, 0);
+            Assert.Equal("CharacterPuppy", nail.m_NailCharacterLayer.m_StickersOnNail.Single().transform.GetChild(0).name);
             Assert.Same(nail.m_NailCharacterLayer.transform, nail.m_NailCharacterLayer.m_StickersOnNail[0].transform.parent);
         }
 
