@@ -14,12 +14,14 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Job 23: advertisements through AdvertisementHelper, on the stand-in networks (they initialise and never have an ad).
-    // The ad configurations come from the data server alone, signed with the maker's key (none is made here): with the
-    // data server client set offline (its DataServerClientOffline preference) they come from src/Resources, as the
-    // ad modules are started by the host.
+    // Jobs 23 and 31: advertisements through AdvertisementHelper, on the stand-in networks (they initialise, and have a
+    // blank ad only when NAILSALON_ADS_FILL names them). The ad configurations come from the data server alone, signed
+    // with the maker's key (none is made here): with the data server client set offline (its DataServerClientOffline
+    // preference) they come from src/Resources, as the ad modules are started by the host.
     public class AdsTests : EngineTest, IClassFixture<AdsTests.Cleanup>
     {
+        private const string ADS_FILL = "NAILSALON_ADS_FILL";
+
         private static bool s_Started;
         private static AdWrapper s_AppLovin;
         private static View s_View;
@@ -42,6 +44,8 @@ namespace NailSalon.Tests
 
         public AdsTests()
         {
+            // No network has an ad unless a test says so.
+            Environment.SetEnvironmentVariable(ADS_FILL, null);
             SaveManager.Instance.Save("BIRTHYEAR", DateTime.Now.Year - 30);
             SaveManager.Instance.Save("FREE_LOOP_COMPLETED", true);
             if (!s_Started)
@@ -82,30 +86,15 @@ namespace NailSalon.Tests
         [Fact]
         public void InterstitialTriesTheNetworksInPriorityOrderThenFailsAndFreesTheHelper()
         {
-            List<string> failedServices = new List<string>();
-            Action<AdvertisementService> onStatus = service =>
-            {
-                if (service.AdvertisementStatus == AdvertisementService.eAdvertisementServiceStatus.AD_CACHE_FAILED)
-                {
-                    failedServices.Add(service.ServiceInfo.ServiceName);
-                }
-            };
-            int failures = 0;
-            int results = 0;
-            Action onFailure = () => failures++;
-            Action onResult = () => results++;
-            AdvertisementStatusHandler.RegisterAdvertisementCallbacks(onStatus);
-            AdvertisementHelper.OnAdFailure += onFailure;
-            AdvertisementHelper.OnAdResult += onResult;
-            try
+            using (AdReports reports = new AdReports())
             {
                 Assert.True(AdvertisementHelper.CanShowAdvertisement("Launch"));
                 AdvertisementHelper.ShowInterstitial("Launch");
                 Assert.True(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.True(StandInEngine.RunUntil(() => results == 1, 60));
+                Assert.True(StandInEngine.RunUntil(() => reports.Results == 1, 60));
 
-                Assert.Equal(new[] { "APPLOVIN", "VUNGLE", "CHARTBOOST" }, failedServices);
-                Assert.Equal(1, failures);
+                Assert.Equal(new[] { "APPLOVIN", "VUNGLE", "CHARTBOOST" }, reports.Failed);
+                Assert.Equal(1, reports.Failures);
                 Assert.False(AdvertisementHelper.IsAttemptingToShowAd);
                 Assert.Null(AdvertisementHelper.CurrentProcessingAdService);
                 Assert.Equal(1f, AudioListener.volume);
@@ -113,16 +102,104 @@ namespace NailSalon.Tests
                 // Free for the next request, which goes through the networks again.
                 AdvertisementHelper.ShowInterstitial("Launch");
                 Assert.True(AdvertisementHelper.IsAttemptingToShowAd);
-                Assert.True(StandInEngine.RunUntil(() => results == 2, 60));
-                Assert.Equal(6, failedServices.Count);
-                Assert.Equal(2, failures);
+                Assert.True(StandInEngine.RunUntil(() => reports.Results == 2, 60));
+                Assert.Equal(6, reports.Failed.Count());
+                Assert.Equal(2, reports.Failures);
             }
-            finally
+        }
+
+        // What the ad services and AdvertisementHelper report while it lives: the services' statuses ("SERVICE STATUS")
+        // and the helper's successes, failures and results.
+        private sealed class AdReports : IDisposable
+        {
+            public readonly List<string> Statuses = new List<string>();
+            public int Successes;
+            public int Failures;
+            public int Results;
+
+            public AdReports()
             {
-                AdvertisementStatusHandler.UnRegisterAdvertisementCallbacks(onStatus);
-                AdvertisementHelper.OnAdFailure -= onFailure;
-                AdvertisementHelper.OnAdResult -= onResult;
+                AdvertisementStatusHandler.RegisterAdvertisementCallbacks(OnStatus);
+                AdvertisementHelper.OnAdSuccess += OnSuccess;
+                AdvertisementHelper.OnAdFailure += OnFailure;
+                AdvertisementHelper.OnAdResult += OnResult;
             }
+
+            // The services that failed to load an ad, in turn.
+            public IEnumerable<string> Failed
+            {
+                get { return Statuses.Where(status => status.EndsWith(" AD_CACHE_FAILED")).Select(status => status.Split(' ')[0]); }
+            }
+
+            public void Dispose()
+            {
+                AdvertisementStatusHandler.UnRegisterAdvertisementCallbacks(OnStatus);
+                AdvertisementHelper.OnAdSuccess -= OnSuccess;
+                AdvertisementHelper.OnAdFailure -= OnFailure;
+                AdvertisementHelper.OnAdResult -= OnResult;
+            }
+
+            private void OnStatus(AdvertisementService service) { Statuses.Add(service.ServiceInfo.ServiceName + " " + service.AdvertisementStatus); }
+            private void OnSuccess() { Successes++; }
+            private void OnFailure() { Failures++; }
+            private void OnResult() { Results++; }
+        }
+
+        // Shows the Launch interstitial with the networks named filling (NAILSALON_ADS_FILL, unset after) until the ad
+        // has closed and succeeded; whileShown runs at the frame an ad is displayed.
+        private static AdReports ShowLaunchInterstitial(string fill, Action whileShown)
+        {
+            Environment.SetEnvironmentVariable(ADS_FILL, fill);
+            using (AdReports reports = new AdReports())
+            {
+                try
+                {
+                    AdvertisementHelper.ShowInterstitial("Launch");
+                    Assert.True(StandInEngine.RunUntil(() => reports.Statuses.Any(status => status.EndsWith(" AD_DISPLAYED")), 60));
+                    whileShown();
+                    Assert.True(StandInEngine.RunUntil(() => reports.Results == 1, 300));
+                    Assert.Equal(1, reports.Successes);
+                    return reports;
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable(ADS_FILL, null);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("AppLovin,Vungle,Chartboost", 0)]
+        [InlineData("Vungle,Chartboost", 1)]
+        [InlineData("Chartboost", 2)]
+        public void LaunchInterstitialIsShownByTheFirstNetworkThatFillsThenClosed(string fill, int shownBy)
+        {
+            AdReports reports = ShowLaunchInterstitial(fill, () =>
+            {
+                Assert.True(AdvertisementHelper.IsAttemptingToShowAd);
+                Assert.Equal(0f, AudioListener.volume);
+            });
+
+            string[] services = { "APPLOVIN", "VUNGLE", "CHARTBOOST" };
+            Assert.Equal(services.Take(shownBy), reports.Failed);
+            Assert.Equal(new[] { services[shownBy] + " AD_DISPLAYED", services[shownBy] + " AD_DISMISSED" },
+                reports.Statuses.Where(status => status.EndsWith(" AD_DISPLAYED") || status.EndsWith(" AD_DISMISSED")));
+            Assert.False(AdvertisementHelper.IsAttemptingToShowAd);
+            Assert.Equal(1f, AudioListener.volume);
+        }
+
+        [Fact]
+        public void ChartboostInterstitialPausesTheGameUntilItCloses()
+        {
+            TouchManager touches = SingletonComponent<TouchManager>.Instance;
+            Assert.True(touches.IsHandlingTouches);
+            ShowLaunchInterstitial("Chartboost", () =>
+            {
+                Assert.True(PauseManager.Instance.IsPaused);
+                Assert.False(touches.IsHandlingTouches);
+            });
+            Assert.False(PauseManager.Instance.IsPaused);
+            Assert.True(touches.IsHandlingTouches);
         }
 
         [Fact]

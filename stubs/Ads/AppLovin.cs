@@ -1,11 +1,15 @@
-// Stand-in for the AppLovin plugin's AppLovin class (outside SDK, not available here). It initialises, never has an
-// ad: a show or load request is answered a frame later with "LOADFAILED" / "LOADREWARDEDFAILED", sent as the plugin
-// does, by SendMessage("onAppLovinEventReceived", event) to the listener object named by SetUnityAdListener.
+// Stand-in for the AppLovin plugin's AppLovin class (outside SDK, not available here). It initialises and answers by
+// SendMessage("onAppLovinEventReceived", event) to the listener object named by SetUnityAdListener, as the plugin
+// does. Unless NAILSALON_ADS_FILL names AppLovin (see AdNetworkDispatcher) it never has an ad: a show or load request
+// is answered a frame later with "LOADFAILED" / "LOADREWARDEDFAILED". When it fills, ShowInterstitial displays a blank
+// interstitial ("DISPLAYEDINTER" a frame later) and the viewer closes it AD_SECONDS later ("HIDDENINTER").
+// Rewarded interstitials never load.
 using UnityEngine;
 
 public static class AppLovin
 {
     private const string LISTENER_METHOD = "onAppLovinEventReceived";
+    private const string NETWORK = "AppLovin";
 
     private static string s_ListenerName;
 
@@ -29,7 +33,13 @@ public static class AppLovin
 
     public static void ShowInterstitial(string placement)
     {
-        Answer("LOADFAILED");
+        if (!AdNetworkDispatcher.Fills(NETWORK))
+        {
+            Answer("LOADFAILED");
+            return;
+        }
+        Answer("DISPLAYEDINTER");
+        Answer("HIDDENINTER", AdNetworkDispatcher.AD_SECONDS);
     }
 
     public static void ShowRewardedInterstitial(string placement)
@@ -42,7 +52,7 @@ public static class AppLovin
         Answer("LOADREWARDEDFAILED");
     }
 
-    private static void Answer(string appLovinEvent)
+    private static void Answer(string appLovinEvent, float seconds = 0f)
     {
         string listenerName = s_ListenerName;
         AdNetworkDispatcher.Later(() =>
@@ -52,6 +62,6 @@ public static class AppLovin
             {
                 listener.SendMessage(LISTENER_METHOD, appLovinEvent, SendMessageOptions.DontRequireReceiver);
             }
-        });
+        }, seconds);
     }
 }

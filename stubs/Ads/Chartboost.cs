@@ -1,13 +1,22 @@
 // Stand-in for the Chartboost SDK's Chartboost component (outside SDK, not available here). It initialises once
-// CBExternal.init has been called (didInitialize, a frame later), never has an ad: a show or cache request is answered
-// a frame later with a failure to load (NoAdFound), so the game's own fallback runs.
+// CBExternal.init has been called (didInitialize, a frame later). Unless NAILSALON_ADS_FILL names Chartboost (see
+// AdNetworkDispatcher) it never has an ad: a show or cache request is answered a frame later with a failure to load
+// (NoAdFound), so the game's own fallback runs. When it fills, it has a blank interstitial: cacheInterstitial caches it
+// (didCacheInterstitial, then hasInterstitial is true), showInterstitial displays it (shouldDisplayInterstitial, then
+// didDisplayInterstitial) and the viewer closes it AD_SECONDS later (didDismissInterstitial, didCloseInterstitial).
+// Rewarded videos never load.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace ChartboostSDK
 {
     public class Chartboost : MonoBehaviour
     {
+        private const string NETWORK = "Chartboost";
+
+        private static readonly HashSet<CBLocation> s_Cached = new HashSet<CBLocation>();
+
         public static event Action<bool> didInitialize;
 
         public static event Action<CBLocation> didCacheInterstitial;
@@ -39,7 +48,7 @@ namespace ChartboostSDK
 
         public static bool hasInterstitial(CBLocation location)
         {
-            return false;
+            return s_Cached.Contains(location);
         }
 
         public static bool hasRewardedVideo(CBLocation location)
@@ -49,12 +58,29 @@ namespace ChartboostSDK
 
         public static void cacheInterstitial(CBLocation location)
         {
-            AdNetworkDispatcher.Later(() => FailInterstitial(location));
+            if (!AdNetworkDispatcher.Fills(NETWORK))
+            {
+                AdNetworkDispatcher.Later(() => FailInterstitial(location));
+                return;
+            }
+            AdNetworkDispatcher.Later(() =>
+            {
+                s_Cached.Add(location);
+                if (didCacheInterstitial != null)
+                {
+                    didCacheInterstitial(location);
+                }
+            });
         }
 
         public static void showInterstitial(CBLocation location)
         {
-            AdNetworkDispatcher.Later(() => FailInterstitial(location));
+            if (!AdNetworkDispatcher.Fills(NETWORK))
+            {
+                AdNetworkDispatcher.Later(() => FailInterstitial(location));
+                return;
+            }
+            AdNetworkDispatcher.Later(() => DisplayInterstitial(location));
         }
 
         public static void cacheRewardedVideo(CBLocation location)
@@ -73,6 +99,30 @@ namespace ChartboostSDK
             {
                 didInitialize(true);
             }
+        }
+
+        private static void DisplayInterstitial(CBLocation location)
+        {
+            s_Cached.Remove(location);
+            if (shouldDisplayInterstitial != null && !shouldDisplayInterstitial(location))
+            {
+                return;
+            }
+            if (didDisplayInterstitial != null)
+            {
+                didDisplayInterstitial(location);
+            }
+            AdNetworkDispatcher.Later(() =>
+            {
+                if (didDismissInterstitial != null)
+                {
+                    didDismissInterstitial(location);
+                }
+                if (didCloseInterstitial != null)
+                {
+                    didCloseInterstitial(location);
+                }
+            }, AdNetworkDispatcher.AD_SECONDS);
         }
 
         private static void FailInterstitial(CBLocation location)

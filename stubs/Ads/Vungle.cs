@@ -1,10 +1,18 @@
 // Stand-in for the Vungle plugin's Vungle class (outside SDK, not available here). init reports onInitializeEvent a
-// frame later; no ad is ever available: loadAd answers a frame later with adPlayableEvent(placement, false), and playAd
-// with OnAdFailedEvent, so the game's own fallback runs.
+// frame later. Unless NAILSALON_ADS_FILL names Vungle (see AdNetworkDispatcher) no ad is ever available: loadAd answers
+// a frame later with adPlayableEvent(placement, false), and playAd with OnAdFailedEvent, so the game's own fallback
+// runs. When it fills, loadAd loads a blank ad for the placement (adPlayableEvent(placement, true), then
+// isAdvertAvailable is true), playAd plays the loaded one (OnPlayAdEvent, onAdStartedEvent) and the viewer closes it
+// AD_SECONDS later, watched to the end (onAdFinishedEvent).
 using System;
+using System.Collections.Generic;
 
 public static class Vungle
 {
+    private const string NETWORK = "Vungle";
+
+    private static readonly HashSet<string> s_Loaded = new HashSet<string>();
+
     public static event Action onInitializeEvent;
     public static event Action<string> OnPlayAdEvent;
     public static event Action<string> onAdStartedEvent;
@@ -26,16 +34,21 @@ public static class Vungle
 
     public static bool isAdvertAvailable(string placementID)
     {
-        return false;
+        return s_Loaded.Contains(placementID);
     }
 
     public static void loadAd(string placementID)
     {
+        bool playable = AdNetworkDispatcher.Fills(NETWORK);
         AdNetworkDispatcher.Later(() =>
         {
+            if (playable)
+            {
+                s_Loaded.Add(placementID);
+            }
             if (adPlayableEvent != null)
             {
-                adPlayableEvent(placementID, false);
+                adPlayableEvent(placementID, playable);
             }
         });
     }
@@ -44,10 +57,29 @@ public static class Vungle
     {
         AdNetworkDispatcher.Later(() =>
         {
-            if (OnAdFailedEvent != null)
+            if (!s_Loaded.Remove(placementID))
             {
-                OnAdFailedEvent(placementID, "No ad available");
+                if (OnAdFailedEvent != null)
+                {
+                    OnAdFailedEvent(placementID, "No ad available");
+                }
+                return;
             }
+            if (OnPlayAdEvent != null)
+            {
+                OnPlayAdEvent(placementID);
+            }
+            if (onAdStartedEvent != null)
+            {
+                onAdStartedEvent(placementID);
+            }
+            AdNetworkDispatcher.Later(() =>
+            {
+                if (onAdFinishedEvent != null)
+                {
+                    onAdFinishedEvent(placementID, new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = AdNetworkDispatcher.AD_SECONDS });
+                }
+            }, AdNetworkDispatcher.AD_SECONDS);
         });
     }
 
