@@ -148,6 +148,7 @@ public static class Utils
 	public static void OpenStore(string appId, string url)
 	{
 		Debudge.Log(DEBUG_TAG, "OpenStore " + appId + " " + url);
+		Application.OpenURL(url);
 	}
 
 	public static void ShowSpinner(bool isShown)

@@ -3,9 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Landano.Advertisements;
 using Landano.Advertisements.Services;
+using Landano.Advertisements.Views;
 using Landano.AppLovin;
 using Landano.Chartboost;
 using Landano.Vungle;
+using TelraTia.AgeGates;
+using TelraTia.BelnoTra;
+using TelraTia.BelnoTra.Views.Dialogs;
 using TelraTia.UnityIAP;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -51,15 +55,22 @@ namespace NailSalon.Tests
             if (!s_Started)
             {
                 s_Started = true;
+                StandInEngine.Boot();
                 PlayerPrefs.SetInt(DataServerClient.DATA_SERVER_OFFLINE, 1);
+                ScriptableObject.CreateInstance<LocalizationInitializer>().Initialize();
                 ScriptableObject.CreateInstance<AdvertisementHelperInitializer>().Initialize();
                 ScriptableObject.CreateInstance<AppLovinInitializer>().Initialize();
                 ScriptableObject.CreateInstance<VungleInitializer>().Initialize();
                 Assert.True(StandInEngine.RunUntil(() => RenmeRio.Instance.IsInternetReachable && AdWrapper.IsInitialized<AppLovinWrapper>() && AdWrapper.IsInitialized<VungleWrapper>() && AdWrapper.IsInitialized<CBWrapper>(), 10));
                 s_AppLovin = AdvertisementHelper.GetAdWrapper<AppLovinWrapper>();
-
-                // A screen is open: ads are shown over the current view.
-                s_View = new GameObject("MainMenu").AddComponent<View>();
+            }
+            // A screen is open: ads are shown over the current view (again after a test's own flow).
+            if (s_View == null || FlowManager.IsInstanceNull || FlowManager.Instance.CurrentView != s_View)
+            {
+                if (s_View == null)
+                {
+                    s_View = new GameObject("MainMenu").AddComponent<View>();
+                }
                 FlowManager.Instance.LaunchFromScene(SceneManager.GetActiveScene(), false);
                 Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == s_View, 60));
             }
@@ -254,6 +265,70 @@ namespace NailSalon.Tests
             bool[] shown = Enumerable.Range(0, 4).Select(i => AdvertisementHelper.ShouldShowAdvertisementWarning()).ToArray();
             Assert.Equal(new[] { false, true, false, true }, shown);
             Assert.Equal(4, SaveManager.Instance.Load("AdvertisementWarningFrequency", 0));
+        }
+
+        // A launch where the ad warning shows (the player's second), as the start opens it: a new flow, the free loop
+        // done, no age given yet. Its age gate asks the age (answered with this one); the main menu follows.
+        private static void AnswerTheAdWarningsAgeGate(SalonScenes salon, string age)
+        {
+            SaveManager.Instance.Remove("BIRTHYEAR");
+            SaveManager.Instance.Remove("UNDERAGE");
+            SaveManager.Instance.Save("AdvertisementWarningFrequency", 1);
+            UnityEngine.Object.DestroyImmediate(FlowManager.Instance.gameObject);
+            salon.Scene<AdvertisementWarningView>("AdvertisementWarning", view => { });
+            Func<UiTests.Gate> gate = salon.AgeGate();
+            MainMenuView menu = null;
+            salon.MainMenu(built => menu = built);
+
+            Assert.True(salon.OpenAndWait("GO_TO_ADVERTISEMENT_WARNING", () => gate() != null && FlowManager.Instance.CurrentView is AgeGateView));
+            Assert.Equal(AgeGate.eChallengeType.AGE, gate().AgeGate.ChallengeType);
+            UiTests.Press(gate(), age);
+            UiTests.Click(gate().Ok);
+            Assert.True(StandInEngine.RunUntil(() => menu != null && FlowManager.Instance.CurrentView == menu, 300));
+        }
+
+        [Fact]
+        public void AGrownUpsAgeAtTheAdWarningLeadsToTheMainMenusLaunchInterstitial()
+        {
+            Environment.SetEnvironmentVariable(ADS_FILL, "AppLovin");
+            using (SalonScenes salon = new SalonScenes())
+            using (AdReports reports = new AdReports())
+            {
+                AnswerTheAdWarningsAgeGate(salon, "30");
+                Assert.False(SaveManager.Instance.Load("UNDERAGE", true));
+                Assert.True(StandInEngine.RunUntil(() => reports.Results == 1, 300));
+                Assert.Equal(new[] { "APPLOVIN AD_DISPLAYED", "APPLOVIN AD_DISMISSED" },
+                    reports.Statuses.Where(status => status.EndsWith(" AD_DISPLAYED") || status.EndsWith(" AD_DISMISSED")));
+                Assert.Equal(1, reports.Successes);
+            }
+        }
+
+        [Fact]
+        public void AChildsAgeAtTheAdWarningLeadsToNoAdThenToTheAdsDisabledMessage()
+        {
+            Environment.SetEnvironmentVariable(ADS_FILL, "AppLovin");
+            using (SalonScenes salon = new SalonScenes())
+            using (AdReports reports = new AdReports())
+            {
+                DialogPromptView dialog = null;
+                BUIText message = null;
+                salon.Scene<DialogPromptView>("DialogPrompt", view =>
+                {
+                    dialog = view;
+                    message = SalonScenes.Add<BUIText>(view.gameObject, "Message");
+                    Set(view, "m_Message", message);
+                });
+                AnswerTheAdWarningsAgeGate(salon, "8");
+                Assert.True(SaveManager.Instance.Load("UNDERAGE", false));
+                Assert.True(StandInEngine.RunUntil(() => reports.Results == 1, 300));
+                Assert.Equal(1, reports.Failures);
+                Assert.DoesNotContain(reports.Statuses, status => status.EndsWith(" AD_DISPLAYED"));
+
+                // The next launch passes the warning by; the one after shows it: the message, not the gate.
+                Assert.True(salon.OpenAndWait("GO_TO_ADVERTISEMENT_WARNING", () => FlowManager.Instance.CurrentView is MainMenuView && !FlowManager.Instance.IsBusy));
+                Assert.True(salon.OpenAndWait("GO_TO_ADVERTISEMENT_WARNING", () => dialog != null && FlowManager.Instance.CurrentView == dialog));
+                Assert.Equal("Ask a grown-up to turn off the ads.", message.Value);
+            }
         }
 
         [Fact]

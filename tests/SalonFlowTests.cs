@@ -172,12 +172,7 @@ namespace NailSalon.Tests
                 Set(prefabButton, "m_MoreAppsUIPanel", panel);
                 Set(prefabButton, "m_MoreAppsUISpinner", spinner);
                 m_Salon.Prefab("MoreAppsOverlayScreen");
-                UiTests.Gate gate = null;
-                m_Salon.Scene<AgeGateView>("AgeGate", view =>
-                {
-                    gate = UiTests.BuildGate(view.gameObject);
-                    Set(view, "m_AgeGate", gate.AgeGate);
-                });
+                Func<UiTests.Gate> gate = m_Salon.AgeGate();
 
                 MainMenuView menu = null;
                 m_Salon.MainMenu(built => menu = built);
@@ -199,12 +194,13 @@ namespace NailSalon.Tests
                 m_Salon.Tap(button.Button);
                 StandInEngine.RunFrames(2);
                 Assert.True(StandInEngine.TapMoreAppsLink("openStorePreview/App2"));
-                Assert.True(StandInEngine.RunUntil(() => gate != null && FlowManager.Instance.CurrentView is AgeGateView, 120));
-                UiTests.Press(gate, UiTests.RightAnswer(gate));
+                Assert.True(StandInEngine.RunUntil(() => gate() != null && FlowManager.Instance.CurrentView is AgeGateView, 120));
+                UiTests.Press(gate(), UiTests.RightAnswer(gate()));
                 Assert.True(StandInEngine.RunUntil(() => FlowManager.Instance.CurrentView == menu, 180));
                 StandInEngine.RunFrames(2);
 
                 Assert.Contains(FlurryTracking.Instance.Records, r => r.Name == "MoreApps.AppStoreShown");
+                Assert.Equal("market://details?id=com.example.app2", StandInEngine.LastOpenedUrl);
                 Assert.Null(UnityEngine.Object.FindObjectOfType<MoreAppsInterface>());
                 Assert.False(MoreAppsManager.Instance.IsPaused);
                 Assert.Equal(1f, Time.timeScale);

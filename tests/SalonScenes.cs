@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameEnums;
+using TelraTia.AgeGates;
 using TelraTia.Drawing;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -86,6 +87,18 @@ namespace NailSalon.Tests
                 build(root.AddComponent<T>());
                 root.SetActive(true);
             };
+        }
+
+        // The age gate's scene (its screen as UiTests builds it); the gate once the flow has loaded it.
+        public Func<UiTests.Gate> AgeGate()
+        {
+            UiTests.Gate gate = null;
+            Scene<AgeGateView>("AgeGate", view =>
+            {
+                gate = UiTests.BuildGate(view.gameObject);
+                EngineTest.Set(view, "m_AgeGate", gate.AgeGate);
+            });
+            return () => gate;
         }
 
         public bool OpenAndWait(string action, Func<bool> opened, int frames = 300)

@@ -509,7 +509,7 @@ namespace NailSalon.Tests
             return obj.AddComponent<T>();
         }
 
-        private static void Click(BUIButton button)
+        internal static void Click(BUIButton button)
         {
             button.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left });
         }

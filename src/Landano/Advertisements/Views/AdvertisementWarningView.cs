@@ -142,7 +142,7 @@ namespace Landano.Advertisements.Views
 			{
 				Application.Quit();
 			}
-			else //Age challenge success
+			else if (result != AgeGate.eResult.SUCCESS) //Age challenge success goes on in AgeGateSucceeded
 			{
 				TriggerNextSceneFlowAction();
 			}
