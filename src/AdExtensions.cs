@@ -14,7 +14,7 @@ public static class AdExtensions
 	{
 		try
 		{
-			return value.GetType().IsEnum ? (T)Enum.Parse(value.GetType(), value.ToString(), true) : (T)Convert.ChangeType(value, value.GetType());
+			return value.GetType().IsEnum ? (T)Enum.Parse(value.GetType(), value.ToString(), true) : (T)Convert.ChangeType(value, typeof(T));
 		}
 		catch (Exception e)
 		{
