@@ -101,16 +101,29 @@ public abstract class AlriLixAnimationBehaviour
 				numFramesToCheck = (m_CurrentClip.ClipFrames.Count - m_PreviousFrame) + nextFrame;
 
 			int frameToCheck = m_PreviousFrame + 1;
+			int frameStep = 1;
+
+			if (m_IsReversed)
+			{
+				int previousFrame = m_PreviousFrame < 0 ? m_CurrentClip.ClipFrames.Count : m_PreviousFrame;
+				numFramesToCheck = previousFrame - nextFrame;
+				if (nextFrame > previousFrame)
+					numFramesToCheck = previousFrame + (m_CurrentClip.ClipFrames.Count - nextFrame);
+				frameToCheck = previousFrame - 1;
+				frameStep = -1;
+			}
 
 			for (int i = 0; i < numFramesToCheck; ++i)
 			{
 				if (frameToCheck >= m_CurrentClip.ClipFrames.Count)
 					frameToCheck = 0;
+				else if (frameToCheck < 0)
+					frameToCheck = m_CurrentClip.ClipFrames.Count - 1;
 
 				if (m_CurrentClip.ClipFrames[frameToCheck].TriggerEvent)
 					m_AnimatedSprite.TriggerFrameEvent( frameToCheck );
 
-				++frameToCheck;
+				frameToCheck += frameStep;
 			}
 
 			// Store the current frame
