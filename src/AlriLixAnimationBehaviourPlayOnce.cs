@@ -13,7 +13,7 @@ public class AlriLixAnimationBehaviourPlayOnce : AlriLixAnimationBehaviour
 		if (m_IsReversed)
 		{
 			nextFrame = (m_CurrentClip.ClipFrames.Count - 1) - nextFrame;
-			if (nextFrame <= 0)
+			if (nextFrame < 0)
 			{
 				animCompleted = true;
 				nextFrame = 0;
