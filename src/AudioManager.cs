@@ -688,7 +688,7 @@ public class AudioManager : MonoBehaviour
     public void FadeMusicVolume(float initialVolume, float fadeVolume)
     {
         // Skipped while music is muted, so a fade cannot raise a zeroed source. StopOnEnd stays
-        // false, so FadeIn starts the source with Play before lerping. The call shares the fade-in
+        // false, so FadeIn starts the source with Play, if it is not playing, before lerping. The call shares the fade-in
         // slot with PlayMusic cross-fades and cancels one in progress.
         if (!m_IsMusicMuted)
         {
@@ -759,10 +759,15 @@ public class AudioManager : MonoBehaviour
         // Play it (works like a resume when called after a pause)
         if (source.clip != null)
         {
-            // Play runs only for a source that loops or is already playing. The paused flag below
-            // is cleared in every case.
-            if (source.loop || source.isPlaying)
-                source.Play();
+            // A paused source resumes where it stopped, and a stopped looping source starts again.
+            // The paused flag below is cleared in every case.
+            if (!source.isPlaying)
+            {
+                if (IsAudioSourcePlaying(source))
+                    source.UnPause();
+                else if (source.loop)
+                    source.Play();
+            }
         }
 
         m_IsMusicPaused = false;
@@ -1024,13 +1029,13 @@ public class AudioManager : MonoBehaviour
             // Otherwise: use the second one
             if (m_MusicAudioSource1.isPlaying && !m_MusicAudioSource2.isPlaying)
             {
-                // The second source's clip is cleared in both branches. The fade targets the first
+                // The clip of the source not being faded is cleared. The fade targets the first
                 // source only when it plays alone.
                 source = m_MusicAudioSource1;
                 m_MusicAudioSource2.clip = null;
             }
             else
-                m_MusicAudioSource2.clip = null;
+                m_MusicAudioSource1.clip = null;
 
             // The fade starts from the source's current level and ends with Stop and the clip
             // cleared. Muted music skips the fade and takes the immediate stop below.
@@ -2033,8 +2038,8 @@ public class AudioManager : MonoBehaviour
     public void StopAllLoopingSFX()
     {
         // Stops the per-tag coroutines first, so no pending fade or removal runs against the
-        // cleared table. Then it silences every part and forgets every tag. The AudioSource
-        // components stay on the object, unlike with RemoveAllLoopingSFX.
+        // cleared table. Then it silences every part, destroys each part's AudioSource component
+        // and forgets every tag.
         StopAllLoopingSFXCoroutines();
 
         if (m_LoopingSFXs != null)
@@ -2043,6 +2048,9 @@ public class AudioManager : MonoBehaviour
             {
                 loopingSFX.LoopAudioSource.Stop();
                 loopingSFX.Kill();
+                Destroy(loopingSFX.BeginAudioSource);
+                Destroy(loopingSFX.LoopAudioSource);
+                Destroy(loopingSFX.EndAudioSource);
             }
 
             m_LoopingSFXs.Clear();
@@ -2084,7 +2092,7 @@ public class AudioManager : MonoBehaviour
 
     public void RemoveAllLoopingSFX()
     {
-        // Same as StopAllLoopingSFX, but each part's AudioSource component is also destroyed.
+        // Same as StopAllLoopingSFX, each part's AudioSource component is also destroyed.
         StopAllLoopingSFXCoroutines();
 
         if (m_LoopingSFXs != null)
@@ -2136,6 +2144,7 @@ public class AudioManager : MonoBehaviour
         {
             m_LoopingSFXCoroutines[tag].Stop();
             m_LoopingSFXCoroutines.Remove(tag);
+            m_FadingSFXs.Remove(tag);
         }
     }
 
@@ -2166,6 +2175,7 @@ public class AudioManager : MonoBehaviour
         }
 
         m_LoopingSFXCoroutines.Clear();
+        m_FadingSFXs.Clear();
     }
 
     private IEnumerator RemoveLoopingSFXObject(object[] arg)
@@ -2225,7 +2235,7 @@ public class AudioManager : MonoBehaviour
 
         if (fadeParams.StopOnEnd)
             fadeInAudioSource.PlayOneShot(fadeInAudioSource.clip);
-        else
+        else if (!fadeInAudioSource.isPlaying)
             fadeInAudioSource.Play();
 
         // Determines how long until the audio will totally fade
