@@ -398,7 +398,7 @@ public class BaseItemController : SubjectObserver
 		UpdateItemContainerData(currentItemContainer, dataItem);
 		
 		//This will ensure that this item won't be confused with others when they share the same space.
-		if (FixedColliderSize != Vector2.zero && dataItem != null)
+		if (dataItem != null)
 		{
 			AdjustItemObjectsColliderSize(m_ItemContainers[index], dataItem);
 		}
@@ -662,15 +662,15 @@ public class BaseItemController : SubjectObserver
 			result.x = (FixedColliderSize.x > 0f) ? FixedColliderSize.x : dataItem.m_ItemCollider.bounds.size.x;
 			result.y = (FixedColliderSize.y > 0f) ? FixedColliderSize.y : dataItem.m_ItemCollider.bounds.size.y;
 
-			// For a BoxCollider the local center is taken; for any other collider the world-space
-			// bounds center is used.
+			// For a BoxCollider the local center is taken; for any other collider the bounds
+			// center is converted into the collider's local space.
 			if (dataItem.m_ItemCollider is BoxCollider)
 			{
 				colliderCenter = (dataItem.m_ItemCollider as BoxCollider).center;	
 			}					
 			else
 			{
-				colliderCenter = dataItem.m_ItemCollider.bounds.center;	
+				colliderCenter = dataItem.m_ItemCollider.transform.InverseTransformPoint(dataItem.m_ItemCollider.bounds.center);	
 			}		
 		}
 		else if (toBeDisplayed != null)
