@@ -122,6 +122,8 @@ public class BezierHelperFunction
             if (m_PositionFunction != null)
             {
                 m_OutputPosition = m_PositionFunction(position);
+
+                m_IsBeingUsed = IsOutputValid(m_OutputPosition);
             }
             else
             {
