@@ -319,7 +319,7 @@ public class BezierPath : MonoBehaviour
             normalizedVector.Normalize();
 
             // Adds three new points to the bezier, each offset from the previous last point by the normalized change vector.
-            m_Points.Add(m_Points[m_Points.Count - 1] + normalizedVector + new Vector3(-m_ExtendOffset, 0f, 0f));
+            m_Points.Add(m_Points[m_Points.Count - 1] + normalizedVector);
             m_Points.Add(m_Points[m_Points.Count - 1] + normalizedVector);
             m_Points.Add(m_Points[m_Points.Count - 1] + normalizedVector + new Vector3(-m_ExtendOffset, 0f, 0f));
 
@@ -522,10 +522,10 @@ public class BezierPath : MonoBehaviour
         point2 = point3 + 0.66666666667f * (midPoint - point3);
 
         // Changes the points to the bezier spline.
-        m_Points[0] = point0 - offsetSpace;
-        m_Points[1] = point1 - offsetSpace;
-        m_Points[2] = point2 - offsetSpace;
-        m_Points[3] = point3 - offsetSpace;
+        m_Points[0] = space == Space.World ? this.transform.InverseTransformPoint(point0) : point0 - offsetSpace;
+        m_Points[1] = space == Space.World ? this.transform.InverseTransformPoint(point1) : point1 - offsetSpace;
+        m_Points[2] = space == Space.World ? this.transform.InverseTransformPoint(point2) : point2 - offsetSpace;
+        m_Points[3] = space == Space.World ? this.transform.InverseTransformPoint(point3) : point3 - offsetSpace;
 
         // Removes all unnecessary points.
         m_Points.RemoveRange(MIN_POINT_COUNT, m_Points.Count - MIN_POINT_COUNT);
@@ -570,7 +570,7 @@ public class BezierPath : MonoBehaviour
         for (int i = startIndex; i + BezierPath.BEZIER_INCREMENT <= endIndex; i += BezierPath.BEZIER_INCREMENT)
         {
             var lastPoint = m_Points[i];
-            for (int j = 1; j < m_Precision; j++)
+            for (int j = 1; j <= m_Precision; j++)
             {
                 var ratio = j / (float)m_Precision;
                 var newPoint = Bezier.Cubic(ratio, m_Points[i], m_Points[i + 1], m_Points[i + 2], m_Points[i + 3]);
@@ -709,7 +709,7 @@ public class BezierPath : MonoBehaviour
                 action(worldPoint, i);
             }
 
-            measurableDistance = segmentLength - distanceTraveled;
+            measurableDistance = segmentLength - maxDistance * m_PointDistance;
         }
     }
 
