@@ -31,6 +31,8 @@ public class BoundedTextShadow :  BoundedText
 		}
 		else
 		{
+			if(m_Shadow != null)
+				GameObject.Destroy(m_Shadow);
 			m_Shadow = null;
 		}
 
@@ -40,6 +42,7 @@ public class BoundedTextShadow :  BoundedText
 			m_Shadow.GetComponent<TextMesh>().characterSize = this.GetComponent<TextMesh>().characterSize;
 			m_Shadow.GetComponent<TextMesh>().font = this.GetComponent<TextMesh>().font;
 			m_Shadow.GetComponent<MeshRenderer>().material = this.GetComponent<MeshRenderer>().material;
+			m_Shadow.GetComponent<BoundedTextShadow>().SetTextColor(m_ShadowColor, true);
 		}
 	}
 }
