@@ -43,11 +43,12 @@ public class CameraManager : MonoBehaviour
     {
         get
         {
-            if (m_Cameras[key] == null)
+            Camera cam;
+            if (!m_Cameras.TryGetValue(key, out cam) || cam == null)
             {
                 Debug.LogError("Camera is not registered");
             }
-            return m_Cameras[key];
+            return cam;
         }
     }
 
@@ -112,7 +113,10 @@ public class CameraManager : MonoBehaviour
 
     protected void OnDestroy()
     {
-        m_Instance = null;
+        if (m_Instance == this)
+        {
+            m_Instance = null;
+        }
     }
 
     void Update()
