@@ -44,13 +44,20 @@ public class CameraTexture : CameraTextureBase
     void OnDestroy()
     {
         StopCameraCapture();
+        if (m_WebcamTexture != null)
+        {
+            Destroy(m_WebcamTexture);
+        }
         m_WebcamTexture = null;
         m_DevicesList = null;
     }
 
     private void Update()
     {
-        UpdateCameraAngle();
+        if (!m_IsPortrait)
+        {
+            UpdateCameraAngle();
+        }
     }
 
     void ApplicationPause(bool aPause)
@@ -88,6 +95,7 @@ public class CameraTexture : CameraTextureBase
                 if (m_CurrentState == eStates.CameraPaused && m_WebcamTexture != null)
                 {
                     m_WebcamTexture.Play();
+                    m_CurrentState = eStates.CameraIsCapturing;
                 }
                 else
                 {
@@ -172,6 +180,7 @@ public class CameraTexture : CameraTextureBase
                 // keeps each axis's sign when it rescales.
                 CheckInvertGameObject();
                 SetWebCamTexture(m_CurrentDeviceId);
+                m_CurrentState = eStates.CameraIsCapturing;
             }
         }
     }
@@ -207,10 +216,10 @@ public class CameraTexture : CameraTextureBase
         }
         else
         {
-            // Without a collider and a box, the whole frame is read using the requested
+            // Without a collider and a box, the whole frame is read using the delivered
             // dimensions.
-            tempCamTexture = new Texture2D(m_WebcamTexture.requestedWidth, m_WebcamTexture.requestedHeight, TextureFormat.RGB24, false);
-            tempColors = m_WebcamTexture.GetPixels(0, 0, m_WebcamTexture.requestedWidth, m_WebcamTexture.requestedHeight);
+            tempCamTexture = new Texture2D(m_WebcamTexture.width, m_WebcamTexture.height, TextureFormat.RGB24, false);
+            tempColors = m_WebcamTexture.GetPixels(0, 0, m_WebcamTexture.width, m_WebcamTexture.height);
         }
         // When the object's up axis (or right axis in portrait) points downward in world space,
         // the image is upside down. Reversing the whole array rotates it 180°.
@@ -422,6 +431,11 @@ public class CameraTexture : CameraTextureBase
             // m_FrontCamDeviceId stays 0 when no front camera is found, so device 0 then counts as
             // front here.
             GetCameraResolution(aDeviceId == m_FrontCamDeviceId);
+            if (m_WebcamTexture != null)
+            {
+                m_WebcamTexture.Stop();
+                Destroy(m_WebcamTexture);
+            }
             m_WebcamTexture = new WebCamTexture(m_DevicesList[aDeviceId].name, m_WebCamTextureWidth, m_WebCamTextureHeight, m_WebCamTextureFPS);
             m_CurrentCameraName = m_DevicesList[aDeviceId].name;
         }
