@@ -648,7 +648,7 @@ public class Challenge
                     if (nail.m_NailGlitterLayer.m_GlitterMaskCanvas != null)
                     {
                         nail.m_NailGlitterLayer.m_GlitterMaskCanvas.CanvasTexture =
-                            GenericFunctions.Texture2DToRenderTexture(GetDefaultGlitterTexture(uniqueCanvasInstance));
+                            GenericFunctions.Texture2DToRenderTexture(GetDefaultGlitterMaskTexture(uniqueCanvasInstance));
                         nail.m_NailGlitterLayer.m_GlitterMaskCanvas.Clear();
                     }
                     else if (nail.m_NailGlitterLayer.m_GlitterMaskRenderer != null)
@@ -893,15 +893,18 @@ public class Challenge
                         nail.m_NailGlitterLayer.m_PolishRenderer.material.SetColor("_OutlineColor",
                             new Color(0f, 0f, 0f, 255f));
                         nail.m_NailGlitterLayer.m_PolishRenderer.material.mainTexture = GetDefaultGlitterTexture(uniqueCanvasInstance);
-                        nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.shader =
-                            Shader.Find("TelraTia/Premul Mask Colouring");
-                        nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_HighlightColor",
-                            colorToApply.m_ColourHighlight);
-                        nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_BaseColor",
-                            colorToApply.m_ColourBase);
-                        nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_OutlineColor",
-                            new Color(0f, 0f, 0f, 255f));
-                        nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.mainTexture = GetDefaultGlitterTexture(uniqueCanvasInstance);
+                        if (nail.m_NailGlitterLayer.m_GlitterMaskRenderer != null)
+                        {
+                            nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.shader =
+                                Shader.Find("TelraTia/Premul Mask Colouring");
+                            nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_HighlightColor",
+                                colorToApply.m_ColourHighlight);
+                            nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_BaseColor",
+                                colorToApply.m_ColourBase);
+                            nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.SetColor("_OutlineColor",
+                                new Color(0f, 0f, 0f, 255f));
+                            nail.m_NailGlitterLayer.m_GlitterMaskRenderer.material.mainTexture = GetDefaultGlitterTexture(uniqueCanvasInstance);
+                        }
                     }
                 }
 
@@ -1115,7 +1118,7 @@ public class Challenge
                 if (allNails.ContainsKey(fingerCurrentType) &&
                     allNails[fingerCurrentType].m_NailCharacterLayer.m_StickersOnNail[0] != null)
                 {
-                    if (!charNameCheck.Contains(allNails[fingerType].m_NailCharacterLayer.m_StickersOnNail[0].name))
+                    if (!charNameCheck.Contains(allNails[fingerCurrentType].m_NailCharacterLayer.m_StickersOnNail[0].name))
                     {
                         charNameCheck.Add(allNails[fingerCurrentType].m_NailCharacterLayer.m_StickersOnNail[0].name);
                     }
@@ -1321,7 +1324,7 @@ public class Challenge
     {
         float xDelta = Mathf.Abs(stickerID.m_PositionX - x);
         float yDelta = Mathf.Abs(stickerID.m_PositionY - y);
-        float angleDelta = Mathf.Abs(Mathf.DeltaAngle(GenericFunctions.Modulo((int)Math.Abs(stickerID.m_Angle), 360),
+        float angleDelta = Mathf.Abs(Mathf.DeltaAngle(GenericFunctions.Modulo((int)stickerID.m_Angle, 360),
                                                     GenericFunctions.Modulo((int)Math.Abs(angle), 360)));
         float scaleDelta = Mathf.Abs(stickerID.m_ScaleGoal - scale);
 
@@ -1349,7 +1352,7 @@ public class Challenge
 
             stickerIDCheckAngle += lineOfSymmetryAngle;
             angleDelta =
-                Mathf.Abs(Mathf.DeltaAngle(GenericFunctions.Modulo((int)Math.Abs(stickerIDCheckAngle), 360), GenericFunctions.Modulo((int)Math.Abs(angle), 360)));
+                Mathf.Abs(Mathf.DeltaAngle(GenericFunctions.Modulo((int)stickerIDCheckAngle, 360), GenericFunctions.Modulo((int)Math.Abs(angle), 360)));
         }
         if (xDelta > STICKER_POSITION_DELTA || yDelta > STICKER_POSITION_DELTA
                                                       || !foundMatch
