@@ -549,6 +549,7 @@ public class ChallengeManager
 		arr = securityElement.GetElementsByTagName(tag);
 		for (int i = 0; i < arr.Count; ++i)
 		{
+			colorIDs = new List<string>();
 			foreach(string attribute in attributes)
 			{
 				if(attribute == ID_ATTRIBUTE)
