@@ -375,11 +375,11 @@ public class CircularScrollItemController : DraggableScrollItemController
 				// Compute the orientation of the container.
 				if( m_AimContainersToPivot )
 				{
-					// The container is rotated about z from the offset between its direction and
-					// the up axis. The item inside is reset to zero local rotation so that only
+					// The container is rotated about z to aim along its direction from the pivot.
+					// The item inside is reset to zero local rotation so that only
 					// the container tilts.
 					Vector3 direction = ( m_ItemContainers[containerIndex].transform.position - m_PivotPoint.transform.position ).normalized;
-					float r = Mathf.Atan2( direction.y - originAxe.y, direction.x - originAxe.x ) * Mathf.Rad2Deg - 90.0f;
+					float r = Mathf.Atan2( direction.y, direction.x ) * Mathf.Rad2Deg - 90.0f;
 					ItemContainer container = m_ItemContainers[ containerIndex ].GetComponent<ItemContainer>();
 					m_ItemContainers[ containerIndex ].transform.rotation = Quaternion.Euler( new Vector3( 0.0f, 0.0f, r ) );
 					if( container != null && container.Item != null )
@@ -398,7 +398,7 @@ public class CircularScrollItemController : DraggableScrollItemController
 				}
 				// Overwritten on the next pass until wrapping; after wrapping, it walks backward
 				// through the item list.
-				scrollIndex = ( scrollIndex - 1 ) % m_ScrollData.m_ComponentList.Count;
+				scrollIndex = ( scrollIndex - 1 + m_ScrollData.m_ComponentList.Count ) % m_ScrollData.m_ComponentList.Count;
 			}
 			
 			// Update the behavior bounds !
