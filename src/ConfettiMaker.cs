@@ -28,6 +28,7 @@ public class ConfettiMaker : Subject
 
     private List<Confetti> m_DeadConfettis = new List<Confetti>();
     private List<Confetti> m_AliveConfettis = new List<Confetti>();
+    private Dictionary<Confetti, Vector3> m_BaseScales = new Dictionary<Confetti, Vector3>();
 
     public List<Confetti> ConfettisAlive
     {
@@ -159,6 +160,7 @@ public class ConfettiMaker : Subject
         newConfetti.gameObject.layer = LayerMask.NameToLayer("GUI");
         newConfetti.transform.parent = transform;
         newConfetti.transform.localPosition = Vector3.zero;
+        m_BaseScales[newConfetti] = newConfetti.transform.localScale;
         newConfetti.gameObject.SetActive(false);
 
         m_DeadConfettis.Add(newConfetti);
@@ -207,7 +209,7 @@ public class ConfettiMaker : Subject
 			float spawnYPos = m_BoxCollider.bounds.max.y + confettiYExtents;           
             confetti.transform.position = new Vector3(spawnXPos, spawnYPos, transform.position.z);
 
-            Vector3 tmpScale = confetti.transform.localScale;
+            Vector3 tmpScale = m_BaseScales[confetti];
             tmpScale = tmpScale * UnityEngine.Random.Range(m_MinRandomSizeScalar, m_MaxRandomSizeScalar);
             confetti.transform.localScale = new Vector3(tmpScale.x, tmpScale.y, confetti.transform.localScale.z);
 
