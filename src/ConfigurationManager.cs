@@ -60,9 +60,9 @@ public class ConfigurationManager
 
 	public void UpdateCustomFile(string json)
 	{
-		if (m_CurrentConfiguration != null)
+		if (m_CustomConfiguration != null)
 		{
-			m_CurrentConfiguration.FromJsonString(json);
+			m_CustomConfiguration.FromJsonString(json);
 		}
 	}
 
