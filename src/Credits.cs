@@ -448,6 +448,8 @@ public class Credits : MonoBehaviour, ITouchable
     private void LoadSection(SecurityElement root)
     {
         // Only children tagged text are used; other child elements are ignored.
+        if (root.Children == null)
+            return;
         foreach (SecurityElement element in root.Children)
         {
             if (element.Tag.Equals(TEXT_ELEMENT_TAG))
