@@ -91,7 +91,7 @@ public class CustomStickerOnStageManager : StickerOnStageManager
         }
 
         StickerTouchBehaviour stickerTouchBehaviour = stickerContainer.GetComponent<StickerTouchBehaviour>();
-        if (stickerTouchBehaviour != null)
+        if (stickerTouchBehaviour != null && m_CurrentItemContainer != null)
         {
             stickerTouchBehaviour.m_SFXTouchEnd = m_CurrentItemContainer.m_SFXTouchEnded;
         }
@@ -118,7 +118,10 @@ public class CustomStickerOnStageManager : StickerOnStageManager
             stickerContainer.transform.SetLossyScale(scale);
             stickerContainer.transform.eulerAngles = rotation;
 
-			transformableController.m_UseLossyScale = true;
+			if (transformableController != null)
+			{
+				transformableController.m_UseLossyScale = true;
+			}
         }
         else
         {
@@ -188,19 +191,21 @@ public class CustomStickerOnStageManager : StickerOnStageManager
     public void StickersMode()
     {
         m_NailViewActivity = GameEnums.eNailViewActivity.STICKERS;
-        m_CurrentLayer = PersistantObjectManager.Instance.HandController.CurrentNailInstance.m_NailStickersLayer;
-
         if (PersistantObjectManager.Instance.HandController != null && PersistantObjectManager.Instance.HandController.CurrentNailInstance != null )
+        {
+            m_CurrentLayer = PersistantObjectManager.Instance.HandController.CurrentNailInstance.m_NailStickersLayer;
             transform.position = new Vector3(transform.position.x, transform.position.y, m_CurrentLayer.transform.position.z);
+        }
 
     }
 
     public void CharacterMode()
     {
         m_NailViewActivity = GameEnums.eNailViewActivity.CHARACTER;
-        m_CurrentLayer = PersistantObjectManager.Instance.HandController.CurrentNailInstance.m_NailCharacterLayer;
-
         if (PersistantObjectManager.Instance.HandController != null && PersistantObjectManager.Instance.HandController.CurrentNailInstance != null )
+        {
+            m_CurrentLayer = PersistantObjectManager.Instance.HandController.CurrentNailInstance.m_NailCharacterLayer;
             transform.position = new Vector3(transform.position.x, transform.position.y, m_CurrentLayer.transform.position.z);
+        }
     }
 }
