@@ -254,7 +254,7 @@ public class DataServerClient : Subject
 
             request.Send();
 
-            if (!found || string.IsNullOrEmpty (defaultPath)) {
+            if (!found && !string.IsNullOrEmpty (defaultPath)) {
                 resultPath = defaultPath;
                 found = true;
             }
@@ -524,15 +524,20 @@ public class DataServerClient : Subject
         m_WaitingForRequests++;
         m_TimeoutTime = Time.time + REQUEST_TIMEOUT;
 
-        UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequest.Get(requestUrl);
-        yield return request.SendWebRequest();
+        using (UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequest.Get(requestUrl)) {
+            yield return request.SendWebRequest();
 
-        m_WaitingForRequests--;
+            if (m_WaitingForRequests <= 0) {
+                yield break;
+            }
 
-        if (string.IsNullOrEmpty(request.error)) {
-            ParseData(request.downloadHandler.text);
-        } else {
-            HandleSendingError(eRequestError.SERVER_ERROR, "DataServerClient: Recieved error response from Data Server: " + request.error);
+            m_WaitingForRequests--;
+
+            if (string.IsNullOrEmpty(request.error)) {
+                ParseData(request.downloadHandler.text);
+            } else {
+                HandleSendingError(eRequestError.SERVER_ERROR, "DataServerClient: Recieved error response from Data Server: " + request.error);
+            }
         }
     }
     
@@ -607,7 +612,7 @@ public class DataServerClient : Subject
             byte[] signatureBytes = System.Convert.FromBase64String(signature);
             byte[] dataBytes = Encoding.ASCII.GetBytes(data);
             
-            isVerified = m_RSAVerifier.VerifyData(dataBytes, HASH_ALGORITHM, signatureBytes);
+            isVerified = (m_RSAVerifier ?? (m_RSAVerifier = CreateCryptoProvider(PUBLIC_KEY))).VerifyData(dataBytes, HASH_ALGORITHM, signatureBytes);
         }
 
         return isVerified;
