@@ -134,7 +134,7 @@ public class DroppedItem : MonoBehaviour
             }
 
             collider.size = colliderSize;
-            collider.center = (childCollider as BoxCollider).center;
+            collider.center = childCollider is BoxCollider ? (childCollider as BoxCollider).center : Vector3.zero;
         }
     }
 }
