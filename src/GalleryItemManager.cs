@@ -116,7 +116,7 @@ public class GalleryItemManager
 	{
 		for (int savedItemIndex = 0; savedItemIndex < GetNbTotalItems(); ++savedItemIndex)
 		{
-			GalleryItemData galleryItemData = new GalleryItemData(m_GalleryItemsData.Count);
+			GalleryItemData galleryItemData = new GalleryItemData(savedItemIndex);
 			if (galleryItemData.Exist())
 			{
 				m_GalleryItemsData.Add(galleryItemData);
@@ -127,5 +127,6 @@ public class GalleryItemManager
 				galleryItemData = null;
 			}
 		}
+		ReorderItems();
 	}
 }
