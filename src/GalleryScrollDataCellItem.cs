@@ -7,6 +7,8 @@ public class GalleryScrollDataCellItem : MonoBehaviour
 
 	protected GalleryItemData m_GalleryItem;
 
+	private Material m_ThumbnailMaterial;
+
 	public GalleryItemData GalleryItem { get { return m_GalleryItem; } }
 
 	public virtual void SetGalleryItem(GalleryItemData galleryItem)
@@ -15,7 +17,16 @@ public class GalleryScrollDataCellItem : MonoBehaviour
 		if (m_GalleryItem != null && m_ThumbnailAsset != null && m_ThumbnailAsset.material != null)
 		{
 			m_GalleryItem.LoadThumbnail(false);
-			m_ThumbnailAsset.material.mainTexture = m_GalleryItem.Thumbnail;
+			m_ThumbnailMaterial = m_ThumbnailAsset.material;
+			m_ThumbnailMaterial.mainTexture = m_GalleryItem.Thumbnail;
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (m_ThumbnailMaterial != null)
+		{
+			Destroy(m_ThumbnailMaterial);
 		}
 	}
 }
