@@ -29,6 +29,7 @@ public static class HSLUtility
 
         float hue, sat, lum, alpha;
         CalulateHSLA((hue1 < hue2), color1, color2, t, out hue, out sat, out lum, out alpha);
+        hue = CalulateValue((hue1 < hue2), hue1, hue2, t) % 360;
 
         return new HSLColor(hue, sat, lum, alpha);
     }
