@@ -531,8 +531,9 @@ public class HandController : SubjectObserver
 				}			
 			}
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
+			Debug.LogException(ex);
 		}
 	}
 
