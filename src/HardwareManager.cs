@@ -302,7 +302,10 @@ public class HardwareManager
 
 		string[] parts = os.Split('.');
 
-		float.TryParse(parts[0], out version);
+		if(!float.TryParse(parts[0], out version))
+		{
+			version = -1.0f;
+		}
 
 		return version;
 	}
@@ -353,8 +356,12 @@ public class HardwareManager
 		m_HardwareLocale = DEFAULT_LOCALE;
 		m_HardwareLanguage = DEFAULT_LANGUAGE;
 
-		AndroidJavaClass jc = new AndroidJavaClass("com.HardwareManager.LandanoHardwareManager");
-		m_HardwareLocale = jc.CallStatic<string>("GetHardwareLocale");
+		if(Application.platform == RuntimePlatform.Android)
+		{
+			AndroidJavaClass jc = new AndroidJavaClass("com.HardwareManager.LandanoHardwareManager");
+			m_HardwareLocale = jc.CallStatic<string>("GetHardwareLocale");
+			jc.Dispose();
+		}
 	}
 
 	private void CalculateResolutionAndRatio()
