@@ -658,6 +658,7 @@ namespace Landano.Advertisements
             {
                 KeyValuePair<string, int> adService = m_ListOfAdServices.Dequeue();
                 string key = adService.Key.ToUpper();
+                m_CurrentProcessingAdService = null;
                 if (!string.IsNullOrEmpty(key) && m_Advertisements.ContainsKey(key))
                 {
                     m_CurrentProcessingAdService = m_Advertisements[key];
@@ -666,9 +667,9 @@ namespace Landano.Advertisements
                                                             m_CurrentProcessingAdService.ServiceName;
                 m_IsProcessCaching = true;
                 int attempt = 0;
-                if (m_LocationAttemptCount.ContainsKey(m_LocationBeingShown))
+                if (m_LocationAttemptCount.ContainsKey(m_LocationBeingCached))
                 {
-                    attempt = m_LocationAttemptCount[m_LocationBeingShown];
+                    attempt = m_LocationAttemptCount[m_LocationBeingCached];
                 }
 
                 AdvertisementStatusHandler.CurrentAdvertisementService.
@@ -720,6 +721,7 @@ namespace Landano.Advertisements
             }
 
             string key = adService.Key.ToUpper();
+            m_CurrentProcessingAdService = null;
             if (!string.IsNullOrEmpty(key) && m_Advertisements.ContainsKey(key))
             {
                 m_CurrentProcessingAdService = m_Advertisements[key];
@@ -859,6 +861,7 @@ namespace Landano.Advertisements
                 SaveManager.Instance.Remove("UNDERAGE");
                 SaveManager.Instance.Remove(WARNING_FREQUENCY);
             }
+            m_LastCountryInitialized = newCountry;
             SaveManager.Instance.Save(LAST_COUNTRY_INITIALIZED, newCountry);
         }
 
