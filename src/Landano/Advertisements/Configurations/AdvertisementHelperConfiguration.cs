@@ -26,19 +26,19 @@ namespace Landano.Advertisements.Configurations
 		private bool m_ExitOnAdvertisementAgeGateFail = Defaults.EXIT_ON_ADVERTISEMENT_AGE_GATE_FAIL;
 		private bool m_RemoveAdvertisementOnAgeGateFail = Defaults.REMOVE_ADVERTISEMENT_ON_AGE_GATE_FAIL;
 		private bool m_AdvertisementWarningShowOnce = Defaults.ADVERTISEMENT_WARNING_SHOW_ONCE;
-		private int m_AdvertisementWarningFrequency;
-		private Dictionary<string, int> m_ListOfAdServices = null;
+		private int m_AdvertisementWarningFrequency = Defaults.ADVERTISEMENT_WARNING_FREQUENCY;
+		private Dictionary<string, int> m_ListOfAdServices = Defaults.LIST_OF_AD_SERVICES.ToDictionary<string, int>(System.Convert.ToInt32);
 		private List<string> m_AdServices = new List<string>();
 
-		private ArrayList m_ListOfDisabledLocations = null;
-		private ArrayList m_ListOfEnabledTelemetryLocations = null;
-		private Hashtable m_FilterActions = null;
+		private ArrayList m_ListOfDisabledLocations = Defaults.LIST_OF_DISABLED_LOCATIONS;
+		private ArrayList m_ListOfEnabledTelemetryLocations = Defaults.LIST_OF_ENABLED_TELEMETRY_LOCATIONS;
+		private Hashtable m_FilterActions = Defaults.FILTER_ACTIONS;
 		private bool m_RemoveStoreAdvertisementText = false;
 		private bool m_CheckCacheStatusEverySession = false;
-		private double m_HourlyIntervalToCheckCacheStatus;
-		private int m_AdulthoodAge;
-		private string m_RemoveAdsBannerOverrideKey;
-		private int m_IntroAdvertisementTimeOutTime;
+		private double m_HourlyIntervalToCheckCacheStatus = Defaults.HOURLY_INTERVAL_TO_CHECK_CACHE_STATUS;
+		private int m_AdulthoodAge = Defaults.ADULTHOOD_AGE;
+		private string m_RemoveAdsBannerOverrideKey = Defaults.REMOVE_ADS_BANNER_OVERRIDE_KEY;
+		private int m_IntroAdvertisementTimeOutTime = Defaults.INTRO_ADVERTISEMENT_TIME_OUT_TIME;
 		private AdvertisementAdConfig.ConditionalRule[] m_ConditionalLocations;
 		private AdvertisementAdConfig.eWarningViewAction m_WarningViewAction;
 
