@@ -36,6 +36,7 @@ namespace Landano.Advertisements.Services
 		public AdvertisementService(string serviceName)
 		{
 			ServiceInfo.ServiceName = serviceName;
+			ServiceInfo.LocationsServed = new LinkedList<string>(ServiceInfo.LocationsServed);
 		}
 
 		private event Action<AdvertisementService> m_OnAdStatusReceived = delegate { };
