@@ -11,6 +11,11 @@ namespace Landano.Advertisements.Swrve
       base.CallService();
 
       var eventName = m_AdBeingProcessed.Id;
+      if (!SwrveComponent.Instance.IsInitialized)
+      {
+        m_AdSuccess = false;
+        return;
+      }
       ShowInterstitial(eventName);
 
       m_AdSuccess = true;
