@@ -79,6 +79,7 @@ namespace Landano.AppLovin
                 if (m_RewardGiven)
                 {
                     HandleRewardResult(AdRewardInfo.eRewardResult.REWARD_SUCCESS);
+                    m_RewardGiven = false;
                 }
                 m_AdSuccess = true;
                 AdvertisementStatusHandler.CurrentAdvertisementService.SendServiceStatus(AdvertisementService.eAdvertisementServiceStatus.AD_DISMISSED);
