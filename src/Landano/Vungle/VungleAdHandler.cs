@@ -104,6 +104,7 @@ namespace Landano.Vungle
 				}
 			}
 			m_AdSuccess = true;
+			this.m_AdStarted = false;
 			AdvertisementStatusHandler.CurrentAdvertisementService.SendServiceStatus(AdvertisementService.eAdvertisementServiceStatus.AD_DISMISSED);
 
 		}
@@ -142,6 +143,7 @@ namespace Landano.Vungle
 				HandleRewardResult(AdRewardInfo.eRewardResult.REWARD_FAILED);
 			}
 			m_AdFailed = true;
+			this.m_AdStarted = false;
 			AdvertisementStatusHandler.CurrentAdvertisementService.SendServiceStatus(AdvertisementService.eAdvertisementServiceStatus.AD_DISPLAY_FAILED);
 		}
 	}
