@@ -35,8 +35,8 @@ public class LandanoLogger
 
 		if(isEnabled)
 		{
-			Log("LandanoLogger is enabled");
 			m_IsDebugEnabled = true;
+			Log("LandanoLogger is enabled");
 		}
 		else
 		{
@@ -127,7 +127,7 @@ public class LandanoLogger
 			string methodName = GetMethodName();
 
 			if((m_IsWhitelistEnabled && IsInWhitelist(callerName)) || !m_IsWhitelistEnabled)
-				UnityEngine.Debug.LogWarning("--- E/ "+callerName+"."+methodName+" || "+text);
+				UnityEngine.Debug.LogError("--- E/ "+callerName+"."+methodName+" || "+text);
 		}
 	}
 
@@ -149,7 +149,7 @@ public class LandanoLogger
 	{
 		if(m_IsDebugEnabled)
 		{
-			string callerName = GetCallerType();
+			string callerName = new StackTrace(1).GetFrame(1).GetMethod().DeclaringType.FullName;
 
 			// Only distinct names are kept, so repeated logging does not grow the list.
 			if(!m_CallerTypes.Exists(delegate (string caller) { return caller == callerName; }))
