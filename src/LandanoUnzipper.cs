@@ -85,6 +85,11 @@ public sealed class LandanoUnzipper : MonoBehaviour
         // cancel all coroutines
         StopAllCoroutines ();
 
+        if (m_Instance != this)
+        {
+            return;
+        }
+
         // remove any binded actions
         onUnzipComplete     = null;
 
