@@ -82,7 +82,7 @@ public class LocalizationManager
 
         // Chinese
         // from GP - Chinese (Simplified) [zh]
-        { "ZH-CN", new LanguageDialectOverride( "ZH-HANT", "CN" ) }, // chinese-China.
+        { "ZH-CN", new LanguageDialectOverride( "ZH", "CN" ) }, // chinese-China.
         
         // from GP - Chinese (Traditional) [zh-Hant]
         { "ZH-HANT-CN", new LanguageDialectOverride( "ZH-HANT", "CN" ) }, // chinese-China.
@@ -669,7 +669,7 @@ public class LocalizationManager
                     {
                         string keyString = key.Text;
                         // Parse the string value and convert \n to usable new lines
-                        string valueString = value.Text;
+                        string valueString = value.Text ?? string.Empty;
                         if (!string.IsNullOrEmpty(valueString))
                         {
                             valueString = valueString.Replace("\\n", "\n");
