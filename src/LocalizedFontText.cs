@@ -10,6 +10,9 @@ public class LocalizedFontText : MonoBehaviour
     private TextMesh m_TextMesh = null;
     private Vector3 m_OriginalPosition = Vector3.zero;
     private BoundedText m_BoundedText;
+    private bool m_HasBaseSize = false;
+    private float m_BaseCharacterSize = 0f;
+    private float m_BaseCharacterSizeMin = 0f;
 
     protected virtual void Awake()
     {
@@ -26,10 +29,12 @@ public class LocalizedFontText : MonoBehaviour
 
             if (localizedFontData.LocalizedFont != null)
             {
+                m_BaseCharacterSize = characterSize;
                 m_TextMesh.characterSize = characterSize * localizedFontData.LocalizedFontScale;
 
                 if (m_BoundedText != null)
                 {
+                    m_BaseCharacterSizeMin = characterSize;
                     m_BoundedText.m_CharacterSizeMin = characterSize * localizedFontData.LocalizedFontScale;
                     UpdateBoundedText(m_BoundedText, m_TextMesh.text);
                 }
@@ -94,19 +99,30 @@ public class LocalizedFontText : MonoBehaviour
         {
             m_InitialFont = m_TextMesh.font;  
 
+            if (!m_HasBaseSize)
+            {
+                m_HasBaseSize = true;
+                m_BaseCharacterSize = m_TextMesh.characterSize;
+                BoundedText boundedText = GetComponent<BoundedText>();
+                if (boundedText != null)
+                {
+                    m_BaseCharacterSizeMin = boundedText.m_CharacterSizeMin;
+                }
+            }
+
             LocalizedFontData localizedFontData = LocalizedFontController.Instance.GetLocalizedFontData(m_InitialFont);	
 
             if (localizedFontData.LocalizedFont != null)
             {
                 m_TextMesh.font = localizedFontData.LocalizedFont;
                 GetComponent<Renderer>().material.mainTexture = localizedFontData.LocalizedFont.material.mainTexture;
-                m_TextMesh.characterSize *= localizedFontData.LocalizedFontScale;
+                m_TextMesh.characterSize = m_BaseCharacterSize * localizedFontData.LocalizedFontScale;
 
                 m_BoundedText = GetComponent<BoundedText>();
 
                 if (m_BoundedText != null)
                 {
-                    m_BoundedText.m_CharacterSizeMin *= localizedFontData.LocalizedFontScale;
+                    m_BoundedText.m_CharacterSizeMin = m_BaseCharacterSizeMin * localizedFontData.LocalizedFontScale;
                     UpdateBoundedText(m_BoundedText, m_TextMesh.text);
                 }
 
