@@ -76,6 +76,10 @@ public class LocalizedTextShadow : LocalizedText
 		}
 		else
 		{
+			if(m_Shadow != null)
+			{
+				Destroy(m_Shadow);
+			}
 			m_Shadow = null;
 		}
 
