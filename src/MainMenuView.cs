@@ -495,6 +495,7 @@ public class MainMenuView : InactivityView
     {
         int numberOfSpritesToChange = 0;
         int numberToSubtract = 0;
+        int numberOfBasicSprites = 0;
 
         for (int i = 0; i < ChallengeManager.Instance.Challenges.Count; i++)
         {
@@ -503,19 +504,29 @@ public class MainMenuView : InactivityView
             {
                 ++numberOfSpritesToChange;
             }
+            else if (ChallengeManager.Instance.Challenges[i].ChallengeGameMode == GameEnums.eActivityId.MATCH_THIS &&
+                     ChallengeManager.Instance.Challenges[i].CompletionState == Challenge.eCompletionState.BASIC)
+            {
+                ++numberOfBasicSprites;
+            }
         }
 
         for (int i = 0; i < m_MatchThisStarSprites.Count; i++)
         {
-            if (numberOfSpritesToChange == 1)
+            if (numberOfSpritesToChange + numberOfBasicSprites == 1)
             {
                 numberToSubtract = i;
-                --numberOfSpritesToChange;
+                numberOfSpritesToChange = numberOfBasicSprites = 0;
             }
             else if (numberOfSpritesToChange > 0)
             {
                 --numberOfSpritesToChange;
                 m_MatchThisStarSprites[i].SwitchSprite("CuteStarSmall");
+            }
+            else if (numberOfBasicSprites > 0)
+            {
+                --numberOfBasicSprites;
+                m_MatchThisStarSprites[i].SwitchSprite("StarActive");
             }
             else
             {
