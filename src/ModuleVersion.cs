@@ -15,11 +15,11 @@ public static class ModuleUtility
     var maxLength = Mathf.Max(versionsArrayA.Length, versionsArrayB.Length);
     for (var i = 0; i < maxLength; ++i)
     {
-      float currentVersionA = 0.0f;
-      float currentVersionB = 0.0f;
+      int currentVersionA = 0;
+      int currentVersionB = 0;
 
-      bool firstOutOfBound  = !float.TryParse("1." + (i < versionsArrayA.Length? versionsArrayA[i] : "0"), out currentVersionA);
-      bool secondOutOfBound = !float.TryParse("1." + (i < versionsArrayB.Length? versionsArrayB[i] : "0"), out currentVersionB);
+      bool firstOutOfBound  = !int.TryParse((i < versionsArrayA.Length? versionsArrayA[i] : "0"), out currentVersionA);
+      bool secondOutOfBound = !int.TryParse((i < versionsArrayB.Length? versionsArrayB[i] : "0"), out currentVersionB);
 
       if (!firstOutOfBound && !secondOutOfBound)
       {
@@ -47,8 +47,8 @@ public static class ModuleUtility
       }
     }
     
-    // If for some reason nothing is the same. return old version.
-    return -1;
+    // Every element compared equal, so the versions are the same.
+    return 0;
   }
 }
 
