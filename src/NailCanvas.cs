@@ -42,7 +42,10 @@ public class NailCanvas : TouchableCanvas
         base.OnTouchEnded(evt);
 
         BrushActive = false;
-        ActiveFingers--;
+        if (ActiveFingers > 0)
+        {
+            ActiveFingers--;
+        }
 
         if (BrushVisual != null && IsEnabled && ActiveFingers == 0)
         {
