@@ -17,7 +17,7 @@ public class NailStickersLayer : BaseNailLayer
 
     public override void ResetLayer(bool notify = true)
     {
-        base.ResetLayer(true);
+        base.ResetLayer(notify);
 
         foreach(GameObject currentStickerOnNail in m_StickersOnNail)
         {
