@@ -43,7 +43,7 @@ public class NailsGlitterLayer : NailCanvasLayer
 	/// </summary>
 	public override void ResetLayer(bool notify = true)
 	{
-		base.ResetLayer(true);
+		base.ResetLayer(notify);
 		SetEmptyCanvas(m_GlitterMaskCanvas);
 	}
 }
