@@ -135,7 +135,7 @@ public class NativeImageManager : MonoBehaviour
 
         //A file should never be created here normally, but if this method is called while another is pending, it can cause modification errors
         //Thus if something is saving on either platform it it must be removed first
-        string filePath = imageSaveDirectory.ToString();
+        string filePath = imageSaveDirectory.ToString() + imageName + ".png";
         if(System.IO.File.Exists(filePath))
         {
             System.IO.File.Delete(filePath);
