@@ -11,7 +11,7 @@ public static class NativeLocale
         if (countryCode == string.Empty)
         {
             CultureInfo cultureInfo = CultureInfo.CurrentCulture;
-            return cultureInfo.TwoLetterISOLanguageName;
+            return RegionInfo.CurrentRegion.TwoLetterISORegionName;
         }
         return countryCode;
     }
