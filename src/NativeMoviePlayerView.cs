@@ -346,12 +346,20 @@ public class NativeMoviePlayerView : View
     }
 
     float fadeDuration = m_VideoResource.FadeOutDuration;
+#if UNITY_IOS
+    float movieDuration = NativeMoviePlayerWorker_iOS.Duration;
+#else
     float movieDuration = NativeMoviePlayerWorker_Android.Duration;
+#endif
 
     if (fadeDuration > 0.0f)
     {
       // Check if fade should take place.
+#if UNITY_IOS
+      float currentTime = NativeMoviePlayerWorker_iOS.PlaybackTime;
+#else
       float currentTime = NativeMoviePlayerWorker_Android.PlaybackTime;
+#endif
       float fadeTime = movieDuration - fadeDuration;
       
       if (currentTime >= fadeTime && currentTime < movieDuration)
