@@ -53,6 +53,7 @@ public class OBBDownloader : MonoBehaviour
     {
         AndroidJavaClass OBBDownloader = new AndroidJavaClass( "com.unity3d.plugin.downloader.UnityDownloaderActivity" );
         OBBDownloader.CallStatic( "InitializeCallBackObject", "OBBDownloader" );
+        OBBDownloader.Dispose();
 
         m_AndroidEnvironment = new AndroidJavaClass( "android.os.Environment" );
 
@@ -134,10 +135,12 @@ public class OBBDownloader : MonoBehaviour
             using( var unityPlayer = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" ) )
             {
                 AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>( "currentActivity" );
-                AndroidJavaObject intent = new AndroidJavaObject( "android.content.Intent", currentActivity, new AndroidJavaClass ("com.unity3d.plugin.downloader.UnityDownloaderActivity" ) );
+                AndroidJavaClass downloaderActivity = new AndroidJavaClass ("com.unity3d.plugin.downloader.UnityDownloaderActivity" );
+                AndroidJavaObject intent = new AndroidJavaObject( "android.content.Intent", currentActivity, downloaderActivity );
                 int FLAG_ACTIVITY_NO_ANIMATION = 0x10000;
-                intent.Call<AndroidJavaObject>( "addFlags", FLAG_ACTIVITY_NO_ANIMATION );
-                intent.Call<AndroidJavaObject>( "putExtra", "unityplayer.Activity", currentActivity.Call<AndroidJavaObject>("getClass").Call<string>("getName") );
+                intent.Call<AndroidJavaObject>( "addFlags", FLAG_ACTIVITY_NO_ANIMATION ).Dispose();
+                AndroidJavaObject activityClass = currentActivity.Call<AndroidJavaObject>("getClass");
+                intent.Call<AndroidJavaObject>( "putExtra", "unityplayer.Activity", activityClass.Call<string>("getName") ).Dispose();
                 currentActivity.Call( "startActivity", intent );
                 if ( AndroidJNI.ExceptionOccurred() != IntPtr.Zero )
                 {
@@ -145,6 +148,10 @@ public class OBBDownloader : MonoBehaviour
                     AndroidJNI.ExceptionDescribe();
                     AndroidJNI.ExceptionClear();
                 }
+                activityClass.Dispose();
+                intent.Dispose();
+                downloaderActivity.Dispose();
+                currentActivity.Dispose();
             }
         }
 
