@@ -321,6 +321,7 @@ public class OBBDownloaderView : MonoBehaviour, INativePopupListener
     {
         if (Permissions.AreRequiredPermissionsGranted())
         {
+            m_AllPermissionPromptsAsked = false;
             SceneManager.LoadScene("Scenes/" + m_TargetedView, LoadSceneMode.Single);
             Destroy(gameObject);
         }
