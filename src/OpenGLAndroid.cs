@@ -337,7 +337,20 @@ public static class OpenGLAndroid
 		// pixels goes to the Java side as an array argument, and the caller must size it for width
 		// * height times the bytes per pixel of format and type. A 4x2 RGBA unsigned-byte read
 		// needs 32 bytes.
-		GetOpenGLAndroidJavaClass().CallStatic( "ReadPixels", x, y, width, height, (int)format, (int)type, pixels );
+		IntPtr javaClass = GetOpenGLAndroidJavaClass().GetRawClass();
+		IntPtr methodID = AndroidJNI.GetStaticMethodID( javaClass, "ReadPixels", "(IIIIII[B)V" );
+		IntPtr javaPixels = AndroidJNI.ToByteArray( pixels );
+		jvalue[] args = new jvalue[7];
+		args[0].i = x;
+		args[1].i = y;
+		args[2].i = width;
+		args[3].i = height;
+		args[4].i = (int)format;
+		args[5].i = (int)type;
+		args[6].l = javaPixels;
+		AndroidJNI.CallStaticVoidMethod( javaClass, methodID, args );
+		byte[] readBack = AndroidJNI.FromByteArray( javaPixels );
+		Array.Copy( readBack, pixels, Math.Min( readBack.Length, pixels.Length ) );
 		AndroidJNI.PopLocalFrame( IntPtr.Zero );
 	}
 }
