@@ -21,10 +21,12 @@ public class OrientationSetup : MonoBehaviour
     {
         ScreenOrientation orientation = Screen.orientation;
 
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaClass orrientation = new AndroidJavaClass("com.Core.OrientationInfo");
-        orientation = (ScreenOrientation)orrientation.CallStatic<int>("GetScreenOrientation",activity);
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaClass orrientation = new AndroidJavaClass("com.Core.OrientationInfo"))
+        {
+            orientation = (ScreenOrientation)orrientation.CallStatic<int>("GetScreenOrientation",activity);
+        }
         return orientation;
     }
 
