@@ -22,6 +22,18 @@ public class PauseManager
   private PauseManager() 
   {
     m_Instance = this;
+    GameObject forwarderObject = new GameObject("PauseManager");
+    Object.DontDestroyOnLoad(forwarderObject);
+    forwarderObject.AddComponent<ApplicationPauseForwarder>();
+  }
+
+  private class ApplicationPauseForwarder : MonoBehaviour
+  {
+    void OnApplicationPause(bool paused)
+    {
+      if (!PauseManager.IsInstanceNull)
+        PauseManager.Instance.OnApplicationPause(paused);
+    }
   }
   #endregion Member Variables
   /////////////////////////////////////////////////////////////////////////
