@@ -62,7 +62,10 @@ public class PersistantObjectManager : MonoBehaviour
         
     void OnDestroy()
     {
-        m_Instance = null;
+        if (m_Instance == this)
+        {
+            m_Instance = null;
+        }
         m_Background = null;
     }
 
