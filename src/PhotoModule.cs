@@ -110,8 +110,8 @@ public class PhotoModule : Observer
         base.Start();
         m_CameraSettingsFront = DEFAULT_CAMERA_SETTINGS;
         m_CameraSettingsBack = 0;
-        // Start shows this choice by passing m_StartWithFrontCamera to the capture, while
-        // m_CurrentCamera picks which settings value goes with it.
+        // m_CurrentCamera records this choice, and both the capture and its settings value
+        // follow it.
         m_CurrentCamera = (m_StartWithFrontCamera)? CameraType.Front : CameraType.Back;
 
         if (!m_CameraTexture)
@@ -285,6 +285,7 @@ public class PhotoModule : Observer
 
     public void StartCameraCapture()
     {
+        m_CurrentCamera = (m_StartWithFrontCamera) ? CameraType.Front : CameraType.Back;
         // Must run before capture so both settings hold orientation defaults rather than zero.
         UpdateCameraSetings();
 
@@ -331,6 +332,7 @@ public class PhotoModule : Observer
             // The current camera flips before the settings lookup, so the value passed belongs to
             // the camera being switched to.
             m_CurrentCamera = (m_CurrentCamera == CameraType.Front) ? CameraType.Back : CameraType.Front;
+            m_StartWithFrontCamera = (m_CurrentCamera == CameraType.Front);
             UpdateCameraSetings();
             if (m_CurrentCamera == CameraType.Front)
             {
