@@ -142,25 +142,32 @@ public class PictureContainer : MonoBehaviour
             Material material = rend.material;
             int textureWidth = material.mainTexture.width;
             int textureHeight = material.mainTexture.height;
-            if (m_BoundingBox)
+            if (m_BoundingBox && m_PictureContainerCollider)
             {
+                Vector3 containerSize = m_PictureContainerCollider.bounds.size;
+                Vector3 boxSize = m_BoundingBox.bounds.size;
+                if (Mathf.Abs(Mathf.DeltaAngle(transform.localEulerAngles.z, 90f)) < 1f)
+                {
+                    containerSize = new Vector3(containerSize.y, containerSize.x, containerSize.z);
+                    boxSize = new Vector3(boxSize.y, boxSize.x, boxSize.z);
+                }
                 // The offset is the gap between the container edge and the box edge, converted to
                 // pixels. For a 1000-pixel texture, a container 6 wide and a box 3 wide: (3 − 1.5)
                 // × 1000 / 6 = 250.
-                float offsetX = ((m_PictureContainerCollider.bounds.extents.x - m_BoundingBox.bounds.extents.x) * textureWidth) / m_PictureContainerCollider.bounds.size.x;
+                float offsetX = ((containerSize.x - boxSize.x) * 0.5f * textureWidth) / containerSize.x;
                 if (offsetX < 0)
                     offsetX = 0;
-                float offsetY = ((m_PictureContainerCollider.bounds.extents.y - m_BoundingBox.bounds.extents.y) * textureHeight) / m_PictureContainerCollider.bounds.size.y;
+                float offsetY = ((containerSize.y - boxSize.y) * 0.5f * textureHeight) / containerSize.y;
                 if (offsetY < 0)
                     offsetY = 0;
 
                 // computes the part of the picture that we want to save
-                float savedWidth = ((((m_BoundingBox.bounds.size.x) * textureWidth) / m_PictureContainerCollider.bounds.size.x));
+                float savedWidth = ((((boxSize.x) * textureWidth) / containerSize.x));
                 // With the same numbers, 3 × 1000 / 6 = 500, so columns 250 to 749 are kept; the
                 // clamp stops a box larger than the container from reading past the texture.
                 if (savedWidth > textureWidth)
                     savedWidth = textureWidth;
-                float savedHeight = ((((m_BoundingBox.bounds.size.y) * textureHeight) / m_PictureContainerCollider.bounds.size.y));
+                float savedHeight = ((((boxSize.y) * textureHeight) / containerSize.y));
                 if (savedHeight > textureHeight)
                     savedHeight = textureHeight;
                 // The float sizes and offsets are truncated to whole pixels here and in GetPixels.
