@@ -333,8 +333,8 @@ public class PlaceNailsView : InactivityView
         TransformableController currentTransformController = fingerNailAnchor.transform.GetComponentInChildren<TransformableController>();
         currentTransformController.m_IsEnabled = isActive;
         m_NailWidthSlider.CurrentValue = PersistantObjectManager.Instance.HandController.NailInstance[nailType].transform.parent.localScale.x;
-        EnableInactivityTimer(InactivityTimerName.NAIL, true);
-        EnableInactivityTimer(InactivityTimerName.NEXT_BUTTON, false);
+        EnableInactivityTimer(InactivityTimerName.NAIL, isActive);
+        EnableInactivityTimer(InactivityTimerName.NEXT_BUTTON, !isActive);
     }
 
     private void ShowNailAndHideOthers(GameEnums.eFingerType shownNailType)
