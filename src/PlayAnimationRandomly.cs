@@ -71,7 +71,7 @@ public class PlayAnimationRandomly : MonoBehaviour
         if (m_Animation == null && m_AnimationType.Equals(eAnimationType.ANIMATION))
         {
             m_Animation = GetComponentInChildren<Animation>();
-            if (m_Animation != null)
+            if (m_Animation != null && m_Animation.clip != null)
             {
                 m_ClipName = m_Animation.clip.name;
             }
@@ -232,7 +232,11 @@ public class PlayAnimationRandomly : MonoBehaviour
     {
         if (m_Animation != null || m_LandanoAnimatedSprite != null || m_ParticleSystem != null)
         {
-            if (m_AnimationType.Equals(eAnimationType.ANIMATION))
+            if (m_AnimationType.Equals(eAnimationType.ANIMATION) && string.IsNullOrEmpty(m_ClipName))
+            {
+                m_Animation.Stop();
+            }
+            else if (m_AnimationType.Equals(eAnimationType.ANIMATION))
             {
                 m_Animation.GetComponent<Animation>()[m_ClipName].time = 0f;
                 m_Animation.GetComponent<Animation>().Sample();
