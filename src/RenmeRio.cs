@@ -55,8 +55,11 @@ public class RenmeRio : MonoBehaviour
         //Internal reachability plugin. Tells us if the internet is really really there, with no false positives
         //Will be a no-op if you are on a simulator
 
+#if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass reachabilitClass = new AndroidJavaClass("com.NativeUtilities.NetworkReachability.NetworkReachability");
         reachabilitClass.CallStatic("InitializeReachabilityWrapper", gameObject.name);
+        reachabilitClass.Dispose();
+#endif
     }
 
     protected void OnDestroy()
@@ -64,7 +67,10 @@ public class RenmeRio : MonoBehaviour
         //Clean up your messes before your mama comes home
         m_ReachabilityChangedEvents = null;
         this.StopAllCoroutines();
-        m_Instance = null;
+        if (m_Instance == this)
+        {
+            m_Instance = null;
+        }
     }
 
     //Register for reachability-related events here
