@@ -82,7 +82,7 @@ public class RepositionToResizeCam : MonoBehaviour
         }
 
         float orthoHeight = m_Camera.orthographicSize * 2;
-        float orthoWidth = m_ScreenHeight * m_Camera.aspect;
+        float orthoWidth = orthoHeight * m_Camera.aspect;
         
         if (m_RespectSafeArea)
         {
