@@ -117,6 +117,11 @@ namespace ResourceAssetLoader
 
 		private IEnumerator WaitAFrameAndNotify()
 		{
+			return WaitAFrameAndNotify(m_GeneratedGameObject);
+		}
+
+		private IEnumerator WaitAFrameAndNotify(GameObject generatedGameObject)
+		{
 			WaitForEndOfFrame waitFrame = new WaitForEndOfFrame();
 
 			do
@@ -124,11 +129,11 @@ namespace ResourceAssetLoader
 				yield return waitFrame;
 			} while (m_ApplicationIsPaused);
 
-			NotifyObservers(new sNotification(AUTO_LOAD_COMPLETE_KEY, m_GeneratedGameObject));
+			NotifyObservers(new sNotification(AUTO_LOAD_COMPLETE_KEY, generatedGameObject));
 
 			if (m_ItemLoaded != null)
 			{
-				m_ItemLoaded(m_GeneratedGameObject);
+				m_ItemLoaded(generatedGameObject);
 			}
 		}
 
