@@ -27,6 +27,10 @@ namespace ResourceAssetLoader
             {
 
                 TextAsset fileToLoad = (TextAsset) Resources.Load("XML/ResourceAssetLoader/" + (gameObjectInstance.name + "_" + UniqueID).ToString());
+                if (fileToLoad == null)
+                {
+                    return "Path asset not found for " + gameObjectInstance.name + "_" + UniqueID;
+                }
                 MemoryStream memStr = new MemoryStream(fileToLoad.bytes);
 
                 XmlReader reader = XmlReader.Create(memStr);
