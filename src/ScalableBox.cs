@@ -45,7 +45,7 @@ public class ScalableBox : MonoBehaviour
         if ((contentSize * (1.0f + m_ExtraPct)) <= m_InitialSize)
         {
             Vector3 newLocalScale = m_MiddlePiece.transform.localScale;
-            newLocalScale.x = 0;
+            newLocalScale[m_ExpandVertically ? 1 : 0] = 0;
             m_MiddlePiece.transform.localScale = newLocalScale;
         }
         else
@@ -58,12 +58,12 @@ public class ScalableBox : MonoBehaviour
                 pctToExpend = Mathf.CeilToInt(pctToExpend);
 
                 Vector2 infiniteTextureScale = m_MiddlePiece.GetComponentInChildren<Renderer>().material.mainTextureScale;
-                infiniteTextureScale.x = pctToExpend;
+                infiniteTextureScale[m_ExpandVertically ? 1 : 0] = pctToExpend;
                 m_MiddlePiece.GetComponentInChildren<Renderer>().material.mainTextureScale = infiniteTextureScale;
             }
 
             Vector3 newLocalScale = m_MiddlePiece.transform.localScale;
-            newLocalScale.x = pctToExpend;
+            newLocalScale[m_ExpandVertically ? 1 : 0] = pctToExpend;
             m_MiddlePiece.transform.localScale = newLocalScale;
         }
 
