@@ -40,7 +40,7 @@ public class ScriptHelper : MonoBehaviour
 
     void OnDestroy()
     {
-        if (!ScriptManager.IsInstanceNull)
+        if (m_Instance == this && !ScriptManager.IsInstanceNull)
         {
             ScriptManager.Instance.UnregisterListener(SCRIPT_NAME);
         }
