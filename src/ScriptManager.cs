@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Security;
 using System.Collections;
 using System.Reflection;
+using System.Globalization;
 using Mono.Xml;
 
 public class ScriptManager
@@ -30,8 +31,10 @@ public class ScriptManager
     {
         m_ListenersList.Clear();
         m_ListenersList = null;
-        m_EventRootTreeNode.Dispose();
-        m_CurrentEventNode.Dispose();
+        if (m_EventRootTreeNode != null)
+            m_EventRootTreeNode.Dispose();
+        if (m_CurrentEventNode != null && m_CurrentEventNode != m_EventRootTreeNode)
+            m_CurrentEventNode.Dispose();
         m_EventRootTreeNode = null;
         m_CurrentEventNode = null;
 		m_Instance = null;
@@ -99,7 +102,7 @@ public class ScriptManager
 
         parentNode.m_ComponentName = eventNode.SearchForTextOfTag("Component");
         parentNode.m_FunctionName = eventNode.SearchForTextOfTag("Function");
-        string isBlocking = eventNode.SearchForTextOfTag("Blocking").ToLower();
+        string isBlocking = (eventNode.SearchForTextOfTag("Blocking") ?? "").ToLower();
         parentNode.m_IsBlocking = isBlocking.Equals("true") || isBlocking.Equals("yes");
 
         SecurityElement parametersElement = eventNode.SearchForChildByTag("Parameters");
@@ -110,10 +113,10 @@ public class ScriptManager
                 switch (element.Tag.ToLower())
                 {
                     case "int":
-                        parentNode.m_Parameters.Add(int.Parse(element.Text));
+                        parentNode.m_Parameters.Add(int.Parse(element.Text, CultureInfo.InvariantCulture));
                         break;
                     case "float":
-                        parentNode.m_Parameters.Add(float.Parse(element.Text));
+                        parentNode.m_Parameters.Add(float.Parse(element.Text, CultureInfo.InvariantCulture));
                         break;
                     case "bool":
                         parentNode.m_Parameters.Add(element.Text.ToLower().Equals("true") || element.Text.ToLower().Equals("yes"));
@@ -141,7 +144,7 @@ public class ScriptManager
 
     private void LoadEvent()
     {
-        if (this.m_ListenersList.ContainsKey(m_CurrentEventNode.m_ComponentName))
+        if (m_CurrentEventNode.m_ComponentName != null && this.m_ListenersList.ContainsKey(m_CurrentEventNode.m_ComponentName))
         {
             object owner = this.m_ListenersList[m_CurrentEventNode.m_ComponentName];
             if (owner != null)
