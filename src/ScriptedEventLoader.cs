@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Security;
 using System.Collections;
 using System.Reflection;
+using System.Globalization;
 using Mono.Xml;
 
 public class ScriptedEventLoader
@@ -139,6 +140,12 @@ public class ScriptedEventLoader
             m_Sequences.Clear();
 
             UnityEngine.TextAsset textAsset = UnityEngine.Resources.Load(m_EventScriptPath) as UnityEngine.TextAsset;
+            if (textAsset == null)
+            {
+                UnityEngine.Debug.LogError(" Script \"" + scriptPath + "\" could not be loaded!");
+                m_EventScriptPath = string.Empty;
+                return;
+            }
 
             SecurityParser parser = new SecurityParser();
 
@@ -212,12 +219,17 @@ public class ScriptedEventLoader
 
     public void LoadNextEvent()
     {
-        if (m_CurrentEventNode == null)
+        if (m_CurrentSequence < 0 || m_CurrentSequence >= m_Sequences.Count)
+        {
+            return;
+        }
+
+        if (m_CurrentEventNode == null && m_Sequences[m_CurrentSequence].Events.Count > 0)
         {
             m_CurrentEventNode = m_Sequences[m_CurrentSequence].Events[0];
             LoadEvent();
         }
-        else if (!MoveLateral(true))
+        else if (m_CurrentEventNode == null || !MoveLateral(true))
         {
             if (m_SequenceCompleteCallback != null)
             {
@@ -273,10 +285,10 @@ public class ScriptedEventLoader
                         switch ( parameterElement.Tag.ToLower() )
                         {
                             case "int":
-                                eventNode.Parameters.Add(int.Parse(parameterElement.Text));
+                                eventNode.Parameters.Add(int.Parse(parameterElement.Text, CultureInfo.InvariantCulture));
                                 break;
                             case "float":
-                                eventNode.Parameters.Add(float.Parse(parameterElement.Text));
+                                eventNode.Parameters.Add(float.Parse(parameterElement.Text, CultureInfo.InvariantCulture));
                                 break;
                             case "bool":
                                 eventNode.Parameters.Add(bool.Parse(parameterElement.Text));
