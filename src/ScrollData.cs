@@ -77,7 +77,8 @@ public class ScrollData : MonoBehaviour
 		}
 		else
 		{
-			m_ComponentList.Insert(GetIndex(nextItem.ItemId), toInsert);
+			int nextIndex = GetIndex(nextItem.ItemId);
+			m_ComponentList.Insert(nextIndex < 0 ? m_ComponentList.Count : nextIndex, toInsert);
 		}
 	}
 	
