@@ -1091,7 +1091,10 @@ public class ScrollItemController : BaseItemController
             }
         }
 
-        m_ScrollBehaviour.ResetScrollState();
+        if (m_ScrollBehaviour != null)
+        {
+            m_ScrollBehaviour.ResetScrollState();
+        }
     }
     protected uint GetVisibleCount()
     {
@@ -1130,6 +1133,9 @@ public class ScrollItemController : BaseItemController
         else if (newNbItemContainerAmount > m_ItemContainers.Count)
         {
             IncreaseContainerSize(newNbItemContainerAmount);
+
+            m_ScrollItemContainersOffset = new Vector3[m_ItemContainers.Count];
+            m_ScrollItemReferenceIndex = new int[m_ItemContainers.Count];
         }
     }
     protected override void AdjustItemContainerPosition()
