@@ -150,7 +150,7 @@ public virtual void Refresh()
 			newCenter -= screenSizeOffset / 2.0f;
 			m_BoxCollider.center = newCenter;
 			Vector3 newSize = m_BoxCollider.size;
-			newSize += screenSizeOffset;
+			newSize -= new Vector3(Mathf.Abs(screenSizeOffset.x), Mathf.Abs(screenSizeOffset.y), 0.0f);
 			m_BoxCollider.size = newSize;
         }
     }
@@ -181,7 +181,7 @@ public virtual void Refresh()
         if (m_BoxCollider == null) { return; }
         m_IsAutoMoving = false;
         Vector3 newScrollingObjectPos = m_ScrollingObject.transform.position;
-        newScrollingObjectPos.x = transform.position.x + (m_IsVertical ? 0.0f : m_BoxCollider.center.x - m_BoxCollider.bounds.extents.x + m_ScrollingObjectHalfSize.x + m_ScrollingObjectBoundCenter.x);
+        newScrollingObjectPos.x = transform.position.x + (m_IsVertical ? 0.0f : m_BoxCollider.center.x - m_BoxCollider.bounds.extents.x + m_ScrollingObjectHalfSize.x - m_ScrollingObjectBoundCenter.x);
         newScrollingObjectPos.y = transform.position.y + (m_IsVertical ? m_BoxCollider.center.y + m_BoxCollider.bounds.extents.y - m_ScrollingObjectBoundCenter.y - m_ScrollingObjectHalfSize.y : 0.0f);
         m_ScrollingObject.transform.position = newScrollingObjectPos;
     }
@@ -191,7 +191,7 @@ public virtual void Refresh()
         if (m_BoxCollider == null) { return; }
         m_IsAutoMoving = false;
         Vector3 newScrollingObjectPos = m_ScrollingObject.transform.position;
-        newScrollingObjectPos.x = transform.position.x + (m_IsVertical ? 0.0f : m_BoxCollider.center.x + m_BoxCollider.bounds.extents.x - m_ScrollingObjectHalfSize.x + m_ScrollingObjectBoundCenter.x);
+        newScrollingObjectPos.x = transform.position.x + (m_IsVertical ? 0.0f : m_BoxCollider.center.x + m_BoxCollider.bounds.extents.x - m_ScrollingObjectHalfSize.x - m_ScrollingObjectBoundCenter.x);
         newScrollingObjectPos.y = transform.position.y + (m_IsVertical ? m_BoxCollider.center.y - m_BoxCollider.bounds.extents.y + m_ScrollingObjectHalfSize.y - m_ScrollingObjectBoundCenter.y : 0.0f);
         m_ScrollingObject.transform.position = newScrollingObjectPos;
     }
@@ -205,7 +205,7 @@ public virtual void Refresh()
         }
         else
         {
-            value = m_ScrollingObject.transform.position.x - m_ScrollingObjectHalfSize.x - m_ScrollingObjectBoundCenter.x;
+            value = m_ScrollingObject.transform.position.x - m_ScrollingObjectHalfSize.x + m_ScrollingObjectBoundCenter.x;
         }
         return value;
     }
@@ -219,7 +219,7 @@ public virtual void Refresh()
         }
         else
         {
-            value = m_ScrollingObject.transform.position.x + m_ScrollingObjectHalfSize.x - m_ScrollingObjectBoundCenter.x;
+            value = m_ScrollingObject.transform.position.x + m_ScrollingObjectHalfSize.x + m_ScrollingObjectBoundCenter.x;
         }
         return value;
     }
