@@ -126,6 +126,11 @@ public class ShakeButtonEffect : BUIButtonEffect
 	/// <param name="enable">If set to <c>true</c> enable.</param>
 	private void Shake(bool enable)
 	{
+		if(enable == true && m_ShakeEnabled == false)
+		{
+			m_InitialPosition = transform.localPosition;
+		}
+
 		m_ShakeEnabled = enable;
 
 		if(m_ShakeEnabled == false)
