@@ -39,6 +39,11 @@ public class ShowFPS : MonoBehaviour
 
     private void Update()
     {
+        if (Time.deltaTime <= 0f)
+        {
+            return;
+        }
+
         m_TimeLeft -= Time.deltaTime;
         m_AccumulatedTime += (Time.timeScale / Time.deltaTime);
         m_TotalAccumulated += (Time.timeScale / Time.deltaTime);
