@@ -136,8 +136,8 @@ public class StoreScrollData : ScrollData
 		// Add all other sorted items
 		foreach (PackController pack in m_PackList)
 		{
-			// Ignore selected items
-			if(pack.StoreItemSelected)
+			// Ignore selected locked items
+			if(pack.StoreItemSelected && !pack.Pack.IsUnlocked)
 			{
 				continue;
 			}
