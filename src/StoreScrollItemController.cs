@@ -56,6 +56,8 @@ public class StoreScrollItemController : ScrollItemController
 					SwitchPackPositions(pack.gameObject, packs[lockedIndex].gameObject);
 					packs[i] = packs[lockedIndex];
 					packs[lockedIndex] = pack;
+					OrderedPackList[i] = packs[i];
+					OrderedPackList[lockedIndex] = pack;
 				}
 			}
 		}
