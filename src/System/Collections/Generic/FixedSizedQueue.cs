@@ -116,7 +116,8 @@ namespace System.Collections.Generic
 
 		public override bool Equals( object queue )
 		{
-			return this.q.Equals( queue );
+			FixedSizedQueue< T > other = queue as FixedSizedQueue< T >;
+			return other != null && this.q.Equals( other.q );
 		}
 
 
