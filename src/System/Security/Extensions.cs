@@ -11,6 +11,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security;
 using Mono.Xml;
 using UnityEngine;
@@ -309,7 +310,7 @@ namespace TelraTia {
 			Hashtable defaultValues     = fDefault.Attributes;
 			foreach(string element in defaultValues.Keys)
 			{
-				m_DefaultValues.Add(element, float.Parse( (string)defaultValues[element]));
+				m_DefaultValues.Add(element, float.Parse( (string)defaultValues[element], CultureInfo.InvariantCulture));
 			}
 			
 			// get all progressions
@@ -414,7 +415,7 @@ namespace TelraTia {
 			{
 				// Substitution is plain text: with default 10 at level 3, "default+index*2"
 				// becomes "10+3*2".
-				equationStr             = equationStr.Replace("default", m_DefaultValues[key].ToString() );
+				equationStr             = equationStr.Replace("default", m_DefaultValues[key].ToString(CultureInfo.InvariantCulture) );
 				equationStr             = equationStr.Replace("index", progressLevel.ToString() );
 				
 				// the previous value
@@ -427,7 +428,7 @@ namespace TelraTia {
 					{
 						prevVal                 = GetValue(key, progressLevel-1);
 					}
-					equationStr                = equationStr.Replace("prev", prevVal.ToString() );
+					equationStr                = equationStr.Replace("prev", prevVal.ToString(CultureInfo.InvariantCulture) );
 				}
 				
 				// any value at anytime of any equation
@@ -453,7 +454,7 @@ namespace TelraTia {
 					{
 						Debug.LogError("You can't evaluate the value of index: "+toEvaluate +" while already evaluating it! This is an Infinite loop! Value will be 0.");
 					}
-					equationStr             = equationStr.Replace(evaltoReplace, evaluatedVal.ToString() );
+					equationStr             = equationStr.Replace(evaltoReplace, evaluatedVal.ToString(CultureInfo.InvariantCulture) );
 				}
 				
 				res                     =   TelraTia.Math.MathEvaluator.EvaluateEquation(equationStr);
