@@ -184,10 +184,12 @@ namespace TelraTia.AgeGates
 
             switch (name)
             {
+                case "AGE": type = eChallengeType.AGE; break;
                 case "BIRTH_YEAR": type = eChallengeType.BIRTH_YEAR; break;
                 case "MULTIPLICATION": type = eChallengeType.MULTIPLICATION; break;
                 case "SEQUENCE": type = eChallengeType.SEQUENCE; break;
                 case "SHAPE": type = eChallengeType.SHAPE; break;
+                case "CUSTOM_MIXED_AUDIENCE_GATE": type = eChallengeType.CUSTOM_MIXED_AUDIENCE_GATE; break;
             }
 
             return type;
