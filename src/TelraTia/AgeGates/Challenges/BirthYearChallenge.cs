@@ -131,7 +131,11 @@ namespace TelraTia.AgeGates.Challenges
 
 			// Get the current date
 			int currentDate = DateTime.Now.Year;
-			int birthyear = int.Parse(input);
+			int birthyear;
+			if (!int.TryParse(input, out birthyear))
+			{
+				return false;
+			}
 			int userAge = currentDate - birthyear;
 
 			// Differentiate if this is a mixed audience challenge or not
