@@ -19,11 +19,11 @@ namespace TelraTia.AgeGates.Challenges
 		/// <summary>
 		/// The m min age.
 		/// </summary>
-		private int m_MinAge = AgeGateChallenge.DEFAULT_MAX_AGE;
+		private int m_MinAge;
 		/// <summary>
 		/// The m max age.
 		/// </summary>
-		private int m_MaxAge;
+		private int m_MaxAge = AgeGateChallenge.DEFAULT_MAX_AGE;
 
 		/// <summary>
 		/// Gets or sets the max age.
@@ -80,8 +80,9 @@ namespace TelraTia.AgeGates.Challenges
 
 			if (IsValidResponse(value))
 			{
-				int age = int.Parse(value);
-				if ((age >= m_MinAge) &&
+				int age;
+				if (int.TryParse(value, out age) &&
+					(age >= m_MinAge) &&
 					(age <= m_MaxAge))
 				{
 					// Get the current date
