@@ -38,6 +38,11 @@ namespace TelraTia.BelnoTra
             UnregisterDelegates(m_Button);
         }
 
+        protected virtual void OnDestroy()
+        {
+            BUIInitializer.ConfigurationUpdated -= OnConfigurationUpdated;
+        }
+
         protected virtual void OnButtonDeselected(IBUIButton button) { }
         protected virtual void OnButtonPressed(IBUIButton button) { }
         protected virtual void OnButtonReleased(IBUIButton button) { }
