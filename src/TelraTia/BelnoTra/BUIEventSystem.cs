@@ -37,7 +37,7 @@ namespace TelraTia.BelnoTra
         {
             float height = Screen.height / Screen.dpi;
             float scalarUnitsToInches = inches / height;
-            float scalarUnits = scalarUnitsToInches * orthographicSize;
+            float scalarUnits = scalarUnitsToInches * Screen.height;
             int pixels = (int)scalarUnits;
 
             return pixels;
