@@ -30,7 +30,7 @@ namespace TelraTia.BelnoTra.Configurations {
 
         #region Properties
 
-        private IDictionary<string, ButtonEffectsSettings> m_ButtonEffectsSettings = Defaults.BUTTON_EFFECTS;
+        private IDictionary<string, ButtonEffectsSettings> m_ButtonEffectsSettings = new Dictionary<string, ButtonEffectsSettings>(Defaults.BUTTON_EFFECTS);
 
         #endregion
 
