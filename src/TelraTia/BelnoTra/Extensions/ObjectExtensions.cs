@@ -40,9 +40,9 @@ namespace TelraTia.BelnoTra.Extensions
             {
                 Action<UnityEngine.Object> destroyAction = UnityEngine.Object.Destroy;
                 Action<UnityEngine.Object> destroyImmediateAction = UnityEngine.Object.DestroyImmediate;
-                // The choice here is the reverse of SafeDestroy: Destroy inside the editor and
-                // DestroyImmediate outside it.
-                Action<UnityEngine.Object> action = Application.isEditor ? destroyAction : destroyImmediateAction;
+                // The choice here is the reverse of SafeDestroy: Destroy inside the editor in play
+                // mode and DestroyImmediate otherwise.
+                Action<UnityEngine.Object> action = Application.isEditor && Application.isPlaying ? destroyAction : destroyImmediateAction;
                 action(target);
             }
         }
