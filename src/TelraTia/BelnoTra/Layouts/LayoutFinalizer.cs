@@ -129,6 +129,11 @@ namespace TelraTia.BelnoTra.Layouts
                 SetBehavioursEnabled<AspectRatioFitter>(gameObject, false, m_IncludeChildren, m_IncludeSelf);
             }
 
+            if (IsFlagSet(m_ComponentsMask, eComponentMask.CanvasScalar))
+            {
+                SetBehavioursEnabled<CanvasScaler>(gameObject, false, m_IncludeChildren, m_IncludeSelf);
+            }
+
             if (IsFlagSet(m_ComponentsMask, eComponentMask.ContentSizeFitter))
             {
                 SetBehavioursEnabled<ContentSizeFitter>(gameObject, false, m_IncludeChildren, m_IncludeSelf);
