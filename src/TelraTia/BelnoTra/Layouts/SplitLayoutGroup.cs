@@ -187,11 +187,11 @@ namespace TelraTia.BelnoTra.Layouts
                     // With one side empty, the ratio is recomputed from the other side's active
                     // and listed counts. It is stored back in m_WidthRatio, which later
                     // RecalculateContainerSize calls also use.
-                    m_WidthRatio = (1f / m_RightChildren.Count) * rightActiveChildrenCount / m_RightChildren.Count;
+                    m_WidthRatio = (1f / m_RightChildren.Count) * rightActiveChildrenCount;
                 }
                 else if (isRightSizeZero)
                 {
-                    m_WidthRatio = (1f / m_LeftChildren.Count) * leftActiveChildrenCount / m_LeftChildren.Count;
+                    m_WidthRatio = (1f / m_LeftChildren.Count) * leftActiveChildrenCount;
                 }
 
                 // This path reads m_ParentRectTransform without a null check, so it must be
