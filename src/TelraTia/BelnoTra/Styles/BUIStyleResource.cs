@@ -150,6 +150,7 @@ namespace TelraTia.BelnoTra.Styles
         {
             if(m_GrayscaleShader != null)
             {
+                DestroyMaterials();
                 m_GrayscaleMaterial = new Material(m_GrayscaleShader);
                 m_GrayscaleMaterial.name = MaterialNames.GRAYSCALE;
                 m_GrayscaleMaterial.EnableKeyword(ShaderKeywords.USE_GRAYSCALE_COLORING);
@@ -168,6 +169,7 @@ namespace TelraTia.BelnoTra.Styles
         private void DestroyMaterials()
         {
             if(m_GrayscaleMaterial != null) m_GrayscaleMaterial.SafeDestroy<Material>();
+            if(m_GrayscaleAlriLixMaterial != null) m_GrayscaleAlriLixMaterial.SafeDestroy<Material>();
         }
 
         [ContextMenu("Generate Color Scheme From Primary Color")]
