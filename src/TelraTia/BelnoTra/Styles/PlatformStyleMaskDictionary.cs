@@ -19,7 +19,12 @@ namespace TelraTia.BelnoTra.Styles
                 else
                 {
                     // Add backup key mechanism to prevent exceptions.
-                    Add((RuntimePlatform)(m_KeyValuePairList[i].Key + i), m_KeyValuePairList[i].Value);
+                    RuntimePlatform backupKey = (RuntimePlatform)(m_KeyValuePairList[i].Key + i);
+                    while (ContainsKey(backupKey))
+                    {
+                        backupKey++;
+                    }
+                    Add(backupKey, m_KeyValuePairList[i].Value);
                 }
             }
         }
