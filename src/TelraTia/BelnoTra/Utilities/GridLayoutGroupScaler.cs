@@ -85,7 +85,7 @@ namespace TelraTia.BelnoTra.Utilities
                         var cellSpacing = m_LayoutGroup.spacing;
 
                         var width = parentRectSize.width;
-                        var padding = (columns * cellSpacing.x) * 0.5f;
+                        var padding = ((columns - 1) * cellSpacing.x) / (float)columns;
                         var cellSide = (width / (float)columns) - padding;
 
                         var cellSize = Vector2.one * (cellSide);
