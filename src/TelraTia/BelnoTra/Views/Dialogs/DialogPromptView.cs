@@ -195,7 +195,7 @@
  
          private static void SetText(BUIText text, String value, Boolean isLocalizationKey = false)
          {
-             if (text != null && !String.IsNullOrEmpty(value))
+             if (text != null && value != null)
              {
                  if (isLocalizationKey)
                  {
