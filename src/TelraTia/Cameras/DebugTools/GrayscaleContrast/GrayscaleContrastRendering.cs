@@ -35,7 +35,7 @@ namespace TelraTia.Cameras.DebugTools.GrayscaleContrast
                 m_CameraPrefab = Resources.Load<Camera>(CAMERA_PREFAB_PATH);
             }
 
-            if (m_CameraPrefab != null)
+            if (m_CameraPrefab != null && m_ValueContrastCamera == null)
             {
                 m_ValueContrastCamera = GameObject.Instantiate(m_CameraPrefab);
                 GameObject.DontDestroyOnLoad(m_ValueContrastCamera);
