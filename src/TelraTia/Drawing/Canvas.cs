@@ -240,7 +240,7 @@ namespace TelraTia.Drawing {
                 float halfDistance = Vector2.Distance(start, end) * 0.5f;
 
                 // Verify that motion is neither backwards (Dot product < -0.3)	or straight (Dot product == 1).
-				float dot = Vector2.Dot(m_LastDirection, currentDirection);
+				float dot = Vector2.Dot(lastDirection, currentDirection);
                 if (dot > -0.3f && dot < 0.985f) {
                     float lastAngle = Mathf.Atan2(bezierLastDirection.y, bezierLastDirection.x) * Mathf.Rad2Deg;
                     float curAngle = Mathf.Atan2(currentDirection.y, currentDirection.x) * Mathf.Rad2Deg;
