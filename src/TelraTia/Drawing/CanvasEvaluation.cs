@@ -239,6 +239,10 @@ namespace TelraTia.Drawing
                 for (float y = boundsMin.y; y <= boundsMax.y; y += m_Interval)
                 {
                     // by calulating all valid evaluation points based on the provided sized texture, we only need to check against a single tiling texture to know all valid points
+                    if (tex == null)
+                    {
+                        continue;
+                    }
                     Vector2 checkPosition = DrawingHelper.WorldPositionToTexturePosition(new Vector3(x, y, 0), Camera.main, ref isInsideBounds, tex.width, tex.height, rendererTextureScale, objectRenderer);
                     if (tex != null && IsValidTexturePixel(tex.GetPixel((int)checkPosition.x, (int)checkPosition.y)))
                     {
@@ -660,8 +664,9 @@ namespace TelraTia.Drawing
         /// </summary>
         protected void UpdatePercentage()
         {
-            m_Percentage = Mathf.Clamp01(((float)m_HitCount / m_Checkpoints.Count) / m_CompleteRatio);
-            if (!m_IsCompleted && ((float)m_HitCount / m_Checkpoints.Count) >= m_CompleteRatio)
+            float hitRatio = m_Checkpoints.Count > 0 ? (float)m_HitCount / m_Checkpoints.Count : 0f;
+            m_Percentage = Mathf.Clamp01(hitRatio / m_CompleteRatio);
+            if (!m_IsCompleted && m_Checkpoints.Count > 0 && hitRatio >= m_CompleteRatio)
             {
                 m_IsCompleted = true;
             }
