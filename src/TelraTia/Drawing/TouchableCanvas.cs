@@ -267,6 +267,7 @@ namespace TelraTia.Drawing
         /// <param name="evt">Evt.</param>
         public virtual void OnTouchEnded(TouchEvent evt)
         {
+            ResetRenderSmoothLine(ref m_BezierLastDirections[evt.fingerId], ref m_LastDirections[evt.fingerId]);
             NotifyObservers(TouchableComponent.TouchableComponentState.TouchEnded);
         }
         #endregion
