@@ -52,11 +52,10 @@ namespace TelraTia.Extensions
                         }
                         else // If it is not a string it should be an int
                         {
-                            // A non-string value is used as a position in Enum.GetValues, which is
-                            // sorted by underlying value, and not as the enum's numeric value: for
-                            // enum { A = 1, B = 5 } a stored 1 gives B.
+                            // A non-string value is taken as the enum's numeric value: for
+                            // enum { A = 1, B = 5 } a stored 1 gives A.
                             var intVal = (int)Convert.ChangeType(tmp, typeof(int));
-                            value = (T)Enum.GetValues(typeof(T)).GetValue(intVal);
+                            value = (T)Enum.ToObject(typeof(T), intVal);
                             retVal = true;
                         }
                     }
