@@ -20,13 +20,13 @@ namespace TelraTia.Extensions
             UnityEngine.Object component = null;
             // Keeps climbing while nothing was found at the current level or the found component
             // is disabled; each step overwrites component with the next ancestor's result.
-            while (parent != null && (component == null || (component != null && !(component as MonoBehaviour).enabled)))
+            while (parent != null && (component == null || (component is Behaviour && !((Behaviour)component).enabled)))
             {
                 component = parent.GetComponent(typeof(T));
                 parent = parent.parent;
             }
 
-            return component as T;
+            return (component is Behaviour && !((Behaviour)component).enabled) ? null : component as T;
         }
 
         /// <summary>
