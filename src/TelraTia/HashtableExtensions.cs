@@ -35,11 +35,11 @@ namespace TelraTia
                     }
                     else
                     {
-                        // Unlike the string branch, nothing is caught here: the number is used as
-                        // a position in Enum.GetValues, and a position out of range throws to the
-                        // caller.
+                        // Unlike the string branch, nothing is caught here: the number is taken as
+                        // the enum member's value, and a value that cannot be converted throws to
+                        // the caller.
                         int intValue = (int)Convert.ChangeType(value, typeof(int));
-                        result = (T)Enum.GetValues(type).GetValue(intValue);
+                        result = (T)Enum.ToObject(type, intValue);
                     }
                 }
                 else if (type.IsValueType)
