@@ -58,6 +58,7 @@ namespace TelraTia.Initialization.Modules
             {
                 if (m_HaltOnFailure)
                 {
+                    OnFailure();
                     throw;
                 }
                 else
