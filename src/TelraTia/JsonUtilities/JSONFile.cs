@@ -408,7 +408,7 @@ namespace TelraTia.JsonUtilities
                             for (int i = 0; i < entryList.Count; i++) {
                                 IDictionary entryDictionary = entryList[i] as IDictionary;
                                 if (entryDictionary != null) {
-                                    SetNestedValue(keyPath, entryDictionary, value);
+                                    SetNestedValue(new Queue(keyPath), entryDictionary, value);
                                 }
                             }
                         }
@@ -437,7 +437,12 @@ namespace TelraTia.JsonUtilities
                                     string realKey = keyStr.Replace(arraySuffix, string.Empty);
                                     IList listValue = dictionary[realKey] as IList;
                                     if (listValue != null && entryIndex >= 0 && entryIndex < listValue.Count) {
-                                        listValue[entryIndex] = System.Convert.ChangeType(value, type);
+                                        try {
+                                            listValue[entryIndex] = System.Convert.ChangeType(value, type);
+                                        }
+                                        catch (System.SystemException e) {
+                                            LogWarningFormat("Unable to convert \"{0}\" to \"{1}\". {2}", value, type, e);
+                                        }
                                     }
                                 }
                             }
