@@ -21,7 +21,7 @@ namespace TelraTia.MoreApps
             m_SourceTextureColors = texture.GetPixels32();
 			destTex = new Texture2D((int)resolution.x, (int)resolution.y, TextureFormat.ARGB32, false);
             colors = destTex.GetPixels32();
-            textureDimensions = resolution;
+            textureDimensions = new Vector2(texture.width, texture.height);
             invTextureDimensions.x =  1.0f / textureDimensions.x;
             invTextureDimensions.y = 1.0f / textureDimensions.y;
             for (int y = 0; y < destTex.height; ++y)
