@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -137,8 +138,8 @@ namespace TelraTia.MoreApps
 			m_HideButtonTimer = new Timer(0, MoreAppsManager.Instance.UseUnscaledTime);
 
 			string[] buttonOffsetPercentage = m_LocationEntry.ButtonOffsetPercentage.Split(',');
-			var moveAlongX = -(float.Parse(buttonOffsetPercentage[0]) / 100f * transform.localPosition.x);
-			var moveAlongY = -(float.Parse(buttonOffsetPercentage[1]) / 100f * transform.localPosition.y);
+			var moveAlongX = -(float.Parse(buttonOffsetPercentage[0], CultureInfo.InvariantCulture) / 100f * transform.localPosition.x);
+			var moveAlongY = -(float.Parse(buttonOffsetPercentage[1], CultureInfo.InvariantCulture) / 100f * transform.localPosition.y);
 			if (m_MoreAppsUIPanel.m_CustomSlideAxis == MoreAppsButtonUIPanel.eCustomSlideAxis.X)
 			{
 				m_MoreAppsUIPanel.m_HiddenPositionDiff = new Vector3(m_MoreAppsUIPanel.m_HiddenPositionDiff.x - moveAlongX, 0, m_MoreAppsUIPanel.m_HiddenPositionDiff.z);
@@ -415,7 +416,7 @@ namespace TelraTia.MoreApps
                 {
                     dpi = DEFAULT_DPI;
                 }
-                return Mathf.Floor(dpi / DEFAULT_DPI);
+                return Mathf.Max(DEFAULT_SCREEN_SCALE, Mathf.Floor(dpi / DEFAULT_DPI));
 			}
 		}
 
