@@ -84,8 +84,7 @@ namespace TelraTia.MoreApps {
                             byte[] results = request.downloadHandler.data;
                             Texture2D texture = m_ImagesInfo[imageDataKey].Image;
                             //read received data to the texture
-                            texture.LoadImage(results);
-                            if (texture != null)
+                            if (texture != null && texture.LoadImage(results))
                             {
                                 //Clamp - edge pixels are used outside of main texture
                                 texture.wrapMode = TextureWrapMode.Clamp;
