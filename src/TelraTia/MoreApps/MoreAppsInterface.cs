@@ -277,6 +277,17 @@ namespace TelraTia.MoreApps
                     }
                     HandleCommandClose(closeImmediately);
                 }
+                else if (command == CALLBACK_COMMAND_CLOSE_FINISHED)
+                {
+                    if (m_IsClosing)
+                    {
+                        Destroy(gameObject);
+                    }
+                    else
+                    {
+                        CloseMoreApps();
+                    }
+                }
                 else if (command == CALLBACK_COMMAND_ERROR)
                 {
                     HandleCommandError();
@@ -509,7 +520,7 @@ namespace TelraTia.MoreApps
                 {
                     CloseMoreApps();
                 }
-                else
+                else if (!m_IsClosing)
                 {
                     m_TouchBlocker.SetActive(true);
                     ShowWebView();
