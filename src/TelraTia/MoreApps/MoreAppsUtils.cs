@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Globalization;
 
 namespace TelraTia.MoreApps
 {
@@ -37,7 +38,7 @@ namespace TelraTia.MoreApps
 
         public static double GetUnixTimestamp(string value)
         {
-            return (DateTime.Parse(value) - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
+            return (DateTime.Parse(value, null, DateTimeStyles.AdjustToUniversal) - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
         }
 
         public static T GetComponentInObject<T>(GameObject obj)
