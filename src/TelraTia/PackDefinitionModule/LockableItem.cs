@@ -25,6 +25,8 @@ public class LockableItem : MonoBehaviour
     protected bool m_IsLockInititalized                 = false;
     // The lock icon.
     protected GameObject m_Icon                         = null;
+    // The progress bar icon.
+    protected GameObject m_ProgressBar                  = null;
     // The name of the item.
     protected string m_ItemName                         = null;
     // The name of the pack that the item is part of.
@@ -136,7 +138,7 @@ public class LockableItem : MonoBehaviour
     /// </summary>
     public void SetAsProgressBar()
     {
-        SetAsIcon(ref m_Icon, m_ProgressBarPrefab, false);
+        SetAsIcon(ref m_ProgressBar, m_ProgressBarPrefab, false);
     }
 
     /// <summary>
@@ -155,6 +157,11 @@ public class LockableItem : MonoBehaviour
         if (m_Icon != null)
         {
             m_Icon.SetActive(false);
+        }
+
+        if (m_ProgressBar != null)
+        {
+            m_ProgressBar.SetActive(false);
         }
     }
 
