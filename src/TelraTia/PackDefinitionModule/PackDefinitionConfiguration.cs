@@ -134,7 +134,8 @@ namespace TelraTia.PackDefinitionModule
                                 && !packName.Equals(SwrveKeys.ITEM_CLASS)
                                 && !packName.Equals(SwrveKeys.DESCRIPTION)
                                 && !packName.Equals(SwrveKeys.THUMBNAIL)
-                                && !packName.Contains(Keys.FREE_PACKS))
+                                && !packName.Contains(Keys.FREE_PACKS)
+                                && !packName.Contains(Keys.DISABLED_PACKS))
                             {
                                 var existingPackName = string.Empty;
                                 var existingPack = Singleton<PackDefinition>.Instance.GetPackForItem(itemName, true);
@@ -191,7 +192,7 @@ namespace TelraTia.PackDefinitionModule
                             var packName = freePackPair.Key;
                             var oldPack = m_Packs[packName];
 
-                            var isDisabled = false;
+                            var isDisabled = oldPack.IsDisabled;
                             if(disabledPackNameHash.ContainsKey(packName))
                             {
                                 isDisabled = disabledPackNameHash[packName];
@@ -230,8 +231,11 @@ namespace TelraTia.PackDefinitionModule
                 RemoveItem(source, item);
                 AddItem(destination, item);
 
-                m_ItemToPackNameMap[itemName].Remove(source.Name);
-                m_ItemToPackNameMap[itemName].Add(destination.Name);
+                if (m_ItemToPackNameMap.ContainsKey(itemName))
+                {
+                    m_ItemToPackNameMap[itemName].Remove(source.Name);
+                    m_ItemToPackNameMap[itemName].Add(destination.Name);
+                }
             }
         }
         private void MoveItemToPack(string itemName, string source, string destination)
