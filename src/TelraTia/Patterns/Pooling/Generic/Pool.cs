@@ -64,6 +64,7 @@ namespace TelraTia.Patterns.Pooling.Generic
 		{
 			if (m_Instances != null)
 			{
+				CountAll -= m_Instances.Count;
 				m_Instances.Clear();
 			}
 		}
