@@ -31,7 +31,7 @@ namespace TelraTia.Patterns.Pooling.Tests
 			m_GameObjectPool.ActionOnGet += RandomizeScale;
 			m_GameObjectPool.ActionOnRelease += ResetTransform;
 
-			m_GameObjectPool.ContainerName = "TestPool";
+			m_GameObjectPool.ContainerName = m_PoolName;
 			m_GameObjectPool.Prefab = m_Prefab;
 
 			m_GameObjectPool.TemporalFill(m_TemporalFillCount, m_TemporalFillInterval);
