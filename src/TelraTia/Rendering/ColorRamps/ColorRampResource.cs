@@ -103,6 +103,17 @@ namespace TelraTia.Rendering.ColorRamps
                                            m_Texture.height != m_TextureHeight);
             if (shouldCreateNewTexture)
             {
+                if (m_Texture != null)
+                {
+                    if (Application.isPlaying)
+                    {
+                        Destroy(m_Texture);
+                    }
+                    else
+                    {
+                        DestroyImmediate(m_Texture);
+                    }
+                }
                 m_Texture = new Texture2D(m_TextureWidth, m_TextureHeight);
             }
             return GradientToTexture(m_Gradient, m_Texture); 
