@@ -38,6 +38,12 @@ namespace TelraTia.Rendering.ColorRamps
             Initialize();
             UpdateMaterial();
         }
+
+        void OnEnable()
+        {
+            Initialize();
+            UpdateMaterial();
+        }
         
         void OnValidate()
         {
@@ -54,6 +60,7 @@ namespace TelraTia.Rendering.ColorRamps
                     {
                         m_Renderer.material = m_SourceMaterial;
                         m_SourceMaterial = null;
+                        Destroy(m_NewMaterial);
                         m_NewMaterial = null;
                     }
                 }
@@ -63,6 +70,7 @@ namespace TelraTia.Rendering.ColorRamps
                     {
                         m_Renderer.sharedMaterial = m_SourceMaterial;
                         m_SourceMaterial = null;
+                        DestroyImmediate(m_NewMaterial);
                         m_NewMaterial = null;
                     }
                 }
