@@ -78,7 +78,7 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		public int Load( string key, int defaultValue) {
 			var retVal = defaultValue;
 			if (m_Hashtable.ContainsKey(key)) {
-				int.TryParse(m_Hashtable[key].ToString(), out retVal);
+				if (!int.TryParse(m_Hashtable[key].ToString(), out retVal)) retVal = defaultValue;
 			}
 
 			return retVal;
@@ -87,7 +87,7 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		public float Load ( string key, float defaultValue ) {
 			var retVal = defaultValue;
 			if (m_Hashtable.ContainsKey(key)) {
-				float.TryParse(m_Hashtable[key].ToString(), out retVal);
+				if (!float.TryParse(m_Hashtable[key].ToString(), out retVal)) retVal = defaultValue;
 			}
 
 			return retVal;
@@ -105,7 +105,7 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		public bool Save () {
 			var status = true;
 		
-			if (string.IsNullOrEmpty(m_Filename) || m_Hashtable == null || m_Hashtable.Count == 0)
+			if (string.IsNullOrEmpty(m_Filename) || m_Hashtable == null)
 			{
 				return false;
 			}
@@ -277,7 +277,8 @@ namespace TelraTia.SaveManagerModule.FileStorage
 		}
 		
 		void DoModuleUpdate() {
-			string saveFileData = GetLegacySaveDataIfValid();
+			var currentData = ReadSaveData();
+			string saveFileData = LandanoJson.jsonDecode( currentData ) is Hashtable ? currentData : GetLegacySaveDataIfValid();
 			
 			bool moduleUpdateSuccess = true;
 			m_Hashtable = JSONToHashtable( saveFileData );
