@@ -200,7 +200,10 @@ namespace TelraTia.SaveManagerModule.FileStorage
 			try
 			{
 				var directoryPath = Path.GetDirectoryName( m_FilePath );
-				Directory.CreateDirectory( directoryPath );
+				if( !string.IsNullOrEmpty( directoryPath ) )
+				{
+					Directory.CreateDirectory( directoryPath );
+				}
 				
 				var signature = ComputeSignature( m_Content, m_Salts );
 				SetSignature( m_Content, signature );
