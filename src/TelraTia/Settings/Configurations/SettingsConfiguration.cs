@@ -108,7 +108,7 @@ namespace TelraTia.Settings.Configurations {
         private string m_DefaultLanguage = Defaults.DEFAULT_LANGUAGE;
         [SerializeField]
         [HideInInspector]
-        private List<string> m_SupportedLanguages = Defaults.SUPPORTED_LANGUAGES;
+        private List<string> m_SupportedLanguages = new List<string>(Defaults.SUPPORTED_LANGUAGES);
 
         [Header("More Landano")]
         [SerializeField]
@@ -167,7 +167,7 @@ namespace TelraTia.Settings.Configurations {
         private UserAgreementConfiguration m_UserAgreementConfiguration;
         private HelpAndFaqConfiguration m_HelpAndFaqConfiguration;
 
-        private HashSet<string> m_DisabledSectionIds = Defaults.DISABLED_SECTIONS;
+        private HashSet<string> m_DisabledSectionIds = new HashSet<string>(Defaults.DISABLED_SECTIONS);
         #endregion
 
         public static ResetHandler ResetHandler {
