@@ -16,6 +16,7 @@ namespace TelraTia.Settings.Views.Sections
         [SerializeField] private RectTransform m_BannerTextAnchor = null;
         private GameObject m_StoreBannerImage = null;
         private GameObject m_StoreBannerText = null;
+        private Material m_StoreBannerMaterial = null;
 
 
         // Protected functions
@@ -57,7 +58,12 @@ namespace TelraTia.Settings.Views.Sections
         {
             if (m_StoreBannerBackground != null && material != null)
             {
-                m_StoreBannerBackground.material = Instantiate(material);
+                if (m_StoreBannerMaterial != null)
+                {
+                    Destroy(m_StoreBannerMaterial);
+                }
+                m_StoreBannerMaterial = Instantiate(material);
+                m_StoreBannerBackground.material = m_StoreBannerMaterial;
                 if (m_DefaultBackground != null)
                 {
                     m_DefaultBackground.enabled = false;
