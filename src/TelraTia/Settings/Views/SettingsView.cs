@@ -24,6 +24,7 @@ namespace TelraTia.Settings.Views
         [SerializeField] private GameObject m_Content = null;
 
         private SettingsSection[] m_Sections;
+        private readonly List<GameObject> m_CustomButtons = new List<GameObject>();
 
 
         // Messages
@@ -68,6 +69,16 @@ namespace TelraTia.Settings.Views
 
         private void ApplyCustomButtons(SettingsConfiguration config)
         {
+            for (int i = 0; i < m_CustomButtons.Count; i++)
+            {
+                if (m_CustomButtons[i] != null)
+                {
+                    m_CustomButtons[i].transform.SetParent(null, false);
+                    Destroy(m_CustomButtons[i]);
+                }
+            }
+            m_CustomButtons.Clear();
+
             if (config.CustomButtons.Count > 0)
             {
                 for (int i = 0; i < config.CustomButtons.Count; i++)
@@ -76,6 +87,7 @@ namespace TelraTia.Settings.Views
 
                     if (buttonObj != null)
                     {
+                        m_CustomButtons.Add(buttonObj);
                         int siblingIndex = -1;
                         string targetIndexStr = buttonObj.name.Substring(3, 2);
 
