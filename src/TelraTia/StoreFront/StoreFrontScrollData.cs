@@ -183,7 +183,7 @@ namespace TelraTia.StoreFront
             // iterate from top!
             foreach (var targetItem in m_PackList)
             {
-                if (targetItem.StoreItemSelected || UnlocksMultiplePacks(targetItem.ProductID) || targetItem.StorePackDisabled)
+                if (UnlocksMultiplePacks(targetItem.ProductID) || targetItem.StorePackDisabled)
                 {
                     continue;
                 }
