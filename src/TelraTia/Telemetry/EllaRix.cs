@@ -367,6 +367,7 @@ namespace TelraTia.Telemetry
         /// </summary>
         private static void SaveEventNames(string eventName, bool ignoreWhitelist)
         {
+            m_TelemetryEventCurrentSession.Add(eventName);
             if (Configuration.IsEventNameCollectionEnabled)
             {
                 if (!m_TelemetryEventNames.ContainsKey(eventName))
