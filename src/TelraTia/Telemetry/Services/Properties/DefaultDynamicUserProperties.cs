@@ -50,7 +50,7 @@ namespace TelraTia.Telemetry.Services.Properties
             public const string TIMESTAMP = "timestamp";
         }
 
-        private const string TIMESTAMP_FORMAT = "yyyy/MM/dd hh/mm/ss";
+        private const string TIMESTAMP_FORMAT = "yyyy/MM/dd HH/mm/ss";
         private const string SUBSCRIPTION_DATE_TIME_FORMAT = "yyyyMMdd";
         private const string AD_PROMO_SAVE_KEY = "AdvertisementPromoKey";
 
