@@ -129,6 +129,12 @@ namespace TelraTia.UnityIAP.Analytics
                         // Parse the value as a list of country codes.
                         string[] countries = countryList.Split(',');
 
+                        // Trim and upper-case each code so that lookups match regardless of spacing or case.
+                        for (int c = 0; c < countries.Length; ++c)
+                        {
+                            countries[c] = countries[c].Trim().ToUpper();
+                        }
+
                         // Create the UserSegmentationGroup object and add it to our list of segmentation groups.
                         UserSegmentationGroup group = new UserSegmentationGroup(id, countries);
                         newGroups.Add(group);
