@@ -838,7 +838,7 @@ namespace TelraTia.UnityIAP.Products
             var isOnSale = currentPrice < originalPrice;
 
             isOnSale &= currentPrice != 0.01m;
-            isOnSale &= currentPrice != 0.01m;
+            isOnSale &= originalPrice != 0.01m;
 
             return isOnSale;
         }
