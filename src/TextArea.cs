@@ -26,6 +26,7 @@ public class TextArea : MonoBehaviour
     protected List<string> m_Words;
     protected List<GameObject> m_TextMeshes;
     protected int m_LineCount;
+    private List<GameObject> m_Lines = new List<GameObject>();
 
     void Awake()
     {
@@ -52,7 +53,7 @@ public class TextArea : MonoBehaviour
         Build();
         BoxCollider parentCollider = GetComponent<Collider>() as BoxCollider;
         Vector3 parentNewExtents = parentCollider.bounds.extents;
-        Vector3 parentNewCenter = parentCollider.bounds.center;
+        Vector3 parentNewCenter = parentCollider.center;
         parentNewExtents.x = m_TextBounds.bounds.extents.x;
         parentNewExtents.y = GetFlowTextHeight() / 2f;
         parentNewCenter.y = -parentNewExtents.y + m_LineHeight;
@@ -111,8 +112,16 @@ public class TextArea : MonoBehaviour
             }
             m_TextMeshes.Clear();
             m_TextMeshes = null;
+            foreach (var lineGO in m_Lines)
+            {
+                lineGO.transform.DetachChildren();
+                lineGO.transform.parent = null;
+                Destroy(lineGO);
+            }
+            m_Lines.Clear();
         }
         m_TextMeshes = new List<GameObject>();
+        m_LineCount = 0;
         m_LineCount++;
         GameObject currentLine = NewLine(currentLineIndex);
         for (int i = 0; i < currentWordsCount; ++i)
@@ -205,7 +214,7 @@ public class TextArea : MonoBehaviour
 
     protected GameObject NewLine(int lineIndex)
     {
-        return new GameObject("Line" + lineIndex)
+        GameObject line = new GameObject("Line" + lineIndex)
         {
             transform =
             {
@@ -214,6 +223,8 @@ public class TextArea : MonoBehaviour
                 localEulerAngles = Vector3.zero
             }
         };
+        m_Lines.Add(line);
+        return line;
     }
 
     protected void AlignCenter()
