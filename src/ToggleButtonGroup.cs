@@ -50,7 +50,10 @@ public class ToggleButtonGroup : Subject, IObserver
     {
         foreach (UIToggleButton btn in m_ToggleBtnList)
         {
-            btn.SetButtonOn(btn.m_UIButtonID == btnId ? true : false);
+            if (btn != null)
+            {
+                btn.SetButtonOn(btn.m_UIButtonID == btnId ? true : false);
+            }
         }
     }
 
