@@ -238,6 +238,8 @@ public class TouchManager : SingletonComponent<TouchManager>
         m_TouchHits.Clear();
         m_ActiveTouchHandlers.Clear();
         m_ActiveTouchHandlersToRemove.Clear();
+        m_GameObjectTouchHandlerMap.Clear();
+        m_AllowedTouchHandlers.Clear();
     }
 
     private void Collider2DToTouchHits(TouchEvent touchEvent, Collider2D[] collider2Ds, Camera camera, List<sTouchHit> touchHits)
@@ -527,7 +529,7 @@ public class TouchManager : SingletonComponent<TouchManager>
     {
         for (int i = 0; i < m_Cameras.Count; ++i)
         {
-            if(m_Cameras[i].pixelRect.Contains(inputPosition))
+            if(m_Cameras[i] != null && m_Cameras[i].pixelRect.Contains(inputPosition))
             {
                 return true;
             }
