@@ -50,6 +50,7 @@ public class TransformableController : Subject, ITouchable
     private float m_OnSecondFingerRotation;
     private float m_InitialScaleRatio = 1.0f;
     private static bool m_FingerControllerTaken = false;
+    private bool m_HoldsFingerController = false;
 
     public Vector3 CurrentTouchedPosition
     {
@@ -216,12 +217,16 @@ public class TransformableController : Subject, ITouchable
 
         m_FirstFinger = null;
 
-        m_FingerControllerTaken = false;
+        if (m_HoldsFingerController)
+        {
+            m_FingerControllerTaken = false;
+            m_HoldsFingerController = false;
+        }
     }
 
     private void CheckForSecondFinger()
     {
-        if (m_FirstFinger != null && m_FingerController != null && m_FingerController.FingerIsAvailable)
+        if (m_FirstFinger != null && m_SecondFinger == null && m_FingerController != null && m_FingerController.FingerIsAvailable)
         {
             m_SecondFinger = m_FingerController.GetAvailableFinger();
 
@@ -262,6 +267,7 @@ public class TransformableController : Subject, ITouchable
         }
 
         m_FingerControllerTaken = true;
+        m_HoldsFingerController = true;
 
         m_CurrentTouchedPosition = m_Camera.ScreenToWorldPoint(new Vector3(evt.position.x, evt.position.y, 0.0f));
         m_Offset = new Vector3(transform.position.x, transform.position.y, 0) - new Vector3(m_CurrentTouchedPosition.x, m_CurrentTouchedPosition.y, 0);
@@ -289,6 +295,7 @@ public class TransformableController : Subject, ITouchable
         if (!shouldTouchesPass)
         {
             Reset();
+            return false;
         }
 
         AudioManager.Instance.PlaySFX(m_SFXTouchBegin);
