@@ -337,7 +337,8 @@ public class UIButton : BaseTouchable, IButton
             buttonCtrl.m_ButtonState = ButtonComponent.ButtonState.ButtonUp;
         }
 
-        SwitchSprite(m_ButtonUpSpriteName);
+        if(m_IsEnabled)
+            SwitchSprite(m_ButtonUpSpriteName);
 
         if (ButtonUpResponse != null)
             ButtonUpResponse();
