@@ -69,7 +69,10 @@ public class UIDirectionalButton : BaseTouchable, ITouchable
         base.OnDestroy();
 
         // Unregister the touch component for this instance.
-        m_TouchableComponent.UnregisterTouchComponent();
+        if (m_TouchableComponent != null)
+        {
+            m_TouchableComponent.UnregisterTouchComponent();
+        }
         m_TouchableComponent = null;
     }
 
