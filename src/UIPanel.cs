@@ -115,6 +115,9 @@ public class UIPanel : Observer
     /// </summary>
     public virtual void HideImmediate(bool stopAnimation = false)
     {
+        // Initialize the panel.
+        Initialize();
+
         if (stopAnimation
             && m_CurrentAnimation != null)
         {
