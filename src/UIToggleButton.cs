@@ -253,12 +253,12 @@ public class UIToggleButton : BaseTouchable, IButton
             {
                 m_AnimatedSprite.Play(m_ButtonOffAnimationId, false); // hide on finish = false
             }
-            else if(m_Sprite != null && m_ButtonOnSpriteName != string.Empty)
+            else if(m_Sprite != null && m_ButtonOffSpriteName != string.Empty)
             {
                 m_Sprite.SwitchSprite(m_ButtonOffSpriteName);
             }
             
-            if(m_SwitchIconOnButtonPress && m_IconSprite  != null && m_ButtonOnIconSpriteName != string.Empty)
+            if(m_SwitchIconOnButtonPress && m_IconSprite  != null && m_ButtonOffIconSpriteName != string.Empty)
             {
                 m_IconSprite.SwitchSprite(m_ButtonOffIconSpriteName);
             }
@@ -322,12 +322,12 @@ public class UIToggleButton : BaseTouchable, IButton
             {
                 m_AnimatedSprite.Play(m_ButtonOffAnimationId, false); // hide on finish = false
             }
-            else if(m_Sprite != null && m_ButtonOnSpriteName != string.Empty)
+            else if(m_Sprite != null && m_ButtonOffSpriteName != string.Empty)
             {
                 m_Sprite.SwitchSprite(m_ButtonOffSpriteName);
             }
             
-            if(m_SwitchIconOnButtonPress && m_IconSprite  != null && m_ButtonOnIconSpriteName != string.Empty)
+            if(m_SwitchIconOnButtonPress && m_IconSprite  != null && m_ButtonOffIconSpriteName != string.Empty)
             {
                 m_IconSprite.SwitchSprite(m_ButtonOffIconSpriteName);
             }
