@@ -105,7 +105,7 @@ namespace Utilities
         }
 
         public bool Remove(KeyValuePair<TKey, TValue> item) {
-            return m_Dictionary.Remove(item.Key);
+            return ((ICollection<KeyValuePair<TKey, TValue>>)m_Dictionary).Remove(item);
         }
         #endregion
 
