@@ -11,10 +11,10 @@ namespace Utilities
 
         public static void CallMethodWithNameContaining<T>(T instance, string methodName, object[] param)
         {
-            string typeName = instance.GetType().Name;
+            string typeName = instance.GetType().AssemblyQualifiedName;
             if (!m_MethodInfos.ContainsKey(typeName))
             {
-                MethodInfo[] methodInfos = typeof(T).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                MethodInfo[] methodInfos = instance.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 m_MethodInfos.Add(typeName, methodInfos);
             }
 
