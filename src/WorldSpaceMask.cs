@@ -73,6 +73,11 @@ public class WorldSpaceMask : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        Renderer maskRenderer = GetComponent<Renderer>();
+        if (maskRenderer != null && maskRenderer.material != null)
+        {
+            Destroy(maskRenderer.material);
+        }
         m_MaskAnchor = null;
         m_MaskTexture = null;
     }
