@@ -30,6 +30,7 @@ public class AlriLixAnimationBehaviourPingPong : AlriLixAnimationBehaviour
 		{
 			// Let's go the other way now
 			m_IsGoingForward = !m_IsGoingForward;
+			m_IsReversed = !m_IsGoingForward;
 
 			// Check whether we're going to end now
 			if (!m_Looping && m_HasChangedDirection)
