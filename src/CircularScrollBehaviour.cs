@@ -294,7 +294,7 @@ public class CircularScrollBehaviour : ScrollBehaviour
 			if (m_CircularController.m_AimContainersToPivot)
 			{
 				Vector3 direction = (container.transform.position - pivot).normalized;
-				float rotation = Mathf.Atan2(direction.y - originAxe.y, direction.x - originAxe.x) * Mathf.Rad2Deg - 90.0f;
+				float rotation = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 90.0f;
 				container.transform.rotation = Quaternion.Euler(new Vector3(0.0f, 0.0f, rotation));
 			}
 		}
