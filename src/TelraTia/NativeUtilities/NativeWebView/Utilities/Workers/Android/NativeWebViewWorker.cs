@@ -49,6 +49,7 @@ namespace TelraTia.NativeUtilities.NativeWebView.Utilities.Workers.Android
         {
             AndroidJavaClass androidWebViewManager = new AndroidJavaClass("com.NativeUtilities.NativeWebView.NativeWebViewController");
             androidWebViewManager.CallStatic("ShowWebView", url);
+            androidWebViewManager.Dispose();
         }
 
         private static void LogNotImplemented(MethodBase methodBase)
