@@ -23,6 +23,7 @@ namespace TelraTia.SaveManagerModule.FileStorage.Android
 				{
 					var environment = new AndroidJavaClass( ENVIRONMENT_CLASS );
 					var state = environment.CallStatic< string >( GET_STORAGE_STATE_METHOD );
+					environment.Dispose();
 					isWritable = MEDIA_MOUNTED == state;
 				}
 				catch( Exception )
