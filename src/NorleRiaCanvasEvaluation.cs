@@ -299,7 +299,7 @@ public class NorleRiaCanvasEvaluation : Subject
         }
 
         // 40 hits of 100 checkpoints with ratio 0.8 gives 0.5.
-        m_Percentage = Mathf.Clamp01((float)m_HitCount / (float)m_Checkpoints.Count / m_CompleteRatio);
+        m_Percentage = m_Checkpoints.Count > 0 ? Mathf.Clamp01((float)m_HitCount / (float)m_Checkpoints.Count / m_CompleteRatio) : 0f;
 
         NotifyObservers(null);
         return hit;
