@@ -53,5 +53,26 @@ namespace NailSalon.Tests
             audio.MuteMusic(false);
             audio.StopMusic(false);
         }
+
+        [Fact]
+        public void MusicPausedWhileTheAppIsAwayGoesOnFromWhereItStoppedWhenItComesBack()
+        {
+            AudioClip song = StandInEngine.CreateAudioClip("Song", 30f);
+            AudioManager audio = AudioManager.Instance;
+            audio.SetMusicAsLooping(false);
+            audio.PlayMusic(song);
+            StandInEngine.RunFrames(120);
+            AudioSource source = audio.GetComponentsInChildren<AudioSource>(true).Single(s => s.clip == song);
+            float pausedAt = source.time;
+
+            StandInEngine.SendApplicationFocus(false);
+            Assert.False(source.isPlaying);
+            StandInEngine.SendApplicationFocus(true);
+            StandInEngine.RunFrames(1);
+
+            Assert.True(source.isPlaying);
+            Assert.True(source.time >= pausedAt);
+            audio.StopMusic(false);
+        }
     }
 }
