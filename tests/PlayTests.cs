@@ -114,7 +114,7 @@ namespace NailSalon.Tests
             Assert.Equal(shown, sprite.Shown);
             Assert.Equal(completions, sprite.Completions);
             Assert.Equal(completions == 0, sprite.Animated.IsPlaying);
-            Assert.Contains(3, sprite.Events);
+            Assert.Equal(new[] { 3 }, sprite.Events);
         }
 
         [Fact]
