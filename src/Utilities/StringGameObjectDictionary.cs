@@ -22,7 +22,12 @@ namespace Utilities
                     continue;
                 }
 
-                Add(m_KeyValuePairList[i].Key+i, m_KeyValuePairList[i].Value);
+                string backupKey = m_KeyValuePairList[i].Key + i;
+                while (ContainsKey(backupKey))
+                {
+                    backupKey += i;
+                }
+                Add(backupKey, m_KeyValuePairList[i].Value);
             }
         }
     }
