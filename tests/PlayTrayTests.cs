@@ -121,6 +121,14 @@ namespace NailSalon.Tests
             Assert.True(sprite.IsPlaying);
             StandInEngine.RunFrames(8);
             Assert.NotEqual(held, sprite.SpriteId);
+
+            // The app sent to the background pauses the game, and brought back resumes it.
+            StandInEngine.SendApplicationPause(true);
+            Assert.True(PauseManager.Instance.IsPaused);
+            Assert.False(sprite.IsPlaying);
+            StandInEngine.SendApplicationPause(false);
+            Assert.False(PauseManager.Instance.IsPaused);
+            Assert.True(sprite.IsPlaying);
         }
     }
 }
