@@ -18,7 +18,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Jobs 23 and 31: advertisements through AdvertisementHelper, on the stand-in networks (they initialise, and have a
+    // Advertisements through AdvertisementHelper, on the stand-in networks (they initialise, and have a
     // blank ad only when NAILSALON_ADS_FILL names them). The ad configurations come from the data server alone, signed
     // with the maker's key (none is made here): with the data server client set offline (its DataServerClientOffline
     // preference) they come from src/Resources, as the ad modules are started by the host.

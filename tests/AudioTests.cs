@@ -12,7 +12,7 @@ namespace NailSalon.Tests
             StandInEngine.Boot();
         }
 
-        // ---------------------------------------------------------------- voice-over (job 5)
+        // ---------------------------------------------------------------- voice-over
 
         [Fact]
         public void AVoiceOverSequencePlaysInOrderAndCallsBackAtItsEnd()
@@ -29,7 +29,7 @@ namespace NailSalon.Tests
             Assert.True(VOController.Instance.CanPlayVO);
         }
 
-        // ---------------------------------------------------------------- music (job 5)
+        // ---------------------------------------------------------------- music
 
         [Fact]
         public void MusicCrossFadesToTheNewClipAndMutingSilencesIt()

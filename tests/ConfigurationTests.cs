@@ -10,7 +10,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Remote configuration (job 3): the Configuration module joins the data server client at the URL setting of the
+    // Remote configuration: the Configuration module joins the data server client at the URL setting of the
     // DataServerClient config, which these tests point at the data server stand-in (stubs/Servers).
     public class ConfigurationTests : EngineTest, IDisposable
     {

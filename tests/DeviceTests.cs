@@ -34,7 +34,7 @@ namespace NailSalon.Tests
         }
 
 
-        // ---------------------------------------------------------------- deep links (job 28)
+        // ---------------------------------------------------------------- deep links
 
         [Fact]
         public void ADeepLinkReachesItsHandlerPlainOrWrappedInJson()
@@ -49,7 +49,7 @@ namespace NailSalon.Tests
             Assert.Equal(new[] { "store/2", "gallery/1" }, TestDeepLinks.Received);
         }
 
-        // ---------------------------------------------------------------- validated time (job 29)
+        // ---------------------------------------------------------------- validated time
 
         [Fact]
         public void NtpTimeFromTheStandInIsTrustedAndAClosedPortGivesTheTimeout()
@@ -119,7 +119,7 @@ namespace NailSalon.Tests
             NTPTime.Port = 123;
         }
 
-        // ---------------------------------------------------------------- movies (job 27)
+        // ---------------------------------------------------------------- movies
 
         [Fact]
         public void AMovieCannotBeSkippedBeforeItsDelayThenSkipsAndCallsBack()
@@ -172,7 +172,7 @@ namespace NailSalon.Tests
             UnityEngine.Object.Destroy(guiCamera.gameObject);
         }
 
-        // ---------------------------------------------------------------- web view (job 26)
+        // ---------------------------------------------------------------- web view
 
         [Fact]
         public void TheWebViewOpensWithItsOptionsAndItsNativeCloseCallsBack()
@@ -190,7 +190,7 @@ namespace NailSalon.Tests
             Assert.False(NativeWebViewManager.Instance.IsWebViewOpen);
         }
 
-        // ---------------------------------------------------------------- more apps (job 25)
+        // ---------------------------------------------------------------- more apps
 
         [Fact]
         public void MoreAppsImagesOfTheConfiguredLocationDownloadFromTheStandInAndAreCached()
@@ -217,7 +217,7 @@ namespace NailSalon.Tests
             }
         }
 
-        // ---------------------------------------------------------------- permissions (job 30)
+        // ---------------------------------------------------------------- permissions
 
         [Fact]
         public void TheStoragePermissionIsExplainedAskedAndGrantedThenTheTargetedSceneLoads()
@@ -254,7 +254,7 @@ namespace NailSalon.Tests
             UnityEngine.Object.Destroy(obj);
         }
 
-        // ---------------------------------------------------------------- save to the photo library (jobs 15, 30)
+        // ---------------------------------------------------------------- save to the photo library
 
         [Fact]
         public void AGalleryPhotoGoesToThePhotoLibraryOnceItsPermissionIsGranted()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // The hand photo (job 13): free style from the main menu opens the hand screen with the photo-or-model popup;
+    // The hand photo: free style from the main menu opens the hand screen with the photo-or-model popup;
     // the photo choice loads the picture hand and opens the Photo scene, where the stand-in camera films and the
     // buttons take, retake and accept the picture; the accepted one is saved as HandPhoto.png.
     public class PhotoTests : EngineTest, IDisposable

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Sprite animation (job 34): an AlriLix atlas, an AlriLixAnimationData with one clip and a
+    // Sprite animation: an AlriLix atlas, an AlriLixAnimationData with one clip and a
     // LandanoAnimatedSprite on one object, as a sprite prefab holds them; frames run at 60 fps.
     public class PlayTests : EngineTest
     {

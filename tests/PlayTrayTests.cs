@@ -6,7 +6,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Trays and pause (jobs 7, 31), built as their scenes would build them: components added to inactive
+    // Trays and pause, built as their scenes would build them: components added to inactive
     // objects, serialized fields set, then activated. The GUI camera the scene would register with
     // CameraManager is handed to the containers directly.
     public class PlayTrayTests : EngineTest, System.IDisposable

@@ -12,8 +12,8 @@ using Xunit;
 namespace NailSalon.Tests
 {
     // The salon's screens as their scenes hold them, opened by the flow's actions and driven by touches: the hand
-    // screen's steps to the finish snapshot and the payoff (job 12), Match This chosen and finished (job 16), the
-    // challenges' packs (job 19), the main menu's more apps (job 25).
+    // screen's steps to the finish snapshot and the payoff, Match This chosen and finished, the
+    // challenges' packs, the main menu's more apps.
     public class SalonFlowTests : EngineTest, IDisposable
     {
         private readonly SalonScenes m_Salon = new SalonScenes();

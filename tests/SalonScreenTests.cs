@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace NailSalon.Tests
 {
-    // The salon's screens (jobs 8-11), each built as its scene holds it (SalonScenes, with the prefabs and art they
+    // The salon's screens, each built as its scene holds it (SalonScenes, with the prefabs and art they
     // load handed to Resources as the project's assets hold them), opened by the flow's action that the game's
     // buttons trigger and driven by touches through TouchManager.
     public class SalonScreenTests : EngineTest, IDisposable

@@ -68,7 +68,7 @@ namespace NailSalon.Tests
             return renderer;
         }
 
-        // Polish coverage (job 8): touches scored as GlitterCanvas scores them, with the colour's id.
+        // Polish coverage: touches scored as GlitterCanvas scores them, with the colour's id.
         [Fact]
         public void PolishCoverageCountsAPointOnceAndANewColourTakesItOverWithoutCountingAgain()
         {
@@ -93,7 +93,7 @@ namespace NailSalon.Tests
             Object.DestroyImmediate(nail);
         }
 
-        // Drawing canvas (job 35): a canvas that makes its own texture, as by default, and its evaluation's brush.
+        // Drawing canvas: a canvas that makes its own texture, as by default, and its evaluation's brush.
         [Fact]
         public void ACanvasEvaluatesOnTheTextureItMade()
         {
@@ -119,7 +119,7 @@ namespace NailSalon.Tests
             Object.DestroyImmediate(surface);
         }
 
-        // The designer certificate (job 16), opened by the flow as the main menu's medal opens it.
+        // The designer certificate, opened by the flow as the main menu's medal opens it.
         [Fact]
         public void TheDesignerCertificateShowsThePlayersTitleAndANewOneWhenRefreshed()
         {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Jobs 18 and 19: the store on the billing stand-in (unpaid unless a test accepts payments) and pack locking.
+    // The store on the billing stand-in (unpaid unless a test accepts payments) and pack locking.
     public class StoreTests : EngineTest, IDisposable
     {
         private readonly List<KeyValuePair<StoreProduct, ePurchaseFailureReason>> m_Failures = new List<KeyValuePair<StoreProduct, ePurchaseFailureReason>>();

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NailSalon.Tests
 {
-    // Job 24: events reach the services (Flurry and Swrve stand-ins), timed events report their durations.
+    // Telemetry: events reach the services (Flurry and Swrve stand-ins), timed events report their durations.
     public class TelemetryTests : EngineTest
     {
         private static SwrveSDK Swrve

@@ -18,7 +18,7 @@ using Object = UnityEngine.Object;
 
 namespace NailSalon.Tests
 {
-    // Parents' corner, albums, age gate, dialogs and credits (jobs 15, 20, 21, 22, 32), built as their scenes
+    // Parents' corner, albums, age gate, dialogs and credits, built as their scenes
     // would build them: components added to inactive objects, serialized fields set, then activated.
     public class UiTests : EngineTest, IDisposable
     {
@@ -46,7 +46,7 @@ namespace NailSalon.Tests
             }
         }
 
-        // ---------------------------------------------------------------- age gate (job 21)
+        // ---------------------------------------------------------------- age gate
 
         internal sealed class Gate
         {
@@ -211,7 +211,7 @@ namespace NailSalon.Tests
             }
         }
 
-        // ---------------------------------------------------------------- settings (job 20)
+        // ---------------------------------------------------------------- settings
 
         [Theory]
         [InlineData(typeof(MusicSection))]
@@ -295,7 +295,7 @@ namespace NailSalon.Tests
             SetInternetReachable(false);
         }
 
-        // ---------------------------------------------------------------- dialogs (job 22)
+        // ---------------------------------------------------------------- dialogs
 
         [Fact]
         public void DialogBuilderShowsADialogWhoseButtonsCallBack()
@@ -400,7 +400,7 @@ namespace NailSalon.Tests
             return dialog;
         }
 
-        // ---------------------------------------------------------------- albums (job 15)
+        // ---------------------------------------------------------------- albums
 
         [Fact]
         public void ParentsAlbumOpensUnderItsGameKeyWithItsTitleAndTheKidsAlbumWithTheirs()
@@ -428,7 +428,7 @@ namespace NailSalon.Tests
             Assert.Equal("My Album", album.m_TitleText.text);
         }
 
-        // ---------------------------------------------------------------- credits (job 32)
+        // ---------------------------------------------------------------- credits
 
         [Fact]
         public void CreditsSectionShowsTheSectionsOfTheCreditsDataAndScrollsThemWhileOpen()
