@@ -1,41 +1,41 @@
-using System;
-using System.Collections.Generic;
-
 namespace TelraTia.NativeUtilities.NativeWebView.Utilities
 {
-    public class CallbackHandler<T>
+    public static class CallbackHandler
     {
-        private Dictionary<T, Action> m_NativeCallbacks = new Dictionary<T, Action>();
-
-        public void Register(T key, Action callback)
+        public enum eKey
         {
-            m_NativeCallbacks.Add(key, callback);
+            CLOSE,
+            TIMEOUT,
+            PAGE_LOAD
         }
 
-        public void Unregister(T key)
-        {
-            if (m_NativeCallbacks.ContainsKey(key))
-            {
-                m_NativeCallbacks.Remove(key);
-            }
-        }
+        private static CallbackHandler<eKey>         m_Native;
+        private static CallbackHandler<NativeWebViewOption.eType>    m_User;
 
-        public void Invoke(T key)
+        public static CallbackHandler<eKey> Native
         {
-            if (m_NativeCallbacks.ContainsKey(key))
+            get
             {
-                Action callback = m_NativeCallbacks[key];
-
-                if (callback != null)
+                if (m_Native == null)
                 {
-                    callback();
+                    m_Native = new CallbackHandler<eKey>();
                 }
+
+                return m_Native;
             }
         }
 
-        public void Clear()
+        public static CallbackHandler<NativeWebViewOption.eType> User
         {
-            m_NativeCallbacks.Clear();
+            get
+            {
+                if (m_User == null)
+                {
+                    m_User = new CallbackHandler<NativeWebViewOption.eType>();
+                }
+
+                return m_User;
+            }
         }
     }
 }
