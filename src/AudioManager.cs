@@ -2037,24 +2037,8 @@ public class AudioManager : MonoBehaviour
 
     public void StopAllLoopingSFX()
     {
-        // Stops the per-tag coroutines first, so no pending fade or removal runs against the
-        // cleared table. Then it silences every part, destroys each part's AudioSource component
-        // and forgets every tag.
-        StopAllLoopingSFXCoroutines();
-
-        if (m_LoopingSFXs != null)
-        {
-            foreach (LoopingSFX loopingSFX in m_LoopingSFXs.Values)
-            {
-                loopingSFX.LoopAudioSource.Stop();
-                loopingSFX.Kill();
-                Destroy(loopingSFX.BeginAudioSource);
-                Destroy(loopingSFX.LoopAudioSource);
-                Destroy(loopingSFX.EndAudioSource);
-            }
-
-            m_LoopingSFXs.Clear();
-        }
+        // Stopping every looping effect also removes them: see RemoveAllLoopingSFX.
+        RemoveAllLoopingSFX();
     }
 
     public void StopLoopingSFX(string tag, bool fadeOut)
@@ -2092,7 +2076,9 @@ public class AudioManager : MonoBehaviour
 
     public void RemoveAllLoopingSFX()
     {
-        // Same as StopAllLoopingSFX, each part's AudioSource component is also destroyed.
+        // Stops the per-tag coroutines first, so no pending fade or removal runs against the
+        // cleared table. Then it silences every part, destroys each part's AudioSource component
+        // and forgets every tag.
         StopAllLoopingSFXCoroutines();
 
         if (m_LoopingSFXs != null)
