@@ -107,9 +107,10 @@ public class VOController : MonoBehaviour
                 {
                     if (m_CurrentDelay <= 0)
                     {
-                        // play it
-                        PlayQueuedVO(m_QueuedVOs[0]);
+                        // play it, taken off the queue first: its played callback may change the queue
+                        sVOInfo queuedVO = m_QueuedVOs[0];
                         m_QueuedVOs.RemoveAt(0);
+                        PlayQueuedVO(queuedVO);
                         m_CurrentDelay = m_Delay;
                     }
                     else
@@ -126,9 +127,10 @@ public class VOController : MonoBehaviour
 
                     if (m_OnQueuedVOsEnded != null)
                     {
-                        // call on ended event
-                        m_OnQueuedVOsEnded();
+                        // call on ended event, cleared first: it may start a sequence with its own
+                        OnQueuedVOEnded onQueuedVOsEnded = m_OnQueuedVOsEnded;
                         m_OnQueuedVOsEnded = null;
+                        onQueuedVOsEnded();
                     }
                 }
             }
@@ -187,19 +189,19 @@ public class VOController : MonoBehaviour
      */
     public bool PlayVO(sVOInfo vo, OnQueuedVOEnded onQueuedVoEnded = null)
     {
-        m_OnQueuedVOsEnded = onQueuedVoEnded;
-
         if (vo.m_DoNotPlayTime > 0 && m_CurrentDoNotPlays.ContainsKey(vo.m_VOPath) == true)
         {
             return false;
         }
         if (vo.m_DelayPlayTime > 0)
         {
+            m_OnQueuedVOsEnded = onQueuedVoEnded;
             m_CurrentDelayedVOs[vo] = vo.m_DelayPlayTime;
             return false;
         }
         if (vo.m_IsForced == true || m_CanPlayVO == true)
         {
+            m_OnQueuedVOsEnded = onQueuedVoEnded;
             m_CurrentDelay = m_Delay;
 
             // remove current queued since we need to play another VO
@@ -224,6 +226,10 @@ public class VOController : MonoBehaviour
 
             if (!bDuplicateVO)
             {
+                if (onQueuedVoEnded != null)
+                {
+                    m_OnQueuedVOsEnded = onQueuedVoEnded;
+                }
                 m_QueuedVOs.Add(vo);
                 return true;
             }
@@ -257,8 +263,9 @@ public class VOController : MonoBehaviour
         {
             if (m_OnQueuedVOsEnded != null)
             {
-                m_OnQueuedVOsEnded();
+                OnQueuedVOEnded onQueuedVOsEnded = m_OnQueuedVOsEnded;
                 m_OnQueuedVOsEnded = null;
+                onQueuedVOsEnded();
             }
         }
     }
@@ -344,11 +351,12 @@ public class VOController : MonoBehaviour
      */
     private void OnPlayVO()
     {
+        // set even when nothing can be played, so that Update goes on with the queue and its end
+        m_IsVOPlaying = true;
+
         // play the VO sound sfx
 		if (!AudioManager.IsInstanceNull && string.IsNullOrEmpty(m_VOInfoToPlay.m_VOPath) == false)
         {
-            m_IsVOPlaying = true;
-
             if (AudioManager.Instance.IsVOEnabled)
             {
                 AudioManager.Instance.PlayVOSFXWithCallback(m_VOInfoToPlay.m_VOPath, null);
@@ -361,7 +369,7 @@ public class VOController : MonoBehaviour
                 if (m_VOInfoToPlay.m_DoNotPlayTime > 0)
                 {
                     // add the VO path to the list of VOs that should not be played again 
-                    m_CurrentDoNotPlays.Add(m_VOInfoToPlay.m_VOPath, m_VOInfoToPlay.m_DoNotPlayTime);
+                    m_CurrentDoNotPlays[m_VOInfoToPlay.m_VOPath] = m_VOInfoToPlay.m_DoNotPlayTime;
                 }
             }
         }
