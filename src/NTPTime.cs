@@ -109,8 +109,16 @@ public static class NTPTime
     {
         m_IsGettingHostEntry = false;
 
-        IPHostEntry ipHostInfo = Dns.EndGetHostEntry(ar);
-        StartSocket(ipHostInfo.AddressList);
+        try
+        {
+            IPHostEntry ipHostInfo = Dns.EndGetHostEntry(ar);
+            StartSocket(ipHostInfo.AddressList);
+        }
+        catch (SocketException)
+        {
+            // No address for the server (offline, a failed lookup): the next Update gives the caller its timeout.
+            m_DidFail = m_IsUpdatingTime;
+        }
     }
 
     private static void StartSocket(IPAddress[] addresses)

@@ -84,6 +84,13 @@ namespace NailSalon.Tests
                 Assert.True(RunUntilAnswered(() => !(bool)updating.GetValue(null), 600));
             }
 
+            // No address for the server's name: the caller gets its timeout, even with no timer (as validated time asks).
+            NTPTime.Server = "no-such-host.invalid";
+            bool unknownTimedOut = false;
+            NTPTime.RequestInternetTime(null, () => unknownTimedOut = true);
+            Assert.True(RunUntilAnswered(() => unknownTimedOut, 300));
+            NTPTime.Server = "localhost";
+
             // The server is gone (its port closed, as offline): the caller gets its timeout at once, not its timer's.
             bool closedReceived = false;
             bool closedTimedOut = false;
