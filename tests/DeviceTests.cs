@@ -222,6 +222,32 @@ namespace NailSalon.Tests
                 Assert.Equal(eDownloadResult.ERROR, MoreAppsImageDownloader.GetImageDataForApp("App3").Result);
                 Assert.Equal(2, MoreAppsImageDownloader.GetNumberOfAvailableAppIcons());
             }
+
+            string folder = Path.Combine(StandInEngine.DataFolder, "MoreAppsServer");
+            foreach (string app in new[] { "AppB", "AppC" })
+            {
+                Directory.CreateDirectory(Path.Combine(folder, app));
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "MoreApps", "App1", "button.png"), Path.Combine(folder, app, "button.png"));
+            }
+            using (MoreAppsServer server = new MoreAppsServer(0, folder))
+            {
+                string serverBaseUrl = MoreAppsImageDownloader.SERVER_BASE_URL;
+                MoreAppsImageDownloader.SERVER_BASE_URL = server.Url;
+                // AppB has not changed on the server since it was cached, AppC has: AppC's old copy is downloaded again.
+                File.WriteAllText(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "MoreAppsImageManifest.json"), "{ \"AppB\": 4102444800, \"AppC\": 1 }");
+                foreach (string app in new[] { "AppB", "AppC" })
+                {
+                    Directory.CreateDirectory(Path.Combine(MoreAppsImageDownloader.BASE_PATH, app));
+                    File.WriteAllText(Path.Combine(MoreAppsImageDownloader.BASE_PATH, app, "button.png"), "old");
+                    MoreAppsImageDownloader.AddImageRequest(app);
+                }
+                bool done = false;
+                MoreAppsManager.Instance.StartCoroutine(MoreAppsImageDownloader.DownloadImages(() => done = true));
+                Assert.True(RunUntilAnswered(() => done, 600));
+                MoreAppsImageDownloader.SERVER_BASE_URL = serverBaseUrl;
+                Assert.Equal("old", File.ReadAllText(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "AppB", "button.png")));
+                Assert.NotEqual("old", File.ReadAllText(Path.Combine(MoreAppsImageDownloader.BASE_PATH, "AppC", "button.png")));
+            }
         }
 
         // ---------------------------------------------------------------- permissions

@@ -71,6 +71,7 @@ namespace TelraTia.MoreApps
                 double currentTimeStamp = m_ManifestJson.GetDoubleValue(imageKey, 0);
                 if (modifiedTimeStamp > currentTimeStamp)
                 {
+                    m_ShouldUseCachedImages = false;
                     if (m_ImageManifestTable.Contains(imageKey))
                     {
                         m_ImageManifestTable[imageKey] = modifiedTimeStamp;
