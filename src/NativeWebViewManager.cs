@@ -37,6 +37,8 @@ public class NativeWebViewManager : SingletonComponent<NativeWebViewManager>
         }
 
         CallbackHandler.Native.Register(CallbackHandler.eKey.CLOSE, OnClose);
+        CallbackHandler.Native.Register(CallbackHandler.eKey.TIMEOUT, OnTimeout);
+        CallbackHandler.Native.Register(CallbackHandler.eKey.PAGE_LOAD, OnPageLoad);
     }
 
     public void OpenNativeWebView(string url, params NativeWebViewOption[] parameters)

@@ -185,12 +185,18 @@ namespace NailSalon.Tests
         public void TheWebViewOpensWithItsOptionsAndItsNativeCloseCallsBack()
         {
             int closed = 0;
+            List<string> events = new List<string>();
             NativeWebViewManager.Instance.OpenNativeWebView("https://www.example/help",
-                TelraTia.NativeUtilities.NativeWebView.NativeWebViewOption.OnClose(() => closed++));
+                TelraTia.NativeUtilities.NativeWebView.NativeWebViewOption.OnClose(() => closed++),
+                TelraTia.NativeUtilities.NativeWebView.NativeWebViewOption.OnPageLoad(() => events.Add("loaded")),
+                TelraTia.NativeUtilities.NativeWebView.NativeWebViewOption.OnTimeout(() => events.Add("timed out")));
             Assert.True(NativeWebViewManager.Instance.IsWebViewOpen);
 
             NativeWebViewManager.Instance.SendMessage("HandleWebViewCallback", "NOT_A_CALLBACK");
+            NativeWebViewManager.Instance.SendMessage("HandleWebViewCallback", "PAGE_LOAD");
+            NativeWebViewManager.Instance.SendMessage("HandleWebViewCallback", "TIMEOUT");
             Assert.Equal(0, closed);
+            Assert.Equal(new[] { "loaded", "timed out" }, events);
             NativeWebViewManager.Instance.CloseCurrentWebView();
 
             Assert.Equal(1, closed);
