@@ -61,6 +61,17 @@ namespace NailSalon.Tests
         }
 
         [Fact]
+        public void ATelemetryConfigurationThatTurnsEventNameCollectionOnKeepsItOn()
+        {
+            StandInEngine.AddAsset("Configs/Telemetry", new TextAsset("{ \"EnableEventNameCollection\": true }"));
+            EllaRixWrapperConfiguration configuration = TelraTia.Configurations.DynamicConfiguration.Create<EllaRixWrapperConfiguration>();
+            configuration.Load();
+            StandInEngine.RefreshResources();
+
+            Assert.True(configuration.IsEventNameCollectionEnabled);
+        }
+
+        [Fact]
         public void ATimedEventReportsItsDurationWithoutThePausedTimeInSwrveBuckets()
         {
             Telemetry.MainMenuTimer_Nail_Start();

@@ -540,8 +540,6 @@ namespace TelraTia.Telemetry
 
                 ArrayList appsFlyerWhitelist = jsonFile.GetObjectValue(EllaRixWrapperConfiguration.Keys.APPS_FLYER_WHITELIST_KEYWORDS, EllaRixWrapperConfiguration.Defaults.APPS_FLYER_WHITELIST_KEYWORDS) as ArrayList;
                 this.SetWhitelist(m_AppsFlyerWhitelistedKeywords, appsFlyerWhitelist);
-
-                IsEventNameCollectionEnabled = false;
             }
         }
 
