@@ -60,11 +60,11 @@ public class OneSlideScrollBehaviour : ScrollBehaviour {
         } else if (Mathf.Abs(speed) >= m_VelocityThreshold) {
             if (m_ScrollItemController.IsVertical) {
                 if (speed > 0) {
-                    if (m_ScrollItemController.IsLoopable || (!m_ScrollItemController.IsLoopable && m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.SelectedIndex] != 0)) {
+                    if (m_ScrollItemController.IsLoopable || (!m_ScrollItemController.IsLoopable && m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.SelectedIndex] < m_ScrollItemController.ScrollData.m_ComponentList.Count - 1)) {
                         ScrollTo(m_ScrollVelocity, m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.GetNextIndex(m_ScrollItemController.SelectedIndex)]);
                     }
                 } else if (speed < 0) {
-                    if (m_ScrollItemController.IsLoopable || (!m_ScrollItemController.IsLoopable && m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.SelectedIndex] < m_ScrollItemController.ScrollData.m_ComponentList.Count - 1)) {
+                    if (m_ScrollItemController.IsLoopable || (!m_ScrollItemController.IsLoopable && m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.SelectedIndex] != 0)) {
                         ScrollTo(m_ScrollVelocity, m_ScrollItemController.ScrollItemReferenceIndex[m_ScrollItemController.GetPreviousIndex(m_ScrollItemController.SelectedIndex)]);
                     }
                 }
