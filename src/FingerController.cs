@@ -88,10 +88,10 @@ public class FingerController : MonoBehaviour
         {
             finger = m_AvailableFingers[m_AvailableFingers.Count - 1];
             m_AvailableFingers.Remove(finger);
-        }
 
-        finger.transform.localEulerAngles = Vector3.zero;
-        finger.transform.localScale = Vector3.one;
+            finger.transform.localEulerAngles = Vector3.zero;
+            finger.transform.localScale = Vector3.one;
+        }
 
         return finger;
     }
