@@ -163,9 +163,9 @@ public class PreviewWindow : SubjectObserver
         if (m_HandController != null)
         {
             m_HandController.RegisterObserver(this);
-        }         
 
-        UpdatePreviewWindow();
+            UpdatePreviewWindow();
+        }         
     }
     
     public void StartMaximizeSequence()
