@@ -110,9 +110,9 @@ public class NativeMoviePlayerWorker_Android
         set 
         { 
             m_ShowSkipButtonAtStart = value;
-            // The visible-at-start flag is sent as SkipVisible, and the always-visible flag below
-            // as SkipToggleEnabled.
-            m_MoviePlayer.Call("SetBooleanVariable", (int)MoviePlayerVariables.SkipVisible, value);
+            // The visible-at-start flag is sent as SkipToggleEnabled, and the always-visible flag
+            // below as SkipVisible, as for the action button and the native controls.
+            m_MoviePlayer.Call("SetBooleanVariable", (int)MoviePlayerVariables.SkipToggleEnabled, value);
         }
     }
 
@@ -122,7 +122,7 @@ public class NativeMoviePlayerWorker_Android
         set 
         { 
             m_IsSkipButtonAlwaysVisible = value;
-            m_MoviePlayer.Call("SetBooleanVariable", (int)MoviePlayerVariables.SkipToggleEnabled, value);
+            m_MoviePlayer.Call("SetBooleanVariable", (int)MoviePlayerVariables.SkipVisible, value);
         }
     }
 
