@@ -18,7 +18,7 @@ public class NativeMoviePlayerActionComponent : NativeMoviePlayerComponent
 			{
 				if (aS_Button == ButtonComponent.ButtonState.ButtonFire)
 				{
-					NativeMoviePlayerWorker_Android.Close();
+					NativeMoviePlayer.Stop(false);
 					if (!this.m_IsButtonAlwaysVisible)
 					{
 						this.SetButtonVisiblility(false);
