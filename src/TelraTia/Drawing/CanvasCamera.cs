@@ -59,18 +59,20 @@ namespace TelraTia.Drawing {
             GL.PushMatrix();
             GL.LoadPixelMatrix();
             
+			// Each pass draws the quads with its own settings.
 			for(int pass = 0; pass < m_BrushMaterial.passCount; pass++) {
 				m_BrushMaterial.SetPass(pass);
+
+				GL.Begin(GL.QUADS);
+
+				for(int i = 0; i < m_VertexCount * 2 - 1; i += 2) {
+					Vector3 position = new Vector3(m_VertexData[i], m_VertexData[i + 1], 0f);
+
+					DrawQuad(position, Size, m_RotateBrush);
+				}
+
+				GL.End();
 			}
-            GL.Begin(GL.QUADS);
-
-            for(int i = 0; i < m_VertexCount * 2 - 1; i += 2) {
-                Vector3 position = new Vector3(m_VertexData[i], m_VertexData[i + 1], 0f);
-				
-				DrawQuad(position, Size, m_RotateBrush);
-            }
-
-            GL.End();
             GL.PopMatrix();
 
 			// Reset the vertex count.
