@@ -15,6 +15,7 @@ public class GalleryFullView : View
 	public Medal m_Medal;
 
 	private Texture2D m_WatermarkTexture;
+	private Texture2D m_HighResPhoto;
 	private int m_ItemIndex;
 	private bool m_KidsMode = true;
 	#endregion
@@ -28,8 +29,8 @@ public class GalleryFullView : View
 
 		if (parameters.ContainsKey("HIGH_RES_PHOTO_KEY"))
 		{
-			Texture2D highResPhoto = parameters["HIGH_RES_PHOTO_KEY"] as Texture2D;
-			m_PhotoRenderer.material.mainTexture = highResPhoto;
+			m_HighResPhoto = parameters["HIGH_RES_PHOTO_KEY"] as Texture2D;
+			m_PhotoRenderer.material.mainTexture = m_HighResPhoto;
 		}
 
 		m_KidsMode = !Key.Equals("PARENTS_GALLERY_FULL_VIEW");
@@ -71,6 +72,22 @@ public class GalleryFullView : View
 			{
 				GenericFunctions.ShowMessageBox("DELETE_PHOTO_CONFIRMATION", true, true, OnDeleteConfirmed, OnDeleteCancelled);
 			}
+		}
+	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		// The photo handed in and its watermarked copy are this view's to release.
+		if (m_HighResPhoto != null)
+		{
+			Destroy(m_HighResPhoto);
+		}
+
+		if (m_WatermarkTexture != null)
+		{
+			Destroy(m_WatermarkTexture);
 		}
 	}
 
