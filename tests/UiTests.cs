@@ -426,6 +426,34 @@ namespace NailSalon.Tests
             FlowManager.Instance.TriggerAction("GO_TO_GALLERY");
             Assert.True(StandInEngine.RunUntil(() => album != null && album.Key == "GALLERY" && FlowManager.Instance.CurrentView == album, 120));
             Assert.Equal("My Album", album.m_TitleText.text);
+
+            // A photo opened full size, watermarked, then left: the photo handed to the view goes with it.
+            GalleryFullView full = null;
+            StandInEngine.SceneBuilders["GalleryFullView"] = scene =>
+            {
+                GameObject root = new GameObject("GalleryFullView");
+                root.SetActive(false);
+                full = root.AddComponent<GalleryFullView>();
+                full.m_RenderTextureCam = Add<Camera>(root, "RenderTextureCamera");
+                full.m_PhotoRenderer = Add<MeshRenderer>(root, "Photo");
+                full.m_UIContainer = Add<Transform>(root, "UI").gameObject;
+                full.m_WatermarkContainer = Add<Transform>(root, "Watermark").gameObject;
+                root.SetActive(true);
+            };
+            if (CameraManager.Instance.GUICamera == null)
+            {
+                CameraManager.Instance.RegisterCamera("GUICamera", new GameObject("GUICamera").AddComponent<Camera>(), false);
+            }
+            Texture2D photo = new Texture2D(64, 48);
+            FlowManager.Instance.TriggerAction("GO_TO_GALLERY_FULL_VIEW", new Dictionary<string, object> { { "HIGH_RES_PHOTO_KEY", photo }, { "ITEM_INDEX_KEY", 0 } });
+            Assert.True(StandInEngine.RunUntil(() => full != null && FlowManager.Instance.CurrentView == full, 120));
+            StandInEngine.RunFrames(3);
+            Assert.True(photo != null);
+
+            FlowManager.Instance.TriggerAction("GO_TO_GALLERY");
+            Assert.True(StandInEngine.RunUntil(() => full == null, 120));
+            Assert.True(photo == null);
+            StandInEngine.SceneBuilders.Remove("GalleryFullView");
         }
 
         // ---------------------------------------------------------------- credits
